@@ -1,11 +1,11 @@
 using System.Net.Sockets;
-using ZenvaNia.Base.Function;
-using ZenvaNia.Base.DataProvider;
+using ZenvaNia.Common.Tools;
+using ZenvaNia.Db;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
 using System.IO.Compression;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.DB;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.DbBase;
 
 namespace ZenvaNia.Client
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
-using ZenvaNia.Base.Tools;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Tools;
+using ZenvaNia.Common.Entity;
 namespace ZenvaNia.Client
 {
     public partial class FrmCalculateMD5 : Form
@@ -40,9 +40,8 @@ namespace ZenvaNia.Client
                 if (objSelectFile.ShowDialog() == DialogResult.OK)
                 {
                     // Keeps the folder part of the chosen path so the next file dialog opens
-                    // there; a name with no backslash would make LastIndexOf return -1 and
-                    // Substring throw.
-                    TNAppParam.UserSetting.LastSelectedPath = objSelectFile.FileName.Substring(0, objSelectFile.FileName.LastIndexOf("\\"));
+                    // there.
+                    TNAppParam.UserSetting.LastSelectedPath = System.IO.Path.GetDirectoryName(objSelectFile.FileName);
                     txtResult.Text = TNDataConverter.GetFileMD5String(objSelectFile.FileName);
                 }
             }

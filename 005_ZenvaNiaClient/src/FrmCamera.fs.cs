@@ -1,4 +1,4 @@
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 using ZenvaNia.Base.Tools;
 using System;
 using System.Drawing;
@@ -21,7 +21,7 @@ namespace ZenvaNia.Client
         int mPlayMoreSpeed = 0;
         int mSaveImgMode = 0;
         string mImagePath;
-        public ZenvaNia.Base.Tools.Action<Image, string> SaveImageToAttachment;
+        public ZenvaNia.Common.Tools.Action<Image, string> SaveImageToAttachment;
         TNVideoClass mVideo;
 
         public FrmCamera()
@@ -122,7 +122,7 @@ namespace ZenvaNia.Client
                     Clipboard.SetImage(img);
                 }
                 else
-                    img.Save(string.Format("{0}\\{1}", mImagePath, imgName), ImageFormat.Jpeg);
+                    img.Save(System.IO.Path.Combine(mImagePath, imgName), ImageFormat.Jpeg);
             }
             catch (Exception err)
             {

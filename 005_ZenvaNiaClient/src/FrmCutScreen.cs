@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
-using ZenvaNia.Base.Tools;
+using ZenvaNia.Common.Tools;
 
 namespace ZenvaNia.Client
 {
@@ -150,15 +150,7 @@ namespace ZenvaNia.Client
             Rectangle bounds = Screen.GetBounds(this);
             Bitmap bitmap = new Bitmap(bounds.Width, bounds.Height, PixelFormat.Format32bppArgb);
             Graphics memoryGraphics = Graphics.FromImage(bitmap);
-            IntPtr dc1 = memoryGraphics.GetHdc();
-            IntPtr deskTop = TNWinTools.GetDesktopWindow();
-            IntPtr dc2 = TNWinTools.GetDC(deskTop);
-            TNWinTools.BitBlt(dc1, 0, 0, Width, Height, dc2, 0, 0,
-                TNWinTools.BitBltType.SourceCopy);
-            // Both device contexts must be handed back after the copy. Holding the desktop DC or
-            // the bitmap's HDC would block later drawing on that Graphics.
-            TNWinTools.ReleaseDC(deskTop, dc2);
-            memoryGraphics.ReleaseHdc(dc1);
+            memoryGraphics.CopyFromScreen(0, 0, 0, 0, new Size(Width, Height));
             return bitmap;
         }
 
@@ -919,7 +911,7 @@ namespace ZenvaNia.Client
         /// This event receives the cropped image and a suggested file name when the capture goes to
         /// the open note as an attachment.
         /// </summary>
-        public event ZenvaNia.Base.Tools.Action<Image, string> FinishCutScreenEvent;
+        public event ZenvaNia.Common.Tools.Action<Image, string> FinishCutScreenEvent;
 
         #endregion
     }

@@ -462,7 +462,7 @@ namespace ZenvaNia.Client
 
             pnlBottom.BackColor = Color.FromArgb(0, 148, 243);
 
-            pnlTop.Init("line_3");
+            pnlTop.Init("line_3", 2);
 
             pnlMain.BackColor = SystemColors.Control;
 
@@ -606,13 +606,13 @@ namespace ZenvaNia.Client
                 long local_id = 0;
                 long id = 0;
                 // The value is trimmed and split on ':', dropping empty parts. The first part is
-                // read as the note's local id.
+                // read as the note's local id, the second as the hashed user id.
                 string[] arg = dicInfo["SendTo_OpenNote"].ToString().Trim().Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
                 if (arg != null && arg.Length > 0)
                 {
                     long.TryParse(arg[0], out local_id);
                 }
-                else if (arg != null && arg.Length > 1)
+                if (arg != null && arg.Length > 1)
                 {
                     long.TryParse(arg[1], out id);
                 }
@@ -819,8 +819,7 @@ namespace ZenvaNia.Client
 
         /// <summary>
         /// Imports several .txt files into the default folder. The import runs on a pool thread and
-        /// reports through FinishedImport. The last-used directory is the path up to its last
-        /// backslash.
+        /// reports through FinishedImport. The last-used directory is the file's directory.
         /// </summary>
         private void ImportFromTxt()
         {
@@ -838,7 +837,7 @@ namespace ZenvaNia.Client
                     {
                         return;
                     }
-                    TNAppParam.UserSetting.LastSelectedPath = ofd.FileName.Substring(0, ofd.FileName.LastIndexOf("\\"));
+                    TNAppParam.UserSetting.LastSelectedPath = Path.GetDirectoryName(ofd.FileName);
                     string[] paths = ofd.FileNames;
                     if (paths == null || paths.Length == 0)
                     {
@@ -880,7 +879,7 @@ namespace ZenvaNia.Client
                 {
                     return;
                 }
-                TNAppParam.UserSetting.LastSelectedPath = ofd.FileName.Substring(0, ofd.FileName.LastIndexOf("\\"));
+                TNAppParam.UserSetting.LastSelectedPath = Path.GetDirectoryName(ofd.FileName);
                 string filePath = ofd.FileName;   
                 new ZenvaNia.Common.Tools.Action<string, System.Action<TNDataImportLog>>(new TNImport().ImportFromZip).BeginInvoke(filePath, FinishedImport, null, null);        
             }
@@ -1701,7 +1700,7 @@ namespace ZenvaNia.Client
                     return;
                 }
                     
-                TNAppParam.UserSetting.LastSelectedPath = ofd.FileName.Substring(0, ofd.FileName.LastIndexOf("\\"));
+                TNAppParam.UserSetting.LastSelectedPath = Path.GetDirectoryName(ofd.FileName);
                 string desc = "";
                 List<TNDataNote> lst = new List<TNDataNote>();
                 TNDataCategory cat = TNDataUser.S.GetDefaultCat();

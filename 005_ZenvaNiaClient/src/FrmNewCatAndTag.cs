@@ -6,9 +6,6 @@ using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.Client
 {
-    public delegate void AppendCatHandler(TNDataCategory cat, TNDataCategory pCat);
-
-    public delegate void AppendTagHandler(TNDataTag tag);
     public partial class FrmNewCatAndTag : Form
     {
         public FrmNewCatAndTag(string operateObject)

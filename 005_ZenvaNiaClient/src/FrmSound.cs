@@ -5,11 +5,11 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using ZenvaNia.Base.Tools;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 using ZenvaNia.Base.WaveLib;
 using ZenvaNia.Base.WinAPI;
 using ZenvaNia.Base.TNService;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.Client
 {

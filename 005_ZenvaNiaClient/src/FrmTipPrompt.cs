@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.Tools;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.Client
 {
@@ -15,7 +15,7 @@ namespace ZenvaNia.Client
         /// Only one work handler runs. backWorker_DoWork checks them in the order 3, 1, 2, and
         /// SetParam never clears handlers set by an earlier call.
         /// </summary>
-        private TNDoWorkHandler3 mTNDoWorkerHandler3;
+        private TNDoWorkHandler mTNDoWorkerHandler3;
         private TNDoWorkHandler2 mTNDoWorkerHandler2;
         private TNDoWorkHandler1 mTNDoWorkHandler1;
         private System.Action<RunWorkerCompletedEventArgs> mCompletedHandler;
@@ -38,9 +38,15 @@ namespace ZenvaNia.Client
         /// <summary>
         /// 前台进度
         /// </summary>
-        public ZenvaNia.Base.Tools.Action<int, FrmTipPrompt> ReportHandler2 = null;
+        public ZenvaNia.Common.Tools.Action<int, FrmTipPrompt> ReportHandler2 = null;
 
         public System.Action<int> ReportHandler1 = null;
+
+        public System.Action<int> ReportHandler
+        {
+            get { return ReportHandler1; }
+            set { ReportHandler1 = value; }
+        }
 
 
         public string DialogTip
@@ -55,7 +61,7 @@ namespace ZenvaNia.Client
             InitializeComponent();
         }
 
-        public void SetParam(TNDoWorkHandler3 doWorkHandler3, System.Action<RunWorkerCompletedEventArgs> completedHandler, object argument, string strDialogTip)
+        public void SetParam(TNDoWorkHandler doWorkHandler3, System.Action<RunWorkerCompletedEventArgs> completedHandler, object argument, string strDialogTip)
         {
             mTNDoWorkerHandler3 = doWorkHandler3;
             mCompletedHandler = completedHandler;
@@ -74,6 +80,11 @@ namespace ZenvaNia.Client
             mLen = 1;
         }
 
+
+        public void SetCommonParam(TNDoWorkHandler doWorkHandler, System.Action<RunWorkerCompletedEventArgs> completedHandler, object argument, string strDialogTip)
+        {
+            SetParam(doWorkHandler, completedHandler, argument, strDialogTip);
+        }
 
         public void SetParam(TNDoWorkHandler1 doWorkHandler1, Object argument, String strDialogTip)
         {

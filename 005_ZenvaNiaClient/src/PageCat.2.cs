@@ -37,20 +37,20 @@ namespace ZenvaNia.Client
         #region 事件
         public event AddNoteHandler AddNoteEvent
         {
-            add { eg += value; }
-            remove { eg -= value; }
+            add { m_AddNoteHandler += value; }
+            remove { m_AddNoteHandler -= value; }
         }
 
         public event DeleteNoteHandler DeleteNoteEvent
         {
-            add { eh += value; }
-            remove { eh -= value; }
+            add { m_DeleteNoteHandler += value; }
+            remove { m_DeleteNoteHandler -= value; }
         }
 
         public event CopyNoteHandler CopyNoteEvent
         {
-            add { ei += value; }
-            remove { ei -= value; }
+            add { m_CopyNoteHandler += value; }
+            remove { m_CopyNoteHandler -= value; }
         }
         #endregion
 
@@ -201,8 +201,8 @@ namespace ZenvaNia.Client
             ValdeRixUtils.S.ShowNote(note.NoteLocalId, true);
             TNDataUser.S.AddCatNum(ref cat, 1, true);
 
-            if (eg != null)
-                eg(note.NoteLocalId, cat.CatLocalId, ETNDataType.None);
+            if (m_AddNoteHandler != null)
+                m_AddNoteHandler(note.NoteLocalId, cat.CatLocalId, ETNDataType.None);
             return note;
         }
 

@@ -52,8 +52,8 @@ namespace ZenvaNia.Client
                     // has been attempted.
                     List<long> lsIdNoteDel = lsNote.ConvertAll(temp => temp.NoteLocalId);
                    ValdeRixUtils.S.CloseForm(lsIdNoteDel);
-                   if (eh!=null)
-                       eh(lsNote, -1, ETNDataType.Category);
+                   if (m_DeleteNoteHandler!=null)
+                       m_DeleteNoteHandler(lsNote, -1, ETNDataType.Category);
                 }
                 if (lsCat.Count > 0)
                 {

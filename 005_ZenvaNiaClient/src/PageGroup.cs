@@ -10,7 +10,7 @@ using ZenvaNia.Common.TNControl;
 using ZenvaNia.Db;
 using ZenvaNia.Sync;
 using ZenvaNia.Common.Framework;
-using ZenvaNia.Common.TNCommun;
+using ZenvaNia.SyncBase;
 
 namespace ZenvaNia.Client
 {

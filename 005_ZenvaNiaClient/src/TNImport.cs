@@ -262,7 +262,7 @@ namespace ZenvaNia.Client
                 return false;
             }
             string all = Encoding.UTF8.GetString(content);
-            string[] strs = all.Split(new[] { "\r\n" },
+            string[] strs = all.Split(new[] { "\r\n", "\n" },
                 StringSplitOptions.RemoveEmptyEntries);
 
             if (strs != null && strs.Length >= 4)

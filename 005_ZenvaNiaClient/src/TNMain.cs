@@ -6,12 +6,12 @@ using System.Windows.Forms;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.Sync;
 using ZenvaNia.Common.Tools;
-using ZenvaNia.Common.Entity.Table;
-using ZenvaNia.Common.Interface;
-using ZenvaNia.Db.Service;
-using ZenvaNia.Client.Hot;
+using ZenvaNia.Db;
+using ZenvaNia.Common.Framework;
+using ZenvaNia.DbBase;
+using ZenvaNia.Common.TNControl;
 using System.Data.SQLite;
-using ZenvaNia.Common.Entity.Enums;
+using ZenvaNia.Common.Res;
 using System.Net.NetworkInformation;
 
 namespace ZenvaNia.Client

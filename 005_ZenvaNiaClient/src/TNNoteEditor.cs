@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.Framework;
-using ZenvaNia.Common.Properties;
+using ZenvaNia.Client.Properties;
 using ZenvaNia.Common.Res;
 using ZenvaNia.Common.TNControl;
 using ZenvaNia.Common.Tools;

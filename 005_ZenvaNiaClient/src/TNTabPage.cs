@@ -1,17 +1,17 @@
 using System;
 using System.Windows.Forms;
-using ZenvaNia.Client.Controls.EditorUI;
+using ZenvaNia.HtmlEditor;
 using TaskModel = ZenvaNia.Common.Entity.TNTaskInfo;
 using NoteModel = ZenvaNia.Common.Entity.TNDataNote;
-using CatModel = ZenvaNia.Common.Entity.TNDataCat;
+using CatModel = ZenvaNia.Common.Entity.TNDataCategory;
 using TagModel = ZenvaNia.Common.Entity.TNDataTag;
 using AttModel = ZenvaNia.Common.Entity.TNDataAttachment;
-using ZenvaNia.Client.Util;
-using ZenvaNia.Common.Misc;
-using ZenvaNia.Client.Controls.Editor;
-using ZenvaNia.Client.Controls.TagSelector;
-using ZenvaNia.Common.Interface;
-using ZenvaNia.Client.Controls.Tag;
+using ZenvaNia.Db;
+using ZenvaNia.Common.Framework;
+using ZenvaNia.Common.TNControl;
+using ZenvaNia.TagControlsList;
+using ZenvaNia.Common.Res;
+using ZenvaNia.Sync;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.Tools;
 

@@ -1058,7 +1058,7 @@ namespace ZenvaNia.Client
             // tab stays open.
             if (!page.ExitNote()) { return; }
             long pageId = -1;
-            this.mLabelControl.SelfRemove(id, ref pageId);
+            this.mLabelControl.SelfRemove(id, out pageId);
             this.mTabControl.SelfRemove(page, pageId);
         }
         private void SelectNote(long id)
@@ -1085,7 +1085,7 @@ namespace ZenvaNia.Client
             // same mode.
             bool flagEdit = page.EditState;
             long pageId = -1;
-            this.mLabelControl.SelfRemove(id, ref pageId);
+            this.mLabelControl.SelfRemove(id, out pageId);
             this.mTabControl.SelfRemove(page, pageId);
             // Type 1 opens the note in a separate window. The flag is 0, so the open-copy check
             // runs, but the tab is already gone.

@@ -36,7 +36,7 @@ public class TNDbTools
         DbConnectionString = sb.ToString();
         // An empty password is replaced by the built-in default, so mDbPwd is never empty here and
         // every connection is opened with a password.
-        if (string.IsNullOrEmpty(pwd)) pwd = "DB_PASSWORD_PLACEHOLDER";
+        if (string.IsNullOrEmpty(pwd)) pwd = "D41D8CD98F00B204E9800998ECF8427E";
 
         mDbPwd = pwd;
     }

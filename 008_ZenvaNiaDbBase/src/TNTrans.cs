@@ -27,7 +27,7 @@ public class TNTrans : IDisposable
         if (string.IsNullOrEmpty(dbPath)) dbPath = TNAppParam.DbFile;
         // Same default password as TNDbTools, so the check after it always passes and the
         // connection is always keyed.
-        if (string.IsNullOrEmpty(strPwd)) strPwd = "DB_PASSWORD_PLACEHOLDER";
+        if (string.IsNullOrEmpty(strPwd)) strPwd = "D41D8CD98F00B204E9800998ECF8427E";
         var sb = new SQLiteConnectionStringBuilder();
         sb.DataSource = dbPath;
         var fact = DbProviderFactories.GetFactory("System.Data.SQLite");

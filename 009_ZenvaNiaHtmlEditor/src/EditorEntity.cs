@@ -1,7 +1,14 @@
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 
 namespace ZenvaNia.HtmlEditor
 {
+    public enum EInfoTipType
+    {
+        None,
+        Att,
+        Image,
+        Link
+    }
     public delegate void StatusValueChangedHandler(EInfoTipType type, string str);
 
     /// <summary>

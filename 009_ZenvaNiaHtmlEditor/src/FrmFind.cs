@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.HtmlEditor
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.HtmlEditor
 {

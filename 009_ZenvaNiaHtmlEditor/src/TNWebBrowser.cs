@@ -5,6 +5,8 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using MsHtmHstInterop;
+using IDataObject = MsHtmHstInterop.IDataObject;
+using IDropTarget = MsHtmHstInterop.IDropTarget;
 namespace ZenvaNia.HtmlEditor
 {
     [Flags]

@@ -1424,7 +1424,7 @@ namespace ZenvaNia.Sync
         private void User_CheckEmail(TNAction action)
         {
             TNTaskInfo task = action.Inputs[0] as TNTaskInfo;
-            string email = task.ExpandObject as string;
+            string email = (task.ExpandObject as TNDataUser).UserEmail;
 
             if (false == AsyncConnet(action))
             {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using ZenvaNia.Db;
 using System.IO;
-using ZenvaNia.Common.Plugin;
+using ZenvaNia.Common.Res;
 using ZenvaNia.Common.Framework;
 using System.Resources;
 using Newtonsoft.Json.Linq;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 
 namespace ZenvaNia.TagControlsList
 {

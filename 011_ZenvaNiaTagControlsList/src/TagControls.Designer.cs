@@ -22,7 +22,7 @@ namespace ZenvaNia.TagControlsList
             this.flowLayPnl = new System.Windows.Forms.FlowLayoutPanel();
             this.imgList = new System.Windows.Forms.ImageList(this.components);
             this.panel = new System.Windows.Forms.Panel();
-            this.pnlAdd = new ZenvaNia.Base.TNControl.TNClickPanel();
+            this.pnlAdd = new ZenvaNia.Common.TNControl.TNClickPanel();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.panel.SuspendLayout();
             this.SuspendLayout();
@@ -78,7 +78,7 @@ namespace ZenvaNia.TagControlsList
         #endregion
 
         private System.Windows.Forms.FlowLayoutPanel flowLayPnl;
-        private ZenvaNia.Base.TNControl.TNClickPanel pnlAdd;
+        private ZenvaNia.Common.TNControl.TNClickPanel pnlAdd;
         private System.Windows.Forms.ImageList imgList;
         private System.Windows.Forms.Panel panel;
         private System.Windows.Forms.ToolTip toolTip;

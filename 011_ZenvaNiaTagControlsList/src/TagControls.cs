@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.TagControlsList {
     /// <summary>
@@ -146,6 +146,16 @@ namespace ZenvaNia.TagControlsList {
 
 
         #region  公共方法
+
+        public void SetNoteCurrent(TNDataNote note)
+        {
+            NoteCurrent = note;
+        }
+
+        public void SetUserTagList(List<TNDataTag> tagList)
+        {
+            UserTagList = tagList;
+        }
 
         /// <summary>
         /// Only the first control whose tag Equals the argument is removed. Returning right after

@@ -1,12 +1,5 @@
 namespace ZenvaNia.Base.Entity
 {
-	public enum EAuthType
-	{
-		None,
-		Login,
-		Use,
-		UseAndLogin
-	}
 	public enum EPasteType
 	{
 		Attachment,
@@ -21,12 +14,6 @@ namespace ZenvaNia.Base.Entity
 		AutoLogin,
 		SyncLogin
 	}
-	public enum EBType
-	{
-		Note,
-		Baidu,
-		SinaWeibo
-	}
 	public enum ESyncType
 	{
 		LoginSync,
@@ -36,18 +23,5 @@ namespace ZenvaNia.Base.Entity
 	public enum ETaskType
 	{
 		SyncSingleNote
-	}
-	/// <summary>
-	/// Member order sets the numbers; inserting one shifts those after it.
-	/// </summary>
-	public enum EClient
-	{
-		Win_Other,
-		Win_2000,
-		Win_Xp,
-		Win_2003,
-		Win_Vista,
-		Win_7,
-		Win_Slate
 	}
 }

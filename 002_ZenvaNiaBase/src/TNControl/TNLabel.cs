@@ -3,15 +3,26 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace ZenvaNia.Base.TNControl
+namespace ZenvaNia.Common.TNControl
 {
     /// <summary>
-    /// Link-style label: blue underlined text, red while a mouse button is down, hand cursor while
-    /// hovered.
+    /// Link-style label: NormalForeColor text, ColorMouseDown while a mouse button is down, hand
+    /// cursor while hovered when IsLink.
     /// </summary>
     public class TNLabel : Label
     {
         private IContainer components;
+        private Color m_NormalForeColor = Color.Blue;
+
+        public Color ColorMouseDown { get; set; } = Color.Red;
+
+        public bool IsLink { get; set; } = true;
+
+        public Color NormalForeColor
+        {
+            get { return m_NormalForeColor; }
+            set { m_NormalForeColor = value; ForeColor = value; }
+        }
 
         public TNLabel()
         {
@@ -24,20 +35,20 @@ namespace ZenvaNia.Base.TNControl
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            ForeColor = Color.Red;
+            ForeColor = ColorMouseDown;
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
-            // MouseUp always restores blue, wherever the button is released.
-            ForeColor = Color.Blue;
+            // MouseUp always restores NormalForeColor, wherever the button is released.
+            ForeColor = NormalForeColor;
         }
 
         protected override void OnMouseEnter(EventArgs e)
         {
             base.OnMouseEnter(e);
-            Cursor = Cursors.Hand;
+            if (IsLink) Cursor = Cursors.Hand;
         }
 
         protected override void OnMouseLeave(EventArgs e)

@@ -1,9 +1,9 @@
-namespace ZenvaNia.Base.TNControl
+namespace ZenvaNia.Common.TNControl
 {
 	/// <summary>
 	/// List view that drops left and right drag starts whose item index is not a real row.
 	/// </summary>
-	public class TNListView : System.Windows.Forms.ListView
+	public partial class TNListView : System.Windows.Forms.ListView
 	{
 		private struct PointStruct
 		{

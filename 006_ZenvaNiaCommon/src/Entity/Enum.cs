@@ -11,7 +11,9 @@ namespace ZenvaNia.Common.Entity
         /// </summary>
         PasswordLogin = 1,
         AutoLogin = 2,
-        SyncLogin = 3
+        SyncLogin = 3,
+        TYPE_OTHER_LOGIN = PasswordLogin,
+        TYPE_TOKEN_LOGIN = SyncLogin
     }
 
     public enum ENotifyType
@@ -31,26 +33,50 @@ namespace ZenvaNia.Common.Entity
         UploadNote = 101,
         DownloadNote = 102,
         UploadAtt = 103,
-        DownloadAtt = 104
+        DownloadAtt = 104,
+        LOADING_SHOW = Connect_Server,
+        LOADING_DISMISS = Login,
+        SYNC_PERSONAL = Category,
+        SYNC_GROUP = UploadNote,
+        SYNC_MARK = DownloadNote,
+        SYNC_MARK_UPATTS = UploadAtt,
+        SYNC_MARK_ATTS = DownloadAtt,
+        SyncOver_Success = Sync_Success,
+        SyncOver_Failed = Sync_Failed,
+        SyncBegin = Connect_Server,
+        ConnectServerFailed = Connect_Server_Failed,
+        SyncInit = Login,
+        SyncOver_QuitSoon_bodyData = Msg,
+        SyncingTask = Category,
+        SyncingTask_GetDatas = UploadNote,
+        SyncingTask_GetNotes = DownloadNote,
+        SyncingTask_GetNotesBody = UploadAtt,
+        SyncingTask_GetAtts = DownloadAtt
     }
 
     public enum EPasteType
     {
         Attachment,
-        Content
+        Content,
+        WithText = Content
     }
 
     public enum EProxyAddressType
     {
         HostName,
         IPV4,
-        IPV6
+        IPV6,
+        Ipv4 = IPV4,
+        Ipv6 = IPV6,
+        TYPE_IP = IPV4
     }
 
     public enum EProxyType
     {
         Http,
-        Socks5
+        Socks5,
+        HttpProxy = Http,
+        Sock5Proxy = Socks5
     }
 
     /// <summary>
@@ -82,7 +108,17 @@ namespace ZenvaNia.Common.Entity
     public enum ESyncState
     {
         Update = 1,
-        Over = 0
+        Over = 0,
+        PreInsert = Update,
+        SYNCHRONIZED = Over,
+        NULL = Over,
+        NEW = Update,
+        EDIT = Update,
+        Normal = Over,
+        SS_WAIT_SYNC = Update,
+        SS_NOT_SYNC = Over,
+        UnUpdate = Over,
+        NoChange = Over
     }
 
     public enum ETNDataType
@@ -92,7 +128,42 @@ namespace ZenvaNia.Common.Entity
         /// </summary>
         Personal = 0,
         Enterprise = 1,
-        None = 2
+        None = 2,
+        PERSONAL = Personal,
+        ENTERPRISE = Enterprise,
+        Project = Enterprise,
+        Default = None,
+        NoteLocalData = Personal,
+        DT_MSG = Personal,
+        AllCat = Personal,
+        DT_PRO = Enterprise
+    }
+
+    public enum EAuthType
+    {
+        None,
+        Login,
+        Use,
+        UseAndLogin
+    }
+    public enum EBType
+    {
+        Note,
+        Baidu,
+        SinaWeibo
+    }
+    /// <summary>
+    /// Member order sets the numbers; inserting one shifts those after it.
+    /// </summary>
+    public enum EClient
+    {
+        Win_Other,
+        Win_2000,
+        Win_Xp,
+        Win_2003,
+        Win_Vista,
+        Win_7,
+        Win_Slate
     }
 
     public delegate void TrashChangedHandler(TNDataNote note, int trash);

@@ -1,6 +1,4 @@
 using System;
-using ZenvaNia.Common.Entity.SyncExpand;
-using ZenvaNia.Common.Static;
 
 namespace ZenvaNia.Common.Entity
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZenvaNia.Common.Action;
 using ZenvaNia.Common.Tools;
 namespace ZenvaNia.Common.Entity
 {
@@ -71,6 +70,7 @@ namespace ZenvaNia.Common.Entity
         public List<TNDataTag> NoteTagList
         {
             get { return m_NoteTagList; }
+            set { m_NoteTagList = value; }
         }
 
         private List<TNDataAttachment> m_NoteAttList; //附件列表，为了从附件拉取附件列表中与笔记关系脱钩，避免烂附件

@@ -1,5 +1,3 @@
-using ZenvaNia.Common.Events;
-
 namespace ZenvaNia.Common.Entity
 {
     /// <summary>

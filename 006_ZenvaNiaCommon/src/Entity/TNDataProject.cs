@@ -1,6 +1,3 @@
-using ZenvaNia.Common.Entity.SyncExpand;
-using ZenvaNia.Common.Static;
-
 namespace ZenvaNia.Common.Entity
 {
     /// <summary>

@@ -11,7 +11,7 @@ namespace ZenvaNia.Common.Entity
         private readonly ECmdType m_TopCmdType;
         private readonly long m_LocalId;
         private readonly long m_Id;
-        private readonly TNDataCategory m_Cat;
+        private TNDataCategory m_Cat;
 
         private readonly ETNDataType m_DataType;
 
@@ -54,7 +54,7 @@ namespace ZenvaNia.Common.Entity
         }
 
         /// <summary>
-        /// DataType, ids and category are fixed at construction; only Finished, Result and
+        /// DataType and ids are fixed at construction; only Cat, Finished, Result and
         /// ExpandObject can change later.
         /// </summary>
         public TNTaskInfo(ECmdType type, ECmdType topCmdType, ETNDataType dataType, long localId = -1, long id = -1, TNDataCategory cat = null, Object obj = null)
@@ -108,6 +108,10 @@ namespace ZenvaNia.Common.Entity
             get
             {
                 return m_Cat;
+            }
+            set
+            {
+                m_Cat = value;
             }
         }
 

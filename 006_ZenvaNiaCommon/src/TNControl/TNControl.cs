@@ -19,7 +19,10 @@ namespace ZenvaNia.Common.TNControl
         Normal = 0,
         MouserEnter = 1,
         Pressed = 2,
-        UnEnable = 3
+        UnEnable = 3,
+        Enter = Pressed,
+        Selected = Pressed,
+        Checked = Pressed
     }
 
     /// <summary>
@@ -28,7 +31,8 @@ namespace ZenvaNia.Common.TNControl
     public enum EDialogType
     {
         OK = 0,
-        YesNo = 1
+        YesNo = 1,
+        YEST = YesNo
     }
 
     /// <summary>
@@ -38,7 +42,8 @@ namespace ZenvaNia.Common.TNControl
     {
         OK,
         Yes,
-        No
+        No,
+        like = Yes
     }
 
     public enum EIconMode
@@ -46,7 +51,14 @@ namespace ZenvaNia.Common.TNControl
         Small,
         Big,
         List,
-        ThreeCol
+        ThreeCol,
+        IconSmall = Small,
+        PreView = Big,
+        ListAll = Big,
+        Three = ThreeCol,
+        Max = Big,
+        Tile = List,
+        Min = ThreeCol
     }
 
     public enum EIconType
@@ -54,7 +66,10 @@ namespace ZenvaNia.Common.TNControl
         Category,
         Log,
         Note,
-        Tag
+        Tag,
+        Recycle,
+        Dir = Category,
+        LogNote = Log
     }
 
     public enum ETNLabelControlEvents
@@ -68,13 +83,22 @@ namespace ZenvaNia.Common.TNControl
         SyncSingleNote,
         CopyNoteLink,
         SendToDesktop,
-        Dragdrop
+        Dragdrop,
+        GoBack = ShowMain,
+        ClearAllNotes = Dragdrop,
+        CloseOther = CloseOtherNote,
+        Save = SaveNote,
+        ShowNote = SelectNote,
+        NoteInNewWindow = ShowNoteInNewWindow,
+        SyncSingle = SyncSingleNote,
+        SendNoteToDesktop = SendToDesktop
     }
 
     public enum EUpDownType
     {
         Up,
-        Down
+        Down,
+        UpDown = Down
     }
 
     /// <summary>
@@ -113,6 +137,12 @@ namespace ZenvaNia.Common.TNControl
         System.ComponentModel.BackgroundWorker worker,
         System.ComponentModel.DoWorkEventArgs args
     );
+
+    public delegate object TNDoWorkHandler1(System.ComponentModel.BackgroundWorker worker, System.ComponentModel.DoWorkEventArgs args, ref string strMsg);
+
+    public delegate void TNDoWorkHandler2(string url, ref byte[] buffer, System.Collections.Generic.Dictionary<string, string> header, System.ComponentModel.BackgroundWorker worker, ref string strMsg);
+
+    public delegate void TNCompletedHandler2(System.ComponentModel.RunWorkerCompletedEventArgs args, byte[] buffer);
 
     public delegate bool UpDownValueChangedHandler(EUpDownType type);
 }

@@ -538,7 +538,7 @@ namespace ZenvaNia.Common.TNControl
                 case EIconType.Category:
                     {
                         string key = "thumb_cat";
-                        int nLocalId = (this.Tag as TNDataCategory).CatLocalId;
+                        long nLocalId = (this.Tag as TNDataCategory).CatLocalId;
                         if (nLocalId == TNDataUser.S.DefaultCatLocalId)
                         {
                             key = "thumb_def_cat";

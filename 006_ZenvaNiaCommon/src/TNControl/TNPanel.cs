@@ -184,7 +184,7 @@ namespace ZenvaNia.Common.TNControl
         /// <param name="len">图片个数</param>
         /// <param name="textKey">显示文本Key在组件资源中的Key</param>
         /// <param name="tipKey">显示悬浮文本Key在组件资源中的Key</param>
-        public void Init(string name, int len, int textKey, int tipKey, Point txtLocation, bool canSelected = false)
+        public void Init(string name, int len, int textKey, int tipKey, Point txtLocation, bool canSelected = true)
         {
             m_ButtonInfo.Len = len;
             m_ButtonInfo.ImgName = name;

@@ -51,7 +51,8 @@ namespace ZenvaNia.Common.Tools
         /// <summary>
         /// 弹起事件
         /// </summary>
-        KeysUp
+        KeysUp,
+        CanNot = KeysUp
     }
 
     public delegate TNDataAttachment GetAttByStringDelegate(string str);

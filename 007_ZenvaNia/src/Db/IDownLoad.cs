@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ZenvaNia.Common.Entity;
-using ZenvaNia.DbBase.Dao;
 
 namespace ZenvaNia.Db
 {

@@ -225,7 +225,7 @@ namespace ZenvaNia.Db
         /// unreadable file. Message boxes are shown only when boCurrentThread is true. A non-empty
         /// oldFileName replaces the derived name.
         /// </summary>
-        public static TNDataAttachment AddAttachment(String strFormerFilePath, TNDataNote note, bool boCurrentThread, string oldFileName, long attCloneId = -1)
+        public static TNDataAttachment AddAttachment(String strFormerFilePath, TNDataNote note, bool boCurrentThread = true, string oldFileName = null, long attCloneId = -1)
         {
             if (strFormerFilePath == null || note == null)
             {

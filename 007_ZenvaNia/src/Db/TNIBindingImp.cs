@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ZenvaNia.Common.Entity;
 using System.Data;
-using ZenvaNia.Db.Implement;
 using ZenvaNia.DbBase;
 using System.Data.SQLite;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.Data.SQLite;
-using ZenvaNia.Common.Interface;
+using ZenvaNia.Common.Tools;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.DbBase;
 
@@ -232,9 +232,7 @@ namespace ZenvaNia.Db
                 // Only folders that are readable and not in the trash are returned. The result can
                 // be empty but is never null.
                 string strSql = " SELECT * FROM Category WHERE userLocalId = @UserLocalId AND readPriv = 1 AND trash = 0 ";
-                // The parameter name's case differs from the SQL's @UserLocalId. Binding relies on
-                // the helper or the provider matching names without regard to case.
-                mDbTools.AddParam("@userLocalId", userLocalId);
+                mDbTools.AddParam("@UserLocalId", userLocalId);
                 DataTable DtGetCatByUserId = mDbTools.ExecSQLReturnTable(strSql);
                 if (DtGetCatByUserId == null || DtGetCatByUserId.Rows.Count == 0)
                 {

@@ -129,11 +129,8 @@ namespace ZenvaNia.Db
 
             try
             {
-                // str must contain a backslash. For "C:\\data\\a.db" this yields "C:\\data".
-                // Without one, LastIndexOf returns -1 and Substring throws
-                // ArgumentOutOfRangeException, which the SQLiteException handler below does not
-                // catch.
-                string strPath = str.Substring(0, str.LastIndexOf("\\"));
+                // For "C:\\data\\a.db" this yields "C:\\data".
+                string strPath = Path.GetDirectoryName(str);
                 if (!Directory.Exists(strPath))
                 {
                     Directory.CreateDirectory(strPath);

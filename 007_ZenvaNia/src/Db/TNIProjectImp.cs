@@ -28,7 +28,7 @@ namespace ZenvaNia.Db
             try
             {
                 string sql = " SELECT * FROM Project WHERE userLocalId = @UserLocalId AND readPriv = 1 ";
-                mDbTools.AddParam("@userLocalId", userLocalId);
+                mDbTools.AddParam("@UserLocalId", userLocalId);
                 DataTable dt = mDbTools.ExecSQLReturnTable(sql,null,true);
                 if (dt == null || dt.Rows.Count == 0)
                 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using ZenvaNia.Db;
 using System.Data;
-using ZenvaNia.Db.Implement;
 using System.Data.SQLite;
 using ZenvaNia.DbBase;
 using ZenvaNia.Common.Entity;

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using ZenvaNia.Common.Entity;
-using ZenvaNia.Common.Tool;
+using ZenvaNia.Common.Tools;
 using ZenvaNia.DbBase;
 
 namespace ZenvaNia.Db

@@ -1,4 +1,4 @@
-namespace ZenvaNia.Base.Entity
+namespace ZenvaNia.Common.Entity
 {
 	public class TNTemplate
 	{

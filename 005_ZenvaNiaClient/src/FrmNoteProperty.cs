@@ -1,0 +1,71 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Db;
+
+namespace ZenvaNia.Client
+{
+    /// <summary>
+    /// 笔记属性
+    /// </summary>
+    public class FrmNoteProperty : Form
+    {
+        private ListView lvProperty = new ListView();
+
+        public TNDataNote Note { get; set; }
+
+        public FrmNoteProperty()
+        {
+            Text = "笔记属性";
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            StartPosition = FormStartPosition.CenterParent;
+            ClientSize = new Size(380, 330);
+            lvProperty.SetBounds(10, 10, 360, 275);
+            lvProperty.View = View.Details;
+            lvProperty.HeaderStyle = ColumnHeaderStyle.None;
+            lvProperty.FullRowSelect = true;
+            lvProperty.Columns.Add("", 100);
+            lvProperty.Columns.Add("", 255);
+            Button btnOK = new Button() { Text = "确定", Location = new Point(295, 295), DialogResult = DialogResult.OK };
+            Controls.AddRange(new Control[] { lvProperty, btnOK });
+            AcceptButton = btnOK;
+            CancelButton = btnOK;
+            Load += FrmNoteProperty_Load;
+        }
+
+        private void FrmNoteProperty_Load(object sender, EventArgs e)
+        {
+            if (Note == null) return;
+            TNDataNote note = Note;
+            try
+            {
+                TNDataNote complete = new TNFactory().GetINote().GetCompleteNote(Note.NoteLocalId);
+                if (complete != null && complete.UserLocalId > 0) note = complete;
+            }
+            catch (TNException ex)
+            {
+                Console.WriteLine(ex.ShowMsg);
+            }
+            AddRow("标题", note.Title);
+            AddRow("所在文件夹", note.BelongCat == null ? "" : note.BelongCat.CatName);
+            AddRow("创建者", note.CreatorNickname);
+            AddRow("创建时间", note.CreateTime.ToString("yyyy-MM-dd HH:mm:ss"));
+            AddRow("最近更新时间", note.LastUpdate.ToString("yyyy-MM-dd HH:mm:ss"));
+            AddRow("最近访问时间", note.LastAccess.ToString("yyyy-MM-dd HH:mm:ss"));
+            AddRow("访问次数", note.AccessTimes.ToString());
+            AddRow("字数", note.NeedDownloadContent == 1 ? "" : note.GetWordCount().ToString());
+            AddRow("附件数", note.NoteAttList == null ? "0" : note.NoteAttList.FindAll(att => att.Trash == 0).Count.ToString());
+            AddRow("标签", note.NoteTagList == null ? "" : string.Join(",", note.NoteTagList.ConvertAll(tag => tag.TagName).ToArray()));
+            AddRow("来源", note.Source);
+            AddRow("公开", note.Share == 0 ? "否" : "是");
+        }
+
+        private void AddRow(string name, string value)
+        {
+            lvProperty.Items.Add(new ListViewItem(new string[] { name, value ?? "" }));
+        }
+    }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace TreeComboBox
+{
+    /// <summary>
+    /// 选择节点前调用，返回 false 则不选择该节点
+    /// </summary>
+    public delegate bool PreSelectedNode(TreeNode node);
+
+    /// <summary>
+    /// 下拉框，下拉部分为一棵树
+    /// </summary>
+    public class TreeComboBox : UserControl
+    {
+        private readonly TextBox txtSelected = new TextBox();
+        private readonly Button btnDrop = new Button();
+        private readonly TreeView tvNodes = new TreeView();
+        private readonly ToolStripDropDown dropDown = new ToolStripDropDown();
+        private TreeNode mSelectedNode;
+
+        public event PreSelectedNode PreSelected;
+
+        public TreeNodeCollection Nodes
+        {
+            get { return tvNodes.Nodes; }
+        }
+
+        public TreeNode SelectedNode
+        {
+            get { return mSelectedNode; }
+            set
+            {
+                mSelectedNode = value;
+                tvNodes.SelectedNode = value;
+                txtSelected.Text = value == null ? "" : value.Text;
+            }
+        }
+
+        public ImageList ImageList
+        {
+            get { return tvNodes.ImageList; }
+            set { tvNodes.ImageList = value; }
+        }
+
+        public int MaxDropDownItems { get; set; }
+
+        public bool ShowLines
+        {
+            get { return tvNodes.ShowLines; }
+            set { tvNodes.ShowLines = value; }
+        }
+
+        public bool ShowNodeToolTips
+        {
+            get { return tvNodes.ShowNodeToolTips; }
+            set { tvNodes.ShowNodeToolTips = value; }
+        }
+
+        public bool ShowPlusMinus
+        {
+            get { return tvNodes.ShowPlusMinus; }
+            set { tvNodes.ShowPlusMinus = value; }
+        }
+
+        public bool ShowRootLines
+        {
+            get { return tvNodes.ShowRootLines; }
+            set { tvNodes.ShowRootLines = value; }
+        }
+
+        public int TreeViewIndent
+        {
+            get { return tvNodes.Indent; }
+            set { tvNodes.Indent = value; }
+        }
+
+        public int TreeViewWidth { get; set; }
+
+        public TreeComboBox()
+        {
+            MaxDropDownItems = 8;
+            TreeViewWidth = 200;
+            txtSelected.ReadOnly = true;
+            txtSelected.Dock = DockStyle.Fill;
+            btnDrop.Text = "▼";
+            btnDrop.Dock = DockStyle.Right;
+            btnDrop.Width = 20;
+            tvNodes.BorderStyle = BorderStyle.None;
+            tvNodes.HideSelection = false;
+            Controls.Add(txtSelected);
+            Controls.Add(btnDrop);
+            dropDown.Padding = Padding.Empty;
+            dropDown.Items.Add(new ToolStripControlHost(tvNodes) { Padding = Padding.Empty, Margin = Padding.Empty, AutoSize = false });
+
+            btnDrop.Click += (s, e) => ShowDropDown();
+            txtSelected.Click += (s, e) => ShowDropDown();
+            tvNodes.NodeMouseClick += (s, e) =>
+            {
+                // 只响应点在节点文字上的单击，点加减号只展开/折叠
+                if (e.Button != MouseButtons.Left || (e.Node.Bounds.Width > 0 && !e.Node.Bounds.Contains(e.Location)))
+                {
+                    return;
+                }
+                if (PreSelected == null || PreSelected(e.Node))
+                {
+                    SelectedNode = e.Node;
+                }
+                dropDown.Close();
+            };
+        }
+
+        private void ShowDropDown()
+        {
+            tvNodes.Size = new Size(TreeViewWidth, Math.Max(1, MaxDropDownItems) * tvNodes.ItemHeight + 4);
+            dropDown.Items[0].Size = tvNodes.Size;
+            tvNodes.ExpandAll();
+            dropDown.Show(this, new Point(0, Height));
+        }
+    }
+}

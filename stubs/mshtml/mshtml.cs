@@ -1,0 +1,14 @@
+// Stand-in for the mshtml COM interop assembly (Microsoft.mshtml), which cannot be had outside
+// Windows. Only the interfaces and members that 006 TNMonitorTools uses.
+namespace mshtml
+{
+    public interface IHTMLChangeSink
+    {
+        void Notify();
+    }
+
+    public interface IMarkupContainer2
+    {
+        void RegisterForDirtyRange(IHTMLChangeSink pChangeSink, out uint pdwCookie);
+    }
+}
