@@ -5,6 +5,7 @@ using System.Web;
 using System.Windows.Forms;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.Tools;
+using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.Client
 {

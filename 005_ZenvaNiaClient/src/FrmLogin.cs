@@ -160,8 +160,9 @@ namespace ZenvaNia.Client
             else if (loginType == 0)
             {
                 this.comboUsername.Text = "";
-                this.Hide();
+                // ShowInTaskbar first: on Mono, changing it re-shows a hidden form.
                 ShowInTaskbar = false;
+                this.Hide();
                 // A failure to unregister is only logged, so it never stops the main window from
                 // opening.
                 try
@@ -663,8 +664,8 @@ namespace ZenvaNia.Client
                 }
                 else if (loginType == 0)
                 {
-                    this.Hide();
                     ShowInTaskbar = false;
+                    this.Hide();
                     try
                     {
                         if (mHandle != null)
@@ -741,10 +742,8 @@ namespace ZenvaNia.Client
             {
                 // No resets the close button's look and cancels the close.
                 this.btnClose.State = EButtonState.Normal;
-                if (e is FormClosingEventArgs)
-                {
-                    ((FormClosingEventArgs)e).Cancel = true;
-                }
+                // Mono passes OnClosing a plain CancelEventArgs, not the FormClosingEventArgs.
+                e.Cancel = true;
             }
         }
         #endregion

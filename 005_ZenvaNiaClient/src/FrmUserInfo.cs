@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.Tools;
+using ZenvaNia.Common.TNControl;
 using ZenvaNia.Sync;
 
 namespace ZenvaNia.Client

@@ -1737,7 +1737,7 @@ namespace ZenvaNia.Client
                 {
                     return;
                 }
-                TNAppParam.UserSetting.LastSelectedPath = open.FileName.Substring(0, open.FileName.LastIndexOf("\\"));
+                TNAppParam.UserSetting.LastSelectedPath = Path.GetDirectoryName(open.FileName);
                 foreach (string file in strFiles)
                 {
                     TNDataAttachment att = AddAttachment(file);

@@ -17,7 +17,7 @@ namespace TreeComboBox
         private readonly TextBox txtSelected = new TextBox();
         private readonly Button btnDrop = new Button();
         private readonly TreeView tvNodes = new TreeView();
-        private readonly ToolStripDropDown dropDown = new ToolStripDropDown();
+        private readonly Form dropDown = new Form();
         private TreeNode mSelectedNode;
 
         public event PreSelectedNode PreSelected;
@@ -91,8 +91,14 @@ namespace TreeComboBox
             tvNodes.HideSelection = false;
             Controls.Add(txtSelected);
             Controls.Add(btnDrop);
-            dropDown.Padding = Padding.Empty;
-            dropDown.Items.Add(new ToolStripControlHost(tvNodes) { Padding = Padding.Empty, Margin = Padding.Empty, AutoSize = false });
+            tvNodes.Dock = DockStyle.Fill;
+            dropDown.FormBorderStyle = FormBorderStyle.FixedSingle;
+            dropDown.ControlBox = false;
+            dropDown.Text = "";
+            dropDown.ShowInTaskbar = false;
+            dropDown.StartPosition = FormStartPosition.Manual;
+            dropDown.Controls.Add(tvNodes);
+            dropDown.Deactivate += (s, e) => dropDown.Hide();
 
             btnDrop.Click += (s, e) => ShowDropDown();
             txtSelected.Click += (s, e) => ShowDropDown();
@@ -107,16 +113,16 @@ namespace TreeComboBox
                 {
                     SelectedNode = e.Node;
                 }
-                dropDown.Close();
+                dropDown.Hide();
             };
         }
 
         private void ShowDropDown()
         {
-            tvNodes.Size = new Size(TreeViewWidth, Math.Max(1, MaxDropDownItems) * tvNodes.ItemHeight + 4);
-            dropDown.Items[0].Size = tvNodes.Size;
+            dropDown.ClientSize = new Size(TreeViewWidth, Math.Max(1, MaxDropDownItems) * tvNodes.ItemHeight + 4);
+            dropDown.Location = PointToScreen(new Point(0, Height));
             tvNodes.ExpandAll();
-            dropDown.Show(this, new Point(0, Height));
+            dropDown.Show(FindForm());
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 using System.Security.Cryptography;
 using ZenvaNia.HtmlEngine;
-using System.IO;
 
 namespace ZenvaNia.HtmlEditor
 {
@@ -64,7 +63,7 @@ namespace ZenvaNia.HtmlEditor
     }
 
     /// <summary>
-    /// 笔记编辑器：在浏览器中载入 TinyMCE 编辑页（editorPath 下），页面通过 window.external（External）回调本控件，
+    /// 笔记编辑器：在浏览器中载入 TinyMCE 编辑页（editorPath），页面通过 window.external（External）回调本控件，
     /// 本控件通过页面脚本函数读写内容，并把页面上的操作以 TNEditorEvent 交给宿主。
     /// </summary>
     public class HtmlEditorControl : UserControl
@@ -109,7 +108,7 @@ namespace ZenvaNia.HtmlEditor
             mReadonly = readOnly;
             mHtml = html ?? "";
             mLoaded = false;
-            mBrowser.Navigate(Path.Combine(editorPath, "editor.html"));
+            mBrowser.Navigate(editorPath);
         }
 
         public void SetContent()

@@ -40,6 +40,8 @@ namespace ZenvaNia.TagControlsList
             // imgList
             // 
             this.imgList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgList.ImageStream")));
+            // 资源中没有图片时用两张空白图片占位
+            this.imgList.Images.AddRange(new System.Drawing.Image[] { new System.Drawing.Bitmap(16, 16), new System.Drawing.Bitmap(16, 16) });
             this.imgList.TransparentColor = System.Drawing.Color.Transparent;
             this.imgList.Images.SetKeyName(0, "Add.jpg");
             this.imgList.Images.SetKeyName(1, "SelectTag.png");

@@ -80,6 +80,7 @@ namespace ZenvaNia.HtmlEngine
                 case "setContent":
                     SetText(Arg(args, 0));
                     mText.ClearUndo();
+                    mText.Select(0, 0);
                     return null;
                 case "getContent":
                     return mText.Text;
@@ -143,6 +144,7 @@ namespace ZenvaNia.HtmlEngine
         private int EditImg(string imgId, string attribute, string value)
         {
             HtmlDocument doc = new HtmlDocument();
+            doc.OptionWriteEmptyNodes = true;
             doc.LoadHtml(mText.Text);
             var imgs = doc.DocumentNode.Descendants("img").Where(n => n.GetAttributeValue("id", "") == imgId).ToList();
             foreach (HtmlNode img in imgs)

@@ -1,11 +1,11 @@
 /*
  * 代替 Windows 的 user32/kernel32 入口（Mono 下不存在）：RegisterHotKey、UnregisterHotKey、
- * GlobalAddAtom、GlobalDeleteAtom、GetLastInputInfo、WindowFromPoint。
+ * GlobalAddAtom、GlobalDeleteAtom、GetLastInputInfo、WindowFromPoint、GetParent。
  * 由 app/App.config 的 dllmap 只映射这几个入口，程序代码不变；用 X11 实现：
  * - 全局热键：XGrabKey 抓取根窗口按键，按下时向注册的窗口投递 WM_HOTKEY
  *   （Mono WinForms 的 _SWF_PostMessageAtom 客户消息，经 Application 的消息过滤器到达 TNHotKeyTools）；
  * - 空闲时间：MIT-SCREEN-SAVER 扩展的 idle，换算成与 Environment.TickCount 同一时钟的时刻；
- * - 指定点下的窗口：自根窗口逐层找包含该点的最深子窗口（即 Mono 控件的 Handle）。
+ * - 指定点下的窗口：自根窗口逐层找包含该点的最深子窗口（即 Mono 控件的 Handle）；父窗口见 GetParent。
  */
 #include <X11/Xlib.h>
 #include <X11/keysym.h>
@@ -217,4 +217,19 @@ void *WindowFromPoint(POINT pt)
         win = child;
     }
     return win == root ? NULL : (void *)win;
+}
+
+/* GetParent：Mono 控件的 Handle 是其 client 窗口，X 父窗口是它的 whole 窗口，再上一层才是父控件的 Handle */
+void *GetParent(void *hwnd)
+{
+    Display *dpy = query_display();
+    Window root, parent = (Window)hwnd, *children;
+    unsigned int n, i;
+    if (!dpy || !hwnd) return NULL;
+    for (i = 0; i < 2 && parent != None; i++)
+    {
+        if (!XQueryTree(dpy, parent, &root, &parent, &children, &n)) return NULL;
+        if (children) XFree(children);
+    }
+    return parent == root ? NULL : (void *)parent;
 }

@@ -6,7 +6,7 @@
 //    Server -> client: one frame per request, int32 type, int32 len, payload; type 1 = JSON reply, type 2 = a block
 //    of attachment data (reply to SYNC_ATT_DATA_BY_ID).
 //  - HTTP on its own port: /open/loginV3, /open/thirdPartyLogin, /open/getPushInfo, /open/setRemindTime,
-//    /open/reportInvalidUrl, /open/fetch_url_content (JSON replies with resultCode, or result/message).
+//    /open/reportInvalidUrl, /open/feedback, /open/fetch_url_content (JSON replies with resultCode, or result/message).
 // It stores users, folders, tags, notes, attachments, comments, groups (seeded from projects.json) and the mails it
 // would have sent as JSON files in its data directory, and answers from them with revision counters.
 // Usage: mono ZenvaNia.StubServer.exe [--port 8600] [--http-port 8601] [--data DIR]
@@ -270,6 +270,10 @@ namespace ZenvaNia.StubServer
                     if (att == null || string.IsNullOrEmpty(att.NetdiskUrl) || att.NetdiskUrl != args["url"])
                         return Code(1, "没有这个附件地址");
                     att.NetdiskUrl = "";
+                    return Code(0, "OK");
+                case "/open/feedback":
+                    // 意见反馈(FrmCommitComments)：替身不转交，记在 mails.json 里
+                    mStore.Mails.Add(new TNStubMail { Time = TNStubStore.Now(), Kind = "feedback", From = args["contact"], Subject = "意见反馈 " + args["username"], Body = args["content"] });
                     return Code(0, "OK");
             }
             // 以下要有效的 accessToken，否则回 300000（令牌过期），客户端会重新 loginV3

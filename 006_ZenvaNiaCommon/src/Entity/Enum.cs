@@ -118,7 +118,12 @@ namespace ZenvaNia.Common.Entity
         SS_WAIT_SYNC = Update,
         SS_NOT_SYNC = Over,
         UnUpdate = Over,
-        NoChange = Over
+        NoChange = Over,
+        Nothing = Over,
+        add = Update,
+        Modify = Update,
+        Sync = Update,
+        NONE = Over
     }
 
     public enum ETNDataType
@@ -136,7 +141,15 @@ namespace ZenvaNia.Common.Entity
         NoteLocalData = Personal,
         DT_MSG = Personal,
         AllCat = Personal,
-        DT_PRO = Enterprise
+        DT_PRO = Enterprise,
+        Note = Personal,
+        Normal = Personal,
+        ProNote = Enterprise,
+        Category = Personal,
+        User = Personal,
+        Group = Enterprise,
+        Base = None,
+        NONE = None
     }
 
     public enum EAuthType

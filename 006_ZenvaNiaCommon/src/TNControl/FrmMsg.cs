@@ -54,6 +54,7 @@ namespace ZenvaNia.Common.TNControl
             ClientSize = new Size(Math.Max(300, lblTip.Right + 20), lblTip.Bottom + 55);
             Button focus = !yesNo ? btnOK : (FocusButton == EFocusButton.No ? btnNo : btnYes);
             AcceptButton = focus;
+            CancelButton = yesNo ? btnNo : btnOK;
             ActiveControl = focus;
         }
     }

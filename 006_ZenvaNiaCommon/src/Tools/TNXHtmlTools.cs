@@ -131,9 +131,7 @@ namespace ZenvaNia.Common.Tools
                     img.SetAttributeValue("src", att.FileName);
                 }
             }
-            HtmlNode body = doc.DocumentNode.Descendants("body").FirstOrDefault();
-            return string.Format("<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" /><title>{0}</title></head><body>{1}</body></html>",
-                HtmlEntity.Entitize(note.Title ?? ""), body != null ? body.InnerHtml : doc.DocumentNode.OuterHtml);
+            return doc.DocumentNode.OuterHtml;
         }
 
         /// <summary>
@@ -164,14 +162,22 @@ namespace ZenvaNia.Common.Tools
             HtmlDocument doc = Load(strContent);
             foreach (HtmlNode node in doc.DocumentNode.Descendants().ToList())
             {
-                if (node.Name == "en-media")
+                if (node.Name == "en-media" || node.Name == "en-todo")
                 {
-                    node.ParentNode.ReplaceChild(HtmlNode.CreateNode(string.Format("<img id=\"{0}\" />", node.GetAttributeValue("hash", "").ToUpper())), node);
-                }
-                else if (node.Name == "en-todo")
-                {
-                    node.ParentNode.ReplaceChild(HtmlNode.CreateNode(node.GetAttributeValue("checked", "") == "true"
-                        ? "<input type=\"checkbox\" checked=\"checked\" />" : "<input type=\"checkbox\" />"), node);
+                    HtmlNode newNode = doc.CreateElement(node.Name == "en-media" ? "img" : "input");
+                    if (node.Name == "en-media")
+                    {
+                        newNode.SetAttributeValue("id", node.GetAttributeValue("hash", "").ToUpper());
+                    }
+                    else
+                    {
+                        newNode.SetAttributeValue("type", "checkbox");
+                        if (node.GetAttributeValue("checked", "") == "true")
+                        {
+                            newNode.SetAttributeValue("checked", "checked");
+                        }
+                    }
+                    node.ParentNode.ReplaceChild(newNode, node);
                 }
                 else if (node.Name == "en-crypt" || node.NodeType == HtmlNodeType.Comment || node.Name == "?xml")
                 {
@@ -185,6 +191,7 @@ namespace ZenvaNia.Common.Tools
         private static HtmlDocument Load(string html)
         {
             HtmlDocument doc = new HtmlDocument();
+            doc.OptionWriteEmptyNodes = true;
             doc.LoadHtml(html ?? "");
             return doc;
         }

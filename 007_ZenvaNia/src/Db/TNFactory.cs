@@ -570,7 +570,7 @@ namespace ZenvaNia.Db
             String strFileName2 = "";
             String strFileName3 = "";
             int indexOfPoint = strFormerFilePath.LastIndexOf(".");
-            int indexOfBackV = strFormerFilePath.LastIndexOf("\\");
+            int indexOfBackV = strFormerFilePath.LastIndexOfAny(new char[] { '\\', '/' });
             if (indexOfPoint > 0 && indexOfBackV > 0 && indexOfPoint > indexOfBackV)
             {
                 strFileName2 = strFormerFilePath.Substring(indexOfBackV + 1, indexOfPoint - indexOfBackV - 1);

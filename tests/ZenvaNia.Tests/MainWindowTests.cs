@@ -1,0 +1,365 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Xunit;
+using ZenvaNia.Client;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
+using ZenvaNia.Common.Tools;
+using ZenvaNia.StubServer;
+
+namespace ZenvaNia.Tests
+{
+    /// <summary>
+    /// 主窗体：页面切换、锁定/解锁、热键、关闭到托盘、消息提醒、概览页和我的笔记页、账户窗体。
+    /// FrmMain 用 Assembly.GetEntryAssembly() 读图标，所以主窗体在以 ZenvaNia.exe 为入口程序集的
+    /// 程序域里运行（做法同 LoginTests），登录到本测试自己的替身服务器。
+    /// </summary>
+    [Collection("Pages")]
+    public class MainWindowTests : IDisposable
+    {
+        private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_main_" + Guid.NewGuid().ToString("N"));
+        private readonly TNStubServer mServer = new TNStubServer();
+        private readonly int mPort = FreePort(), mHttpPort = FreePort();
+        private readonly List<AppDomain> mDomains = new List<AppDomain>();
+
+        public MainWindowTests()
+        {
+            mServer.Start(mPort, mHttpPort, Path.Combine(mDir, "server"));
+        }
+
+        public void Dispose()
+        {
+            mServer.Stop();
+            foreach (AppDomain domain in mDomains)
+            {
+                try { AppDomain.Unload(domain); } catch (Exception) { }
+            }
+            try { Directory.Delete(mDir, true); } catch (Exception) { }
+        }
+
+        private static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        private AppDomain Domain(string client)
+        {
+            string exe = typeof(FrmMain).Assembly.Location;
+            XDocument config = XDocument.Load(exe + ".config");
+            XElement settings = config.Root.Element("appSettings");
+            settings.Elements("add").Where(e => new[] { "AppDataPath", "Port", "BaseUrl" }.Contains((string)e.Attribute("key"))).Remove();
+            settings.Add(new XElement("add", new XAttribute("key", "AppDataPath"), new XAttribute("value", Path.Combine(mDir, client))),
+                new XElement("add", new XAttribute("key", "Port"), new XAttribute("value", mPort)),
+                new XElement("add", new XAttribute("key", "BaseUrl"), new XAttribute("value", "http://127.0.0.1:" + mHttpPort)));
+            Directory.CreateDirectory(mDir);
+            string file = Path.Combine(mDir, client + ".config");
+            config.Save(file);
+            AppDomain domain = AppDomain.CreateDomain(client, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
+            mDomains.Add(domain);
+            bool created;
+            using (EventWaitHandle wait = new EventWaitHandle(false, EventResetMode.AutoReset, "ZENVANIA_FOR_WINDOWS", out created))
+            {
+                domain.ExecuteAssembly(exe);
+            }
+            return domain;
+        }
+
+        private static T Runner<T>(AppDomain domain)
+        {
+            return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
+        }
+
+        /// <summary>
+        /// 注册 alice 并登录，open 时打开主窗体
+        /// </summary>
+        private MainRunner Main(bool open = true)
+        {
+            AppDomain domain = Domain("client");
+            LoginRunner login = Runner<LoginRunner>(domain);
+            login.Init();
+            Assert.Equal("", login.Register("alice", "alice@mail.example", "pw123"));
+            Assert.Equal(0, login.Loading(null, null));
+            MainRunner main = Runner<MainRunner>(domain);
+            if (open)
+            {
+                main.Open();
+            }
+            return main;
+        }
+
+        [Fact]
+        public void ToolbarButtons_BringTheirPagesToFront()
+        {
+            Assert.Equal("pageHome pageAll pageCat pageGroup pageHome", Main().ClickPages("All", "Cat", "Group", "Home"));
+        }
+
+        [Fact]
+        public void Lock_HidesWindow_UnlockNeedsLockPassword()
+        {
+            MainRunner main = Main();
+            Assert.Equal("locked hidden", main.Lock("4321"));
+            Assert.Equal("密码锁密码不正确! locked hidden", main.Unlock("1111"));
+            Assert.Equal("unlocked visible", main.Unlock("4321"));
+        }
+
+        [Fact]
+        public void LockHotKey_LocksAndUnlocks()
+        {
+            Assert.Equal("locked unlocked", Main().LockHotKey("4321"));
+        }
+
+        [Fact]
+        public void Close_WithMinimizeChosen_HidesToTray()
+        {
+            Assert.Equal("hidden False", Main().CloseToTray());
+        }
+
+        [Fact]
+        public void PushMessage_SeeOpensGroupPage()
+        {
+            Assert.Equal("张三 于", Main().PushMsgThenSee("张三", "周会记录").Substring(0, 4));
+        }
+
+        [Fact]
+        public void HomePage_ImportLinksAndQuickFolder()
+        {
+            Assert.Equal("Txt Zip pageCat", Main().HomePageLinks());
+        }
+
+        [Fact]
+        public void AllNotesPage_NewNoteThenDelete()
+        {
+            Assert.Equal("1 pageNotes 0 1", Main().NewNoteThenDelete());
+        }
+
+        [Fact]
+        public void ChangePassword_ThroughServer_NewPasswordLogsIn()
+        {
+            Assert.Equal("修改密码成功!", Main(false).ChangePwd("pw123", "pw456"));
+            LoginRunner login = Runner<LoginRunner>(Domain("client2"));
+            login.Init();
+            Assert.Equal(0, login.Loading("alice", "pw456"));
+        }
+
+        [Fact]
+        public void ChangePassword_WrongOldPassword_ShowsServerMessage()
+        {
+            Assert.Contains("旧密码", Main(false).ChangePwd("bad", "pw456"));
+        }
+
+        [Fact]
+        public void Feedback_IsPostedToServer()
+        {
+            Assert.Equal("提交成功，感谢您的反馈!", Main(false).Feedback("希望支持 Markdown"));
+            Assert.Contains("希望支持 Markdown", File.ReadAllText(Path.Combine(mDir, "server", "mails.json")));
+        }
+    }
+
+    /// <summary>
+    /// 在以 ZenvaNia.exe 为入口程序集的程序域里操作主窗体。
+    /// </summary>
+    public class MainRunner : MarshalByRefObject
+    {
+        private FrmMain mFrm;
+        private string mLastMsg;
+
+        /// <summary>
+        /// 与登录成功后相同：显示主窗体（首次提示答“否”），再执行首次激活(Xvfb 没有窗口管理器，不会自动激活)
+        /// </summary>
+        public void Open()
+        {
+            mFrm = new FrmMain();
+            CatchMsg(() => mFrm.Show(), DialogResult.No);
+            PageTestEnv.Call(mFrm, "FrmMain_Activated", mFrm, EventArgs.Empty);
+            Application.DoEvents();
+        }
+
+        private string Front()
+        {
+            return PageTestEnv.Get<Panel>(mFrm, "pnlCenter").Controls[0].Name;
+        }
+
+        /// <summary>
+        /// 与鼠标点击相同的顺序：先 Click，再 MouseClick(可选中的按钮在此变为选中)
+        /// </summary>
+        private void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+            Application.DoEvents();
+        }
+
+        public string ClickPages(params string[] tags)
+        {
+            List<string> fronts = new List<string>() { Front() };
+            foreach (string tag in tags)
+            {
+                Click(PageTestEnv.Get<TNPanel>(mFrm, "btn" + tag));
+                fronts.Add(Front());
+            }
+            return string.Join(" ", fronts);
+        }
+
+        private string LockState()
+        {
+            return (TNAppParam.UserLogin.BoAppLock ? "locked " : "unlocked ") + (mFrm.Visible ? "visible" : "hidden");
+        }
+
+        public string Lock(string lkm)
+        {
+            TNAppParam.UserSetting.LKM = lkm;
+            PageTestEnv.Call(mFrm, "Lock");
+            return LockState();
+        }
+
+        /// <summary>
+        /// 解锁窗体里输入 pwd；密码错误时记下提示并取消
+        /// </summary>
+        public string Unlock(string pwd)
+        {
+            string msg = "";
+            PageTestEnv.OnShown<FrmUnlock>(frm =>
+            {
+                PageTestEnv.Get<TextBox>(frm, "txtPwd").Text = pwd;
+                PageTestEnv.OnShown<FrmMsg>(m => { msg = m.Tip + " "; m.DialogResult = DialogResult.OK; frm.DialogResult = DialogResult.Cancel; });
+                PageTestEnv.Call(frm, "btnOk_Click", null, EventArgs.Empty);
+            });
+            PageTestEnv.Call(mFrm, "Unlock");
+            return msg + LockState();
+        }
+
+        public string LockHotKey(string lkm)
+        {
+            TNAppParam.UserSetting.LKM = lkm;
+            int key = PageTestEnv.Get<int>(mFrm, "mLockHotKey");
+            PageTestEnv.Call(mFrm, "Sys_KeyHook", key);
+            string state = LockState().Split(' ')[0];
+            PageTestEnv.OnShown<FrmUnlock>(frm =>
+            {
+                PageTestEnv.Get<TextBox>(frm, "txtPwd").Text = lkm;
+                PageTestEnv.Call(frm, "btnOk_Click", null, EventArgs.Empty);
+            });
+            PageTestEnv.Call(mFrm, "Sys_KeyHook", key);
+            return state + " " + LockState().Split(' ')[0];
+        }
+
+        public string CloseToTray()
+        {
+            TNAppParam.UserSetting.AppExitTip = true;
+            PageTestEnv.OnShown<FrmExit>(frm =>
+            {
+                PageTestEnv.Get<RadioButton>(frm, "rBtnMin").Checked = true;
+                PageTestEnv.Call(frm, "btnOk_Click", null, EventArgs.Empty);
+            });
+            mFrm.Close();
+            Application.DoEvents();
+            return (mFrm.Visible ? "visible " : "hidden ") + mFrm.IsDisposed;
+        }
+
+        /// <summary>
+        /// 群组笔记的更新提醒：返回提醒内容，点“查看”后群组页须在最前
+        /// </summary>
+        public string PushMsgThenSee(string nickname, string title)
+        {
+            TNAppParam.PushInfo.result = 0;
+            TNAppParam.PushInfo.remindTime = 1;
+            TNAppParam.PushInfo.remindType = 1;
+            TNAppParam.PushInfo.nickname = nickname;
+            TNAppParam.PushInfo.title = title;
+            PageTestEnv.Call(mFrm, "RefreshGetPushInfo", new TNTaskInfo(ECmdType.GetPushInfo, ECmdType.GetPushInfo));
+            FrmPushMsg push = Application.OpenForms.OfType<FrmPushMsg>().Single(f => f.Visible);
+            string text = PageTestEnv.Get<Label>(push, "lblMsg").Text;
+            PageTestEnv.Call(push, "lnkSee_LinkClicked", null, null);
+            Application.DoEvents();
+            return Front() == "pageGroup" && text.Contains(title) ? text : "not shown: " + Front();
+        }
+
+        public string HomePageLinks()
+        {
+            PageHome home = PageTestEnv.Get<PageHome>(mFrm, "mPageHome");
+            List<string> kinds = new List<string>();
+            // FrmMain 的导入处理会打开文件对话框，这里只看页面给出的类型
+            FieldInfo field = typeof(PageHome).GetField("ImportEvent", BindingFlags.Instance | BindingFlags.NonPublic);
+            field.SetValue(home, new EventHandler((sender, e) => kinds.Add(sender as string)));
+            PageTestEnv.Call(home, "lnkImport_LinkClicked", PageTestEnv.Get<LinkLabel>(home, "lnkImportTxt"), null);
+            PageTestEnv.Call(home, "lnkImport_LinkClicked", PageTestEnv.Get<LinkLabel>(home, "lnkImportZip"), null);
+            home.SetQuickCat();
+            Control link = PageTestEnv.Get<FlowLayoutPanel>(home, "flpQuickCat").Controls[0];
+            PageTestEnv.Call(home, "lnkCat_LinkClicked", link, null);
+            Application.DoEvents();
+            return string.Join(" ", kinds) + " " + Front();
+        }
+
+        /// <summary>
+        /// 我的笔记页新建一篇(打开笔记页)，再删除：返回 新建后的笔记数、最前页、删除后的笔记数、回收站数
+        /// </summary>
+        public string NewNoteThenDelete()
+        {
+            Click(PageTestEnv.Get<TNPanel>(mFrm, "btnAll"));
+            PageAll all = PageTestEnv.Get<PageAll>(mFrm, "mPageAll");
+            TNListView list = PageTestEnv.Get<TNListView>(all, "iconPageAll");
+            all.NewNote(0);
+            Application.DoEvents();
+            string result = list.Items.Count + " " + Front();
+            all.ShowAllNote();
+            list.Items[0].Selected = true;
+            CatchMsg(() => PageTestEnv.Call(all, "btnDel_Click", null, EventArgs.Empty), DialogResult.Yes);
+            return result + " " + list.Items.Count + " " + TNDataUser.S.TrashNoteNum;
+        }
+
+        public string ChangePwd(string oldPwd, string newPwd)
+        {
+            using (FrmChangePwd frm = new FrmChangePwd())
+            {
+                PageTestEnv.Get<TNTextBox>(frm, "txtOld").Text = oldPwd;
+                PageTestEnv.Get<TNTextBox>(frm, "txtNew").Text = newPwd;
+                PageTestEnv.Get<TNTextBox>(frm, "txtNew2").Text = newPwd;
+                return CatchMsg(() => PageTestEnv.Call(frm, "btnOk_Click", null, EventArgs.Empty), DialogResult.OK);
+            }
+        }
+
+        public string Feedback(string content)
+        {
+            using (FrmCommitComments frm = new FrmCommitComments())
+            {
+                PageTestEnv.Get<TextBox>(frm, "txtContent").Text = content;
+                return CatchMsg(() => PageTestEnv.Call(frm, "btnCommit_Click", null, EventArgs.Empty), DialogResult.OK);
+            }
+        }
+
+        /// <summary>
+        /// 执行 act，期间出现的提示框以 answer 关闭；返回最后一条提示
+        /// </summary>
+        private string CatchMsg(System.Action act, DialogResult answer)
+        {
+            mLastMsg = null;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 50 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (FrmMsg form in Application.OpenForms.OfType<FrmMsg>().Where(f => f.Visible).ToList())
+                {
+                    mLastMsg = form.Tip;
+                    form.DialogResult = answer;
+                }
+            };
+            timer.Start();
+            act();
+            Application.DoEvents();
+            timer.Dispose();
+            return mLastMsg;
+        }
+    }
+}

@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+using ZenvaNia.Client;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.Tools;
+using ZenvaNia.Db;
+using ZenvaNia.HtmlEditor;
+
+namespace ZenvaNia.Tests
+{
+    /// <summary>
+    /// The note editor (TNNoteEditor in FrmNoteEditor, HtmlEditorControl on the stand-in editor page)
+    /// and the stored/shown note formats (TNXHtmlTools).
+    /// </summary>
+    public class NoteEditorTests : IDisposable
+    {
+        private readonly TNFactory mFactory = new TNFactory();
+        private readonly TNDataNote mNote;
+        private readonly TNDataAttachment mAtt;
+
+        public NoteEditorTests()
+        {
+            TNAppParam.AppDataPath = Path.Combine(Path.GetTempPath(), "zn_editor_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            mFactory.GetIDb().CreateDb(TNAppParam.DbFile);
+            TNDataCategory cat = new TNDataCategory { CatName = "工作", UserLocalId = 1 };
+            mFactory.GetICategory().AddCategory(cat);
+            TNDataUser.S.UserLocalId = 1;
+            TNDataUser.S.UserCatList.Clear();
+            TNDataUser.S.AddUserCat(cat, 0);
+            mNote = new TNDataNote(true) { Title = "标题", Content = "", UserLocalId = 1, BelongCat = cat };
+            mFactory.GetINote().AddNote(mNote);
+            mAtt = TNFactory.AddAttachment(Encoding.UTF8.GetBytes("附件内容"), "a.txt", mNote);
+            mNote.Content = string.Format("<p>正文</p><img id=\"{0}\" />", mAtt.Digest);
+            mNote.ContentDigest = TNDataConverter.GetMD5String(mNote.Content);
+            mFactory.GetINote().UpdateNote(mNote);
+        }
+
+        public void Dispose()
+        {
+            TNFileTools.DelDirectory(TNAppParam.AppDataPath, 100, 3);
+        }
+
+        private static HtmlEditorControl Editor(Form form)
+        {
+            return (HtmlEditorControl)form.Controls.Find("htmlEditor", true)[0];
+        }
+
+        private FrmNoteEditor Open(bool editState)
+        {
+            FrmNoteEditor frm = new FrmNoteEditor(mNote.NoteLocalId, editState);
+            Assert.True(frm.LoadData(1));
+            frm.Show();
+            Application.DoEvents();
+            return frm;
+        }
+
+        [Fact]
+        public void SavedNoteReopensWithSameContentAndAttachment()
+        {
+            FrmNoteEditor frm = Open(true);
+            string shown = Editor(frm).GetHtml();
+            Assert.Contains(string.Format("id=\"{0}\"", mAtt.Digest), shown);
+            Assert.Contains(string.Format("src=\"{0}\"", mAtt.GetSrcPath()), shown);
+            Editor(frm).InsertHtml("<p>补充</p>");
+            string msg = "";
+            Assert.True(frm.SaveCurrentNote(ref msg), msg);
+            frm.Close();
+
+            TNDataNote saved = mFactory.GetINote().GetCompleteNote(mNote.NoteLocalId);
+            Assert.Contains("补充", saved.Content);
+            Assert.Contains(string.Format("<img id=\"{0}\" />", mAtt.Digest), saved.Content);
+            Assert.Equal(0, Assert.Single(saved.NoteAttList).Trash);
+
+            FrmNoteEditor again = Open(false);
+            Assert.Contains("补充", Editor(again).GetHtml());
+            Assert.Contains(string.Format("id=\"{0}\"", mAtt.Digest), Editor(again).GetHtml());
+            Assert.Contains(string.Format("src=\"{0}\"", mAtt.GetSrcPath()), Editor(again).GetHtml());
+            again.Close();
+        }
+
+        [Fact]
+        public void AttachmentRemovedFromContentIsTrashedOnSave()
+        {
+            FrmNoteEditor frm = Open(true);
+            Editor(frm).InvokeScript("setContent", "<p>没有附件了</p>");
+            string msg = "";
+            Assert.True(frm.SaveCurrentNote(ref msg), msg);
+            frm.Close();
+            Assert.Null(mFactory.GetIAttachment().GetAttListByNoteLocalId(mNote.NoteLocalId));
+        }
+
+        [Fact]
+        public void ScriptCallsEditTheHeldHtml()
+        {
+            using (HtmlEditorControl editor = new HtmlEditorControl())
+            {
+                editor.Init(TNAppParam.EditorPath, false, "<p>x</p><img id=\"OLD\" src=\"a.png\" />");
+                Assert.Equal(1, editor.InvokeScript("replaceAttId", "OLD", "NEW"));
+                Assert.Equal(1, editor.InvokeScript("replaceImgSrc", "NEW", "b.png"));
+                Assert.Equal(0, editor.InvokeScript("replaceImgSrc", "OLD", "c.png"));
+                Assert.Equal("<p>x</p><img id=\"NEW\" src=\"b.png\" />", editor.GetHtml());
+            }
+        }
+
+        [Fact]
+        public void LinksToNotesAndWebPagesRaiseTheirOwnEvents()
+        {
+            using (HtmlEditorControl editor = new HtmlEditorControl())
+            {
+                ETNEditorEventType type = ETNEditorEventType.HtmlChanged;
+                editor.TNEditorEvent += (s, e) => type = e.EventType;
+                editor.ClickLink("http://www.notes-home.example/showNote/12345678901234567");
+                Assert.Equal(ETNEditorEventType.OpenNoteLink, type);
+                editor.ClickLink("http://example.org/");
+                Assert.Equal(ETNEditorEventType.OpenUrl, type);
+            }
+        }
+
+        [Fact]
+        public void PastedHtmlLosesScriptsAndGetsItsSourceLink()
+        {
+            string html = "<html><head><title>t</title></head><body><p>粘贴</p><script>alert(1)</script></body></html>";
+            new TNXHtmlTools().LoadStringAsXml(null, null, ref html, "http://example.org/a", true);
+            Assert.StartsWith("<p>粘贴</p>", html);
+            Assert.DoesNotContain("script", html);
+            Assert.Contains("<a href = 'http://example.org/a'>", html);
+        }
+
+        [Fact]
+        public void ExportedNoteImportsBackToStoredForm()
+        {
+            TNDataExportNote exportNote = new TNDataExportNote();
+            exportNote.AttList.Add(new TNDataExportAtt { Md5 = mAtt.Digest, FileName = "7_a.txt" });
+            TNXHtmlTools tools = new TNXHtmlTools();
+            string exported = tools.ExportToHtml(mNote, exportNote, new TNDataExportLog());
+            Assert.Contains("src=\"7_a.txt\"", exported);
+            TNDataImportLog log = new TNDataImportLog();
+            Assert.Equal(mNote.Content, tools.ImportFromHtml(exported, exportNote, log));
+            Assert.Equal(1, log.ImportAttNum);
+        }
+
+        [Fact]
+        public void EvernoteMediaBecomesAttachmentImage()
+        {
+            string enml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><!DOCTYPE en-note SYSTEM \"http://xml.evernote.com/pub/enml2.dtd\">"
+                + "<en-note><div>待办<en-todo checked=\"true\"/></div><en-media hash=\"0cc175b9c0f1b6a831c399e269772661\" type=\"image/png\"/></en-note>";
+            Assert.Equal("<div><div>待办<input type=\"checkbox\" checked=\"checked\" /></div><img id=\"0CC175B9C0F1B6A831C399E269772661\" /></div>",
+                new TNXHtmlTools().ImportEvernote(enml));
+        }
+    }
+}
