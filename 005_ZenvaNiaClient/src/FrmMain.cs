@@ -2799,10 +2799,10 @@ namespace ZenvaNia.Client
         /// without asking. The last-open list and the settings are written on every call, whether
         /// cancelled or not.
         /// </summary>
-        protected override void OnClosing(CancelEventArgs e)
+        protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            // fe is null when a plain CancelEventArgs is passed. Then only the saves at the end
-            // run.
+            // The close reason comes with OnFormClosing; Mono hands OnClosing a plain
+            // CancelEventArgs without one.
             FormClosingEventArgs fe = e as FormClosingEventArgs;
             string result = "";
             if (fe != null)
@@ -2851,7 +2851,7 @@ namespace ZenvaNia.Client
             }
             ValdeRixUtils.S.SaveLastOpenNoteList();
             TNAppParam.UserSetting.WriteUserSetting(TNDataUser.S.Username);
-            base.OnClosing(e);
+            base.OnFormClosing(e);
         }
 
         /// <summary>

@@ -30,9 +30,9 @@ namespace ZenvaNia.Client
             lblTitle.TextAlign = ContentAlignment.MiddleLeft;
             lblTitle.Font = new Font("Microsoft YaHei", 10.5F, FontStyle.Bold);
             lnkEdit.Dock = DockStyle.Right;
-            lnkEdit.Width = 50;
+            lnkEdit.AutoSize = true;
+            lnkEdit.Padding = new Padding(0, 7, 10, 0);
             lnkEdit.Text = "编辑";
-            lnkEdit.TextAlign = ContentAlignment.MiddleCenter;
             lnkEdit.Visible = false;
             lnkEdit.LinkClicked += (sender, e) => OnEditNote();
             pnlTop.Controls.Add(lblTitle);

@@ -52,11 +52,12 @@ public class TNTrans : IDisposable
     }
 
     /// <summary>
-    /// Only closes the connection. Disposing without Commit leaves the pending transaction
-    /// uncommitted, so its changes are discarded when the connection closes.
+    /// Disposing without Commit rolls the pending transaction back, then closes the connection
+    /// (closing alone would leave its lock held while commands are not yet finalized).
     /// </summary>
     public void Dispose()
     {
+        mDbTrans.Dispose();
         Colse();
     }
 

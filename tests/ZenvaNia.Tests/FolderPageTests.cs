@@ -28,7 +28,29 @@ namespace ZenvaNia.Tests
             TNDataUser.S.SetBaseUser(user);
             new TNFactory().GetIDownLoad().DownLoadFullUser(TNDataUser.S, 0);
             s_Ready = true;
+            // 主窗体在打开笔记时切到笔记页，这里没有主窗体
+            ValdeRixUtils.S.ShowPageNotesEvent += delegate { };
+            // 未被测试应答的提示框 3 秒后关闭，内容记入 Messages
+            Timer watchdog = new Timer() { Interval = 500 };
+            Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
+            watchdog.Tick += (sender, e) =>
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (!(form is FrmMsg) || !form.Visible) continue;
+                    if (!seen.ContainsKey(form)) seen[form] = DateTime.Now;
+                    else if (DateTime.Now - seen[form] > TimeSpan.FromSeconds(3))
+                    {
+                        Messages.Add((form as FrmMsg).Tip);
+                        form.Close();
+                        return;
+                    }
+                }
+            };
+            watchdog.Start();
         }
+
+        public static readonly List<string> Messages = new List<string>();
 
         public static TNDataCategory AddCat(string name, TNDataCategory parent = null, TNDataProject project = null)
         {
@@ -61,24 +83,30 @@ namespace ZenvaNia.Tests
         }
 
         /// <summary>
-        /// 窗口 T 显示时执行 act（用于模态对话框），5 秒内未出现则放弃
+        /// 窗口 T 显示（已进入它的消息循环）后执行 act，用于模态对话框；10 秒后仍未处理则关闭它，测试不会卡住
         /// </summary>
         public static void OnShown<T>(Action<T> act) where T : Form
         {
-            Timer timer = new Timer() { Interval = 50 };
-            DateTime end = DateTime.Now.AddSeconds(5);
+            Timer timer = new Timer() { Interval = 100 };
+            DateTime end = DateTime.Now.AddSeconds(10);
+            int seen = 0;
             timer.Tick += (sender, e) =>
             {
+                T found = null;
                 foreach (Form form in Application.OpenForms)
                 {
-                    if (form is T && form.Visible)
-                    {
-                        timer.Dispose();
-                        act(form as T);
-                        return;
-                    }
+                    if (form is T && form.Visible && form.IsHandleCreated) found = form as T;
                 }
-                if (DateTime.Now > end) timer.Dispose();
+                if (found != null && ++seen >= 3)
+                {
+                    timer.Dispose();
+                    act(found);
+                }
+                else if (DateTime.Now > end)
+                {
+                    timer.Dispose();
+                    if (found != null) found.Close();
+                }
             };
             timer.Start();
         }
@@ -105,6 +133,25 @@ namespace ZenvaNia.Tests
             item.Selected = true;
             Application.DoEvents();
             return item;
+        }
+
+        /// <summary>
+        /// 新建文件夹、标签对话框：填名称并点“创建”，结果交给页面的处理方法
+        /// （测试进程没有入口程序集，对话框 Load 读不到图标，所以不经 ShowDialog）
+        /// </summary>
+        public static void CreateByDialog(object page, FrmNewCatAndTag frm, string name)
+        {
+            frm.AppendCatEvent += (cat, pCat) => Call(page, "frm_AppendCatEvent", cat, pCat);
+            frm.AppendTagEvent += tag => Call(page, "frm_AppendTagEvent", tag);
+            Get<TNTextBox>(frm, "txtName").Text = name;
+            Call(frm, "btnCreate_Click", null, EventArgs.Empty);
+        }
+
+        public static void RenameByDialog(TNListViewItem item, string name)
+        {
+            FrmUpdateCategoryAndTag frm = new FrmUpdateCategoryAndTag(item);
+            Get<TNTextBox>(frm, "txtNewName").Text = name;
+            Call(frm, "btnUpdate_Click", null, EventArgs.Empty);
         }
 
         public static ToolStripMenuItem Target(object tag)
@@ -156,12 +203,7 @@ namespace ZenvaNia.Tests
         public void NewFolderFromTheDialogIsStoredAndListed()
         {
             PageTestEnv.Call(m_Page, "btnViewCat_Click", PageTestEnv.Get<TNProjectButton>(m_Page, "btnViewCat"), EventArgs.Empty);
-            PageTestEnv.OnShown<FrmNewCatAndTag>(frm =>
-            {
-                PageTestEnv.Get<TNTextBox>(frm, "txtName").Text = "对话框新建的文件夹";
-                PageTestEnv.Call(frm, "btnCreate_Click", null, EventArgs.Empty);
-            });
-            PageTestEnv.Call(m_Page, "btnCatNewCatTag_Click", null, EventArgs.Empty);
+            PageTestEnv.CreateByDialog(m_Page, new FrmNewCatAndTag("Category"), "对话框新建的文件夹");
             TNDataCategory cat = TNDataUser.S.UserCatList.Find(c => c.CatName == "对话框新建的文件夹");
             Assert.NotNull(cat);
             Assert.True(cat.CatLocalId > 0);
@@ -169,18 +211,13 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
-        public void ChildFolderFromTheTreeMenuGetsItsParent()
+        public void ChildFolderGetsItsParent()
         {
             TNDataCategory parent = PageTestEnv.AddCat("父文件夹");
             m_Page.RefreshLineList = true;
             m_Page.RefreshCatUI();
             m_Page.NavigateToCat(parent);
-            PageTestEnv.OnShown<FrmNewCatAndTag>(frm =>
-            {
-                PageTestEnv.Get<TNTextBox>(frm, "txtName").Text = "子文件夹";
-                PageTestEnv.Call(frm, "btnCreate_Click", null, EventArgs.Empty);
-            });
-            PageTestEnv.Call(m_Page, "tsmNewChildCat_Click", null, EventArgs.Empty);
+            PageTestEnv.CreateByDialog(m_Page, new FrmNewCatAndTag("Category", parent), "子文件夹");
             TNDataCategory child = TNDataUser.S.UserCatList.Find(c => c.CatName == "子文件夹");
             Assert.Equal(parent.CatLocalId, child.PCatLocalId);
         }
@@ -190,12 +227,7 @@ namespace ZenvaNia.Tests
         {
             PageTestEnv.Call(m_Page, "btnViewCat_Click", PageTestEnv.Get<TNProjectButton>(m_Page, "btnViewTag"), EventArgs.Empty);
             Assert.Equal(ELineType.TagFirst, Current.LineType);
-            PageTestEnv.OnShown<FrmNewCatAndTag>(frm =>
-            {
-                PageTestEnv.Get<TNTextBox>(frm, "txtName").Text = "新标签";
-                PageTestEnv.Call(frm, "btnCreate_Click", null, EventArgs.Empty);
-            });
-            PageTestEnv.Call(m_Page, "btnCatNewCatTag_Click", null, EventArgs.Empty);
+            PageTestEnv.CreateByDialog(m_Page, new FrmNewCatAndTag("Tag"), "新标签");
             TNDataTag tag = TNDataUser.S.UserTagList.Find(t => t.TagName == "新标签");
             Assert.NotNull(tag);
             Assert.NotNull(m_List.FindTNListViewItem(tag));
@@ -206,13 +238,7 @@ namespace ZenvaNia.Tests
         {
             TNDataCategory cat = PageTestEnv.AddCat("旧名称");
             PageTestEnv.Call(m_Page, "btnViewCat_Click", PageTestEnv.Get<TNProjectButton>(m_Page, "btnViewCat"), EventArgs.Empty);
-            PageTestEnv.Select(m_List, cat);
-            PageTestEnv.OnShown<FrmUpdateCategoryAndTag>(frm =>
-            {
-                PageTestEnv.Get<TNTextBox>(frm, "txtNewName").Text = "新名称";
-                PageTestEnv.Call(frm, "btnUpdate_Click", null, EventArgs.Empty);
-            });
-            PageTestEnv.Call(m_Page, "tsmRename_Click", null, EventArgs.Empty);
+            PageTestEnv.RenameByDialog(PageTestEnv.Select(m_List, cat), "新名称");
             Assert.Equal("新名称", TNDataUser.S.UserCatList.Find(c => c.CatLocalId == cat.CatLocalId).CatName);
             Assert.Contains(new TNFactory().GetICategory().GetCategoryListByUserLocalId(TNDataUser.S.UserLocalId), c => c.CatName == "新名称");
         }

@@ -60,12 +60,7 @@ namespace ZenvaNia.Tests
         [Fact]
         public void NewFolderInTheGroup()
         {
-            PageTestEnv.OnShown<FrmNewCatAndTag>(frm =>
-            {
-                PageTestEnv.Get<TNTextBox>(frm, "txtName").Text = "群组里新建的文件夹";
-                PageTestEnv.Call(frm, "btnCreate_Click", null, EventArgs.Empty);
-            });
-            PageTestEnv.Call(m_Page, "btnGroupNewCat_Click", null, EventArgs.Empty);
+            PageTestEnv.CreateByDialog(m_Page, new FrmNewCatAndTag("Category", null, s_Project), "群组里新建的文件夹");
             TNDataCategory cat = TNDataUser.S.ProCatList.Find(c => c.CatName == "群组里新建的文件夹");
             Assert.NotNull(cat);
             Assert.Equal(s_Project.ProjectLocalId, cat.Project.ProjectLocalId);
@@ -76,13 +71,7 @@ namespace ZenvaNia.Tests
         {
             TNDataCategory cat = PageTestEnv.AddCat("群组旧名", null, s_Project);
             m_Page.ReDownload();
-            PageTestEnv.Select(m_List, cat);
-            PageTestEnv.OnShown<FrmUpdateCategoryAndTag>(frm =>
-            {
-                PageTestEnv.Get<TNTextBox>(frm, "txtNewName").Text = "群组新名";
-                PageTestEnv.Call(frm, "btnUpdate_Click", null, EventArgs.Empty);
-            });
-            PageTestEnv.Call(m_Page, "tsmRename_Click", null, EventArgs.Empty);
+            PageTestEnv.RenameByDialog(PageTestEnv.Select(m_List, cat), "群组新名");
             Assert.Equal("群组新名", TNDataUser.S.ProCatList.Find(c => c.CatLocalId == cat.CatLocalId).CatName);
         }
 

@@ -122,6 +122,12 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
+        public void SettingsButton_WritesEditorCss()
+        {
+            Assert.Contains("font-size: 16pt;", Main().Settings("16"));
+        }
+
+        [Fact]
         public void Close_WithMinimizeChosen_HidesToTray()
         {
             Assert.Equal("hidden False", Main().CloseToTray());
@@ -256,6 +262,20 @@ namespace ZenvaNia.Tests
             return state + " " + LockState().Split(' ')[0];
         }
 
+        /// <summary>
+        /// 工具栏“设置”：改编辑器字号并确定，返回写出的编辑器样式
+        /// </summary>
+        public string Settings(string fontSize)
+        {
+            PageTestEnv.OnShown<FrmUserSettings>(frm =>
+            {
+                PageTestEnv.Get<ComboBox>(frm, "combFontSize").SelectedItem = fontSize;
+                PageTestEnv.Call(frm, "btnOk_Click", null, EventArgs.Empty);
+            });
+            Click(PageTestEnv.Get<TNPanel>(mFrm, "btnSet"));
+            return File.ReadAllText(string.Format(TNAppParam.ContentCssFile, TNDataUser.S.UserLocalId));
+        }
+
         public string CloseToTray()
         {
             TNAppParam.UserSetting.AppExitTip = true;
@@ -304,20 +324,21 @@ namespace ZenvaNia.Tests
         }
 
         /// <summary>
-        /// 我的笔记页新建一篇(打开笔记页)，再删除：返回 新建后的笔记数、最前页、删除后的笔记数、回收站数
+        /// 我的笔记页新建一篇(打开笔记页)，再删除：返回 新建后多出的笔记数、最前页、删除后多出的笔记数、回收站数
         /// </summary>
         public string NewNoteThenDelete()
         {
             Click(PageTestEnv.Get<TNPanel>(mFrm, "btnAll"));
             PageAll all = PageTestEnv.Get<PageAll>(mFrm, "mPageAll");
             TNListView list = PageTestEnv.Get<TNListView>(all, "iconPageAll");
+            int before = list.Items.Count;
             all.NewNote(0);
             Application.DoEvents();
-            string result = list.Items.Count + " " + Front();
+            string result = (list.Items.Count - before) + " " + Front();
             all.ShowAllNote();
-            list.Items[0].Selected = true;
+            list.Items.Cast<TNListViewItem>().OrderByDescending(item => (item.Tag as TNDataNote).NoteLocalId).First().Selected = true;
             CatchMsg(() => PageTestEnv.Call(all, "btnDel_Click", null, EventArgs.Empty), DialogResult.Yes);
-            return result + " " + list.Items.Count + " " + TNDataUser.S.TrashNoteNum;
+            return result + " " + (list.Items.Count - before) + " " + TNDataUser.S.TrashNoteNum;
         }
 
         public string ChangePwd(string oldPwd, string newPwd)

@@ -19,7 +19,8 @@ namespace ZenvaNia.Common.Entity
         CMDTYPE_USER_SYNC_ALL_PROJECT = 1004,
         CMDTYPE_USER_SYNC_CAT_ALL = 1005,
         CMDTYPE_USER_SYNC_SINGLE_NOTE = 1006,
-        CMDTYPE_USER_STOP = 1007,
+        // 队列取空时 GetNextTask/GetNextHttpTask 回 None 任务，User_Sync/User_Sync_Http 见到停止才结束：两者同值
+        CMDTYPE_USER_STOP = None,
         CMDTYPE_USER_EXIT = 1008,
         CMDTYPE_USER_REG = 1010,
         CMDTYPE_USER_CHECK_EMAIL = 1011,

@@ -5,7 +5,7 @@ namespace ZenvaNia.Common.Entity
     /// </summary>
     public class TNPageInfo
     {
-        private static readonly string[] s_SortColumns = { "title", "createTime", "lastUpdate", "lastAccess", "lastUpdate" };
+        private static readonly string[] s_SortColumns = { "Note.title", "Note.createTime", "Note.lastUpdate", "Note.lastAccess", "Note.lastUpdate" };
 
         public bool UsePage;
         public bool NeedCalculate;

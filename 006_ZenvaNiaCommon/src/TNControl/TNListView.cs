@@ -104,8 +104,8 @@ namespace ZenvaNia.Common.TNControl
                 height = 24;
                 HeaderStyle = ColumnHeaderStyle.Clickable;
                 Columns.Add(R.Word[111], 260);
-                Columns.Add(R.Word[112], 130);
-                Columns.Add(R.Word[113], 130);
+                Columns.Add(R.Word[112], 150);
+                Columns.Add(R.Word[113], 150);
                 if (m_ShowCreator) Columns.Add(R.Word[114], 100);
             }
             else
