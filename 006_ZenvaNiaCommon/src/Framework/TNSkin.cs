@@ -61,10 +61,10 @@ namespace ZenvaNia.Common.Framework
             // Keys must be registered before any lookup, so cached names are known from the first
             // request on.
             AddCacheKeys(); //时序不能调换BasePath
-            // The default skin folder is under the app start folder and ends with a backslash,
-            // because GetImage appends the name directly. For example "...\skin\default\" +
+            // The default skin folder is under the app start folder and ends with a separator,
+            // because GetImage appends the name directly. For example ".../skin/default/" +
             // "logo_48" + ".png".
-            m_BasePath = Application.StartupPath + "\\skin\\default\\";
+            m_BasePath = System.IO.Path.Combine(Application.StartupPath, "skin", "default") + System.IO.Path.DirectorySeparatorChar;
 
         }
         //皮肤的物理路径
