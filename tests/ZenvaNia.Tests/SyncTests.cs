@@ -102,14 +102,14 @@ namespace ZenvaNia.Tests
         public void FullSync_UploadsNewFolderAndNote_SecondInstallGetsThem()
         {
             SyncRunner a = Install("a", true);
-            a.AddFolder("工作");
-            a.AddNote("工作", "周报", "<p>本周完成同步</p>");
+            a.AddFolder("项目");
+            a.AddNote("项目", "周报", "<p>本周完成同步</p>");
             Ok(a.SyncAll());
 
             SyncRunner b = Install("b", false);
             Ok(b.SyncAll());
-            Assert.Contains("工作", b.Folders());
-            Assert.Contains("工作/周报: <p>本周完成同步</p>", b.Notes());
+            Assert.Contains("项目", b.Folders());
+            Assert.Contains("项目/周报: <p>本周完成同步</p>", b.Notes());
         }
 
         [Fact]
@@ -117,8 +117,8 @@ namespace ZenvaNia.Tests
         {
             byte[] doc = System.Text.Encoding.UTF8.GetBytes("附件一的内容"), png = Enumerable.Range(0, 150000).Select(i => (byte)(i * 7)).ToArray();
             SyncRunner a = Install("a", true);
-            a.AddFolder("工作");
-            a.AddNote("工作", "周报", "<p>周报</p>");
+            a.AddFolder("项目");
+            a.AddNote("项目", "周报", "<p>周报</p>");
             a.Attach("周报", "a.txt", doc);
             a.Tag("周报", "重要");
             Ok(a.SyncAll());
@@ -126,13 +126,13 @@ namespace ZenvaNia.Tests
             SyncRunner b = Install("b", false);
             Ok(b.SyncAll());
             string md5 = TNStubStore.Md5(doc);
-            Same(string.Format("工作|<p>周报</p><img id=\"{0}\" />|重要|a.txt={0}|", md5), b.NoteInfo("周报"));
+            Same(string.Format("项目|<p>周报</p><img id=\"{0}\" />|重要|a.txt={0}|", md5), b.NoteInfo("周报"));
 
-            b.AddNote("工作", "图", "<p>图</p>");
+            b.AddNote("项目", "图", "<p>图</p>");
             b.Attach("图", "p.png", png);
             Ok(b.SyncAll());
             Ok(a.SyncAll());
-            Same(string.Format("工作|<p>图</p><img id=\"{0}\" />||p.png={0}|", TNStubStore.Md5(png)), a.NoteInfo("图"));
+            Same(string.Format("项目|<p>图</p><img id=\"{0}\" />||p.png={0}|", TNStubStore.Md5(png)), a.NoteInfo("图"));
         }
 
         [Fact]
@@ -150,8 +150,8 @@ namespace ZenvaNia.Tests
         public void SyncOneNoteAndOneFolder_FetchOnlyWhatWasAsked()
         {
             SyncRunner a = Install("a", true);
-            a.AddFolder("工作");
-            a.AddNote("工作", "周报", "<p>周报</p>");
+            a.AddFolder("项目");
+            a.AddNote("项目", "周报", "<p>周报</p>");
             a.AddNote("便签", "杂记", "<p>杂记</p>");
             Ok(a.SyncAll());
             SyncRunner b = Install("b", false);
@@ -159,15 +159,15 @@ namespace ZenvaNia.Tests
 
             a.Edit("周报", "<p>周报 v2</p>");
             a.Edit("杂记", "<p>杂记 v2</p>");
-            a.AddNote("工作", "计划", "<p>计划</p>");
+            a.AddNote("项目", "计划", "<p>计划</p>");
             Ok(a.SyncAll());
 
             Ok(b.SyncNote("杂记"));
             Assert.Equal(new[] { "<p>杂记 v2</p>" }, b.Contents("杂记"));
             Assert.Equal(new[] { "<p>周报</p>" }, b.Contents("周报"));
-            Ok(b.SyncFolder("工作"));
+            Ok(b.SyncFolder("项目"));
             Assert.Equal(new[] { "<p>周报 v2</p>" }, b.Contents("周报"));
-            Assert.Contains("工作/计划: <p>计划</p>", b.Notes());
+            Assert.Contains("项目/计划: <p>计划</p>", b.Notes());
         }
 
         [Fact]
