@@ -28,7 +28,7 @@ namespace ZenvaNia.Client
                 SaveFileDialog_local.RestoreDirectory = true;
                 if (SaveFileDialog_local.ShowDialog() == DialogResult.OK)
                 {
-                    TNAppParam.UserSetting.LastSelectedPath = SaveFileDialog_local.FileName.Substring(0, SaveFileDialog_local.FileName.LastIndexOf("\\"));
+                    TNAppParam.UserSetting.LastSelectedPath = System.IO.Path.GetDirectoryName(SaveFileDialog_local.FileName);
                     if (!new TNFileTools().CopyFile(string.Format("{0}{1}", TNAppParam.AppDataPath, "ZenvaNia-Setup.exe"), SaveFileDialog_local.FileName, true))
                     {
                         return false;
@@ -41,7 +41,7 @@ namespace ZenvaNia.Client
         private void AsyncDownLoadFile()
         {
             FrmTipPrompt frmTipPrompt = new FrmTipPrompt();
-            frmTipPrompt.SetCommonParam(new TNDoWorkHandler(this.doWrok), new System.Action<RunWorkerCompletedEventArgs>(this.AsyncCompleted), string.Format("http://update.notes-vendor.example/windows/setup/compact/ZenvaNia-{0}-Compact-Setup.exe", this.AutoUpdateParam.NewRevision), "下载中");
+            frmTipPrompt.SetCommonParam(new TNDoWorkHandler(this.doWrok), new System.Action<RunWorkerCompletedEventArgs>(this.AsyncCompleted), string.Format("{0}/windows/setup/compact/ZenvaNia-{1}-Compact-Setup.exe", TNAppParam.UpdateUrl, this.AutoUpdateParam.NewRevision), "下载中");
             frmTipPrompt.ReportHandler = new System.Action<int>(this.ReportProgressHandler);
             frmTipPrompt.Run();
         }

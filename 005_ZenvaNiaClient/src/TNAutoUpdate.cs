@@ -46,7 +46,7 @@ namespace ZenvaNia.Client
                 string msg = null;
                 string[] msgArray = null;
                 //判断协议版本
-                tools.DownLoadFile("http://update.notes.example/windows/config/version.txt", ref ret);
+                tools.DownLoadFile(TNAppParam.UpdateUrl + "/windows/config/version.txt", ref ret);
                 if (ret == null)
                 {
                     result.CheckSuccessed = false;
@@ -75,7 +75,7 @@ namespace ZenvaNia.Client
                     return null;
                 }
                 //判断是否有新版本
-                tools.DownLoadFile("http://update.notes.example/windows/config/latest.txt", ref ret);
+                tools.DownLoadFile(TNAppParam.UpdateUrl + "/windows/config/latest.txt", ref ret);
                 if (ret == null)
                 {
                     result.CheckSuccessed = false;
@@ -121,7 +121,7 @@ namespace ZenvaNia.Client
                 }
                 //下载需要下载的版本记录列表
                 List<string> lstChangeLogVersion = new List<string>();
-                tools.DownLoadFile("http://update.notes.example/windows/config/list.txt", ref ret);
+                tools.DownLoadFile(TNAppParam.UpdateUrl + "/windows/config/list.txt", ref ret);
                 if (ret == null)
                 {
                     result.CheckSuccessed = false;
@@ -173,7 +173,7 @@ namespace ZenvaNia.Client
                 StringBuilder sb = new StringBuilder();
                 foreach (string s in lstChangeLogVersion)
                 {
-                    tools.DownLoadFile(string.Format("http://update.notes.example/windows/changelog/ChangeLog-{0}.txt", s), ref ret);
+                    tools.DownLoadFile(string.Format("{0}/windows/changelog/ChangeLog-{1}.txt", TNAppParam.UpdateUrl, s), ref ret);
                     if (ret != null)
                     {
                         msg = Encoding.UTF8.GetString(ret);
@@ -236,7 +236,7 @@ namespace ZenvaNia.Client
                         FrmMsg.ShowNormal("轻笔记版本过低,自动更新失败,请手动下载新版本进行更新!");
                         try
                         {
-                            System.Diagnostics.Process.Start("http://update.notes.example/windows/config/ZenvaNia-Setup.exe");
+                            System.Diagnostics.Process.Start(TNAppParam.UpdateUrl + "/windows/config/ZenvaNia-Setup.exe");
                         }
                         catch (Exception ex)
                         {

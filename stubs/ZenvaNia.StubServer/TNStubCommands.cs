@@ -182,7 +182,7 @@ namespace ZenvaNia.StubServer
 
         /// <summary>
         /// USER_TYPE 0 或 OPERATION 1（绑定）核对用户名和密码；USER_TYPE&gt;0 时 OPERATION 0 按绑定登录，
-        /// OPERATION 2 用 USERNAME（邮箱）注册新账户，PRECODE 是生成的密码明文。
+        /// OPERATION 2 注册新账户（USERNAME 为空时由服务器起名），PRECODE 是生成的密码明文。
         /// </summary>
         private object Login(TNStubSession s, JObject q)
         {
@@ -214,14 +214,15 @@ namespace ZenvaNia.StubServer
             }
             else if (op == 2)
             {
-                if (!IsEmail(name))
-                    return Res(-503, "邮箱格式不合法");
+                // “一键使用”（FrmLogin360）送来的 USERNAME 多为空（只有 189 带登录名），这时由服务器起用户名
+                if (name == "")
+                    name = string.Format("tn{0}_{1}", userType, uniqueId).ToLower();
                 if (mStore.FindUser(name) != null)
                     return Res(6, "Email已被使用");
                 if (mStore.FindBound(userType, uniqueId) != null)
                     return Res(8, "第三方账号已绑定其他用户");
                 precode = RandomCode(6);
-                u = NewUser(name, S(q, "SHOW_NAME") == "" ? name : S(q, "SHOW_NAME"), name, TNStubStore.Md5(precode), "我的文件夹");
+                u = NewUser(name, S(q, "SHOW_NAME") == "" ? name : S(q, "SHOW_NAME"), IsEmail(name) ? name : "", TNStubStore.Md5(precode), "我的文件夹");
                 u.Bindings.Add(new TNStubBinding { UserType = userType, UniqueId = uniqueId });
             }
             else
@@ -368,8 +369,8 @@ namespace ZenvaNia.StubServer
                 TNStubMember m = mStore.Priv(u, c.ProjectId);
                 if (I(q, "TRASH") != 0 && m.DeletePriv != 1)
                     return Res(2, "没有删除权限");
-                if (I(q, "TRASH") == 0 && m.ManagePriv != 1)
-                    return Res(1, "没有管理权限");
+                if (I(q, "TRASH") == 0 && m.WritePriv != 1)
+                    return Res(1, "没有修改权限");
             }
             if (c.Revision > L(q, "REVISION"))
                 return Res(3, "revision冲突");

@@ -6,7 +6,8 @@
 //    Server -> client: one frame per request, int32 type, int32 len, payload; type 1 = JSON reply, type 2 = a block
 //    of attachment data (reply to SYNC_ATT_DATA_BY_ID).
 //  - HTTP on its own port: /open/loginV3, /open/thirdPartyLogin, /open/getPushInfo, /open/setRemindTime,
-//    /open/reportInvalidUrl, /open/feedback, /open/fetch_url_content (JSON replies with resultCode, or result/message).
+//    /open/reportInvalidUrl, /open/feedback, /open/fetch_url_content (JSON replies with resultCode, or result/message);
+//    as the update host, /windows/... serves the files under update/ in its data directory.
 // It stores users, folders, tags, notes, attachments, comments, groups (seeded from projects.json) and the mails it
 // would have sent as JSON files in its data directory, and answers from them with revision counters.
 // Usage: mono ZenvaNia.StubServer.exe [--port 8600] [--http-port 8601] [--data DIR]
@@ -195,6 +196,11 @@ namespace ZenvaNia.StubServer
         private void ServeHttp(HttpListenerContext ctx)
         {
             object reply;
+            if (ctx.Request.Url.AbsolutePath.StartsWith("/windows/"))
+            {
+                ServeUpdateFile(ctx);
+                return;
+            }
             try
             {
                 var args = System.Web.HttpUtility.ParseQueryString(ctx.Request.Url.Query);
@@ -233,6 +239,34 @@ namespace ZenvaNia.StubServer
                 ctx.Response.ContentType = "application/json; charset=utf-8";
                 ctx.Response.ContentLength64 = body.Length;
                 ctx.Response.OutputStream.Write(body, 0, body.Length);
+                ctx.Response.Close();
+            }
+            catch (Exception)
+            {
+                // 客户端已断开
+            }
+        }
+
+        /// <summary>
+        /// 更新服务器（客户端 UpdateUrl）：/windows/... 取数据目录下 update/windows/... 的文件
+        /// （config/version.txt、latest.txt、list.txt，changelog/ChangeLog-版本.txt，setup/compact/ZenvaNia-版本-Compact-Setup.exe），没有时回 404。
+        /// </summary>
+        private void ServeUpdateFile(HttpListenerContext ctx)
+        {
+            try
+            {
+                string root = Path.Combine(mStore.DataDir, "update");
+                string file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).TrimStart('/')));
+                if (file.StartsWith(root + Path.DirectorySeparatorChar) && File.Exists(file))
+                {
+                    byte[] body = File.ReadAllBytes(file);
+                    ctx.Response.ContentLength64 = body.Length;
+                    ctx.Response.OutputStream.Write(body, 0, body.Length);
+                }
+                else
+                {
+                    ctx.Response.StatusCode = 404;
+                }
                 ctx.Response.Close();
             }
             catch (Exception)

@@ -1,11 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using ZenvaNia.Client;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.TNControl;
+using ZenvaNia.Common.Tools;
 using ZenvaNia.Db;
+using ZenvaNia.DbBase;
+using ZenvaNia.StubServer;
 
 namespace ZenvaNia.Tests
 {
@@ -114,6 +124,22 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
+        public void CopyLinkOfASyncedGroupNote()
+        {
+            TNDataCategory cat = Enter(PageTestEnv.AddCat("群组链接", null, s_Project));
+            TNDataNote note = PageTestEnv.AddNote(cat, "有链接的笔记");
+            // 同步后笔记有了服务器 id
+            TNDbTools db = new TNDbTools();
+            db.AddParam("@L", note.NoteLocalId);
+            db.ExecSQL("UPDATE Note SET noteId = 4242 WHERE noteLocalId = @L");
+            m_Page.ReDownload();
+            PageTestEnv.Select(m_List, note);
+            PageTestEnv.Answer(DialogResult.OK);
+            PageTestEnv.Call(m_Page, "tsmCopyNoteLink_Click", null, EventArgs.Empty);
+            Assert.Equal("http://www.notes.example/showNote/" + new TNUtils().EHash17(4242), Clipboard.GetText());
+        }
+
+        [Fact]
         public void SearchInTheGroup()
         {
             TNDataCategory cat = Enter(PageTestEnv.AddCat("群组搜索", null, s_Project));
@@ -121,6 +147,361 @@ namespace ZenvaNia.Tests
             PageTestEnv.Call(m_Page, "linePageGroup_SearchEvent", "麒麟", EventArgs.Empty);
             Assert.Equal(ELineType.GroupSearch, PageTestEnv.Get<TNLine>(m_Page, "linePageGroup").CurrentHistory.LineType);
             Assert.NotNull(m_List.FindTNListViewItem(hit));
+        }
+    }
+
+    /// <summary>
+    /// 群组页与替身服务器：每个用户一个安装（程序域，做法同 SyncTests），群组由服务器的 projects.json 给出
+    /// （"共享笔记"、"团队公告" 所有人可读，"申请加入" 要先 JOIN_PROJECT）。
+    /// </summary>
+    [Collection("Pages")]
+    public class GroupSyncTests : IDisposable
+    {
+        private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_group_" + Guid.NewGuid().ToString("N"));
+        private readonly TNStubServer mServer = new TNStubServer();
+        private readonly int mPort = FreePort(), mHttpPort = FreePort();
+        private readonly List<AppDomain> mDomains = new List<AppDomain>();
+
+        public GroupSyncTests()
+        {
+            mServer.Start(mPort, mHttpPort, Path.Combine(mDir, "server"));
+        }
+
+        public void Dispose()
+        {
+            mServer.Stop();
+            foreach (AppDomain domain in mDomains)
+            {
+                try { AppDomain.Unload(domain); } catch (Exception) { }
+            }
+            try { Directory.Delete(mDir, true); } catch (Exception) { }
+        }
+
+        private static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>注册 user 并登录，打开群组页</summary>
+        private GroupRunner Install(string user)
+        {
+            string exe = typeof(FrmMain).Assembly.Location;
+            XDocument config = XDocument.Load(exe + ".config");
+            XElement settings = config.Root.Element("appSettings");
+            settings.Elements("add").Where(e => new[] { "AppDataPath", "Port", "BaseUrl" }.Contains((string)e.Attribute("key"))).Remove();
+            settings.Add(new XElement("add", new XAttribute("key", "AppDataPath"), new XAttribute("value", Path.Combine(mDir, user))),
+                new XElement("add", new XAttribute("key", "Port"), new XAttribute("value", mPort)),
+                new XElement("add", new XAttribute("key", "BaseUrl"), new XAttribute("value", "http://127.0.0.1:" + mHttpPort)));
+            Directory.CreateDirectory(mDir);
+            string file = Path.Combine(mDir, user + ".config");
+            config.Save(file);
+            AppDomain domain = AppDomain.CreateDomain(user, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
+            mDomains.Add(domain);
+            bool created;
+            using (EventWaitHandle wait = new EventWaitHandle(false, EventResetMode.AutoReset, "ZENVANIA_FOR_WINDOWS", out created))
+            {
+                domain.ExecuteAssembly(exe);
+            }
+            LoginRunner login = (LoginRunner)domain.CreateInstanceAndUnwrap(typeof(LoginRunner).Assembly.FullName, typeof(LoginRunner).FullName);
+            login.Init();
+            Assert.Equal("", login.Register(user, user + "@mail.example", "pw123"));
+            Assert.Equal(0, login.Loading(null, null));
+            GroupRunner run = (GroupRunner)domain.CreateInstanceAndUnwrap(typeof(GroupRunner).Assembly.FullName, typeof(GroupRunner).FullName);
+            run.Init();
+            run.Open();
+            return run;
+        }
+
+        private string Server(string name)
+        {
+            return File.ReadAllText(Path.Combine(mDir, "server", name + ".json"));
+        }
+
+        private static void Ok(string result)
+        {
+            Assert.True(result == "ok", result);
+        }
+
+        [Fact]
+        public void NewUser_SeesGroupNavigate_SyncBringsTheServerGroups()
+        {
+            GroupRunner a = Install("alice");
+            Assert.Equal("navigate", a.Groups());
+            Ok(a.SyncAll());
+            Assert.Equal("共享笔记 团队公告", a.Groups());
+            Assert.Equal(new[] { "讨论", "资料" }, a.List("共享笔记", null));
+        }
+
+        [Fact]
+        public void TwoUsersInOneGroup_NewNoteReachesTheOtherAfterSync()
+        {
+            GroupRunner a = Install("alice"), b = Install("bob");
+            Ok(a.SyncAll());
+            Ok(b.SyncAll());
+            a.NewNote("共享笔记", "讨论", "周会记录", "<p>下周发布</p>");
+            Ok(a.SyncAll());
+            Ok(b.SyncGroups());
+            Assert.Equal(new[] { "周会记录" }, b.List("共享笔记", "讨论"));
+            Assert.Equal("<p>下周发布</p>", b.Content("周会记录"));
+        }
+
+        [Fact]
+        public void SyncOneFolder_FetchesItsNewNotes()
+        {
+            GroupRunner a = Install("alice"), b = Install("bob");
+            Ok(a.SyncAll());
+            Ok(b.SyncAll());
+            a.NewNote("共享笔记", "资料", "接口文档", "<p>v1</p>");
+            Ok(a.SyncAll());
+            Assert.Empty(b.List("共享笔记", "资料"));
+            Ok(b.SyncItem("共享笔记", "资料"));
+            Assert.Equal(new[] { "接口文档" }, b.List("共享笔记", "资料"));
+        }
+
+        [Fact]
+        public void TmpEdits()
+        {
+            GroupRunner a = Install("alice"), b = Install("bob");
+            Ok(a.SyncAll());
+            Ok(b.SyncAll());
+            a.NewNote("共享笔记", "讨论", "甲", "<p>甲</p>");
+            a.NewNote("共享笔记", "讨论", "乙", "<p>乙</p>");
+            Ok(a.SyncAll());
+            a.Rename("共享笔记", "资料", "资料库");
+            a.Move("共享笔记", "讨论", "甲", "资料库");
+            a.Delete("共享笔记", "讨论", "乙");
+            Ok(a.SyncAll());
+            Ok(b.SyncAll());
+            Assert.Equal(new[] { "讨论", "资料库" }, b.List("共享笔记", null));
+            Assert.Equal(new[] { "甲" }, b.List("共享笔记", "资料库"));
+            Assert.Empty(b.List("共享笔记", "讨论"));
+        }
+
+        [Fact]
+        public void JoinProject_NewGroupAppearsAfterJoin()
+        {
+            GroupRunner a = Install("alice");
+            Ok(a.SyncAll());
+            long id = JArray.Parse(Server("projects")).First(p => (string)p["ProjectName"] == "申请加入").Value<long>("ProjectId");
+            Assert.Equal("加入群组的申请已提交! ok", a.Join(id));
+            Assert.Equal("共享笔记 团队公告 申请加入", a.Groups());
+            Assert.Equal(new[] { "成员区" }, a.List("申请加入", null));
+        }
+
+        [Fact]
+        public void ShareGroupNoteByEmail_ServerSendsTheMail()
+        {
+            GroupRunner a = Install("alice");
+            Ok(a.SyncAll());
+            a.VerifyEmail();
+            Ok(a.SyncAll());
+            a.NewNote("共享笔记", "讨论", "分享的笔记", "<p>请看</p>");
+            Assert.Equal("ok", a.ShareByEmail("共享笔记", "讨论", "分享的笔记", "carol@mail.example"));
+            JObject mail = JArray.Parse(Server("mails")).OfType<JObject>().Single(m => (string)m["Kind"] == "share");
+            Assert.Equal("carol@mail.example", (string)mail["To"][0][1]);
+            Assert.Contains("<p>请看</p>", (string)mail["Body"]);
+        }
+
+        [Fact]
+        public void UpdateLogListsOthersNotes_MarkReadClearsUnread()
+        {
+            GroupRunner a = Install("alice"), b = Install("bob");
+            Ok(a.SyncAll());
+            Ok(b.SyncAll());
+            a.NewNote("共享笔记", "讨论", "新的讨论", "<p>大家看看</p>");
+            Ok(a.SyncAll());
+            Ok(b.SyncAll());
+            b.List("共享笔记", null);
+            Assert.Equal(1, b.Unread("共享笔记"));
+            Assert.Equal(new[] { "新的讨论" }, b.Log("共享笔记"));
+            Assert.Equal(0, b.MarkRead("共享笔记"));
+            Ok(b.SyncAll());
+            Assert.Equal(0, b.Unread("共享笔记"));
+        }
+    }
+
+    /// <summary>
+    /// 一个安装里的群组页：点页面上的按钮和菜单，由 SyncRunner 等同步结束；
+    /// 之后像 FrmMain.Sync_RefreshUIEvent / Sync_RefreshTaskUI 那样刷新群组页。
+    /// </summary>
+    public class GroupRunner : SyncRunner
+    {
+        private PageGroup mPage;
+        private TNListView mList;
+
+        /// <summary>主窗体切到群组页</summary>
+        public void Open()
+        {
+            ValdeRixUtils.S.ShowPageNotesEvent += delegate { };
+            mPage = PageTestEnv.Show(new PageGroup());
+            mPage.RefreshGroupUI();
+            mList = PageTestEnv.Get<TNListView>(mPage, "iconPageGroup");
+        }
+
+        private string Refreshed(string result)
+        {
+            mPage.RefreshUI = true;
+            mPage.RefreshGroupUI();
+            return result;
+        }
+
+        public new string SyncAll()
+        {
+            return Refreshed(base.SyncAll());
+        }
+
+        private TNDataProject Project(string name)
+        {
+            return TNDataUser.S.UserProjectList.Find(p => p.ProjectName == name);
+        }
+
+        private TNDataCategory Folder(string group, string name)
+        {
+            return TNDataUser.S.ProCatList.Find(c => c.CatName == name && c.Project.ProjectName == group);
+        }
+
+        private TNProjectButton Button(string group)
+        {
+            return PageTestEnv.Get<Panel>(mPage, "pnlGroupLeftMain").Controls.OfType<TNProjectButton>().Single(btn => (btn.Tag as TNDataProject).ProjectName == group);
+        }
+
+        /// <summary>左侧：没有群组时 "navigate"，否则群组按钮的名称</summary>
+        public string Groups()
+        {
+            Panel left = PageTestEnv.Get<Panel>(mPage, "pnlGroupLeftMain");
+            if (left.Controls.OfType<GroupNavigate>().Single().Visible) return "navigate";
+            return string.Join(" ", left.Controls.OfType<TNProjectButton>().Select(btn => btn.Text).OrderBy(x => x, StringComparer.Ordinal));
+        }
+
+        /// <summary>点群组按钮（folder 为 null）或再进入它的文件夹，返回列表里的名称</summary>
+        public string[] List(string group, string folder)
+        {
+            PageTestEnv.Call(mPage, "projectButton_Click", Button(group), EventArgs.Empty);
+            if (folder != null) PageTestEnv.Call(mPage, "ShowCategory", Folder(group, folder));
+            return mList.Items.Cast<TNListViewItem>().Select(item => item.Tag is TNDataNote ? (item.Tag as TNDataNote).Title : (item.Tag as TNDataCategory).CatName).OrderBy(x => x).ToArray();
+        }
+
+        private void Select(string group, string folder, string title)
+        {
+            List(group, folder);
+            PageTestEnv.Select(mList, mList.Items.Cast<TNListViewItem>().First(item => item.Tag is TNDataNote ? (item.Tag as TNDataNote).Title == title : (item.Tag as TNDataCategory).CatName == title).Tag);
+        }
+
+        public void Rename(string group, string folder, string name)
+        {
+            List(group, null);
+            PageTestEnv.RenameByDialog(PageTestEnv.Select(mList, Folder(group, folder)), name);
+        }
+
+        public void Move(string group, string folder, string title, string to)
+        {
+            Select(group, folder, title);
+            PageTestEnv.Call(mPage, "tsmMoveNoteTo_Click", PageTestEnv.Target(Folder(group, to)), EventArgs.Empty);
+        }
+
+        public void Delete(string group, string folder, string title)
+        {
+            Select(group, folder, title);
+            PageTestEnv.Answer(DialogResult.Yes);
+            PageTestEnv.Call(mPage, "btnGroupDel_Click", null, EventArgs.Empty);
+        }
+
+        /// <summary>文件夹里“新建笔记”，编辑器保存标题和正文</summary>
+        public void NewNote(string group, string folder, string title, string content)
+        {
+            List(group, folder);
+            PageTestEnv.Call(mPage, "btnGroupNewNote_Click", null, EventArgs.Empty);
+            TNDataNote note = mList.Items.Cast<TNListViewItem>().Select(item => item.Tag as TNDataNote).Where(n => n != null).OrderBy(n => n.NoteLocalId).Last();
+            note = new TNFactory().GetINote().GetCompleteNote(note.NoteLocalId);
+            note.Title = title;
+            note.Content = content;
+            note.ContentDigest = TNDataConverter.GetMD5String(content);
+            note.LastUpdate = DateTime.Now;
+            new TNFactory().GetINote().UpdateNote(note);
+        }
+
+        public string Content(string title)
+        {
+            TNDbTools db = new TNDbTools();
+            db.AddParam("@T", title);
+            return db.ExecSQLReturnTable("SELECT noteLocalId FROM Note WHERE title = @T").Rows.Cast<System.Data.DataRow>()
+                .Select(r => new TNFactory().GetINote().GetCompleteNote(long.Parse(r[0].ToString())).Content).Single();
+        }
+
+        /// <summary>群组按钮菜单“同步所有群组”</summary>
+        public string SyncGroups()
+        {
+            return Refreshed(Run(() => PageTestEnv.Call(mPage, "tsmSyncAllProject_Click", null, EventArgs.Empty)));
+        }
+
+        /// <summary>右键“同步”一个文件夹或笔记</summary>
+        public string SyncItem(string group, string name)
+        {
+            Select(group, null, name);
+            return Refreshed(Run(() => PageTestEnv.Call(mPage, "tsmSync_Click", null, EventArgs.Empty)));
+        }
+
+        /// <summary>“加入群组”窗体：填群组号并加入，返回提示和随后的同步结果</summary>
+        public string Join(long projectId)
+        {
+            PageTestEnv.Call(mPage, "tsmJoinGroup_Click", null, EventArgs.Empty);
+            FrmJoinProject frm = Application.OpenForms.OfType<FrmJoinProject>().Single();
+            PageTestEnv.Get<TextBox>(frm, "txtProjectId").Text = projectId.ToString();
+            string msg = null;
+            PageTestEnv.OnShown<FrmMsg>(m => { msg = m.Tip; m.DialogResult = DialogResult.OK; });
+            string result = Refreshed(Run(() => PageTestEnv.Call(frm, "btnJoin_Click", null, EventArgs.Empty)));
+            return msg + " " + result;
+        }
+
+        /// <summary>账户窗体“验证邮箱”（替身服务器直接记为已验证）</summary>
+        public void VerifyEmail()
+        {
+            PageTestEnv.OnShown<FrmMsg>(m => m.DialogResult = DialogResult.OK);
+            ValdeRixUtils.CheckEmail();
+        }
+
+        /// <summary>右键“分享到邮件”：填收件人并发送，返回同步结果</summary>
+        public string ShareByEmail(string group, string folder, string title, string to)
+        {
+            Select(group, folder, title);
+            PageTestEnv.Call(mPage, "tsmShareToEmail_Click", null, EventArgs.Empty);
+            FrmShareEmail frm = Application.OpenForms.OfType<FrmShareEmail>().Single();
+            PageTestEnv.Get<TextBox>(frm, "txtTo").Text = to;
+            return Run(() => PageTestEnv.Call(frm, "btnSend_Click", null, EventArgs.Empty));
+        }
+
+        public int Unread(string group)
+        {
+            return (Button(group).Tag as TNDataProject).UnreadCount;
+        }
+
+        /// <summary>点群组按钮上的未读数：显示更新日志并下载日志</summary>
+        public string[] Log(string group)
+        {
+            TNProjectButton btn = Button(group);
+            btn.Cursor = Cursors.Hand;
+            string result = Run(() => PageTestEnv.Call(mPage, "projectButton_Click", btn, EventArgs.Empty));
+            btn.Cursor = Cursors.Default;
+            Assert.Equal("ok", result);
+            mPage.RefreshProjectLog(Project(group));
+            return mList.Items.Cast<TNListViewItem>().Select(item => (item.Tag as TNDataNote).Title).ToArray();
+        }
+
+        /// <summary>更新日志里“全部标为已读”，返回之后的未读数</summary>
+        public int MarkRead(string group)
+        {
+            string result = Run(() =>
+            {
+                PageTestEnv.Answer(DialogResult.Yes);
+                PageTestEnv.Call(mPage, "tsmSetProjectRead_Click", null, EventArgs.Empty);
+            });
+            Assert.Equal("ok", result);
+            mPage.RefreshProjectLog(Project(group));
+            return Unread(group);
         }
     }
 }

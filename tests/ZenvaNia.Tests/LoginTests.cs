@@ -22,7 +22,7 @@ namespace ZenvaNia.Tests
 {
     /// <summary>
     /// 启动与登录窗体。登录代码用 Assembly.GetEntryAssembly() 读内嵌资源，所以每个测试在一个
-    /// 以 ZenvaNia.exe 为入口程序集的应用程序域里运行（先占住单实例事件，TNMain.Main 按“第二个实例”交接后返回），
+    /// 以 ZenvaNia.Client.exe 为入口程序集的应用程序域里运行（先占住单实例事件，TNMain.Main 按“第二个实例”交接后返回），
     /// 连接本测试自己端口上的替身服务器。
     /// </summary>
     public class LoginTests : IDisposable
@@ -57,7 +57,7 @@ namespace ZenvaNia.Tests
         }
 
         /// <summary>
-        /// 在新的程序域里启动 ZenvaNia.exe（数据目录 client），返回其中的 LoginRunner。
+        /// 在新的程序域里启动 ZenvaNia.Client.exe（数据目录 client），返回其中的 LoginRunner。
         /// </summary>
         private LoginRunner Start(string client, params string[] args)
         {
@@ -96,6 +96,8 @@ namespace ZenvaNia.Tests
         public void SecondStart_HandsFileArgumentsToRunningInstance()
         {
             string file = Path.Combine(mDir, "a.txt");
+            Directory.CreateDirectory(mDir);
+            File.WriteAllText(file, "a");
             LoginRunner run = Start("client", file);
             Assert.Equal(new[] { file }, run.ReadSendToFileList());
         }
@@ -175,7 +177,7 @@ namespace ZenvaNia.Tests
     }
 
     /// <summary>
-    /// 在以 ZenvaNia.exe 为入口程序集的程序域里操作登录窗体与 TNLogin。
+    /// 在以 ZenvaNia.Client.exe 为入口程序集的程序域里操作登录窗体与 TNLogin。
     /// </summary>
     public class LoginRunner : MarshalByRefObject
     {

@@ -20,7 +20,7 @@ namespace ZenvaNia.Tests
 {
     /// <summary>
     /// 主窗体：页面切换、锁定/解锁、热键、关闭到托盘、消息提醒、概览页和我的笔记页、账户窗体。
-    /// FrmMain 用 Assembly.GetEntryAssembly() 读图标，所以主窗体在以 ZenvaNia.exe 为入口程序集的
+    /// FrmMain 用 Assembly.GetEntryAssembly() 读图标，所以主窗体在以 ZenvaNia.Client.exe 为入口程序集的
     /// 程序域里运行（做法同 LoginTests），登录到本测试自己的替身服务器。
     /// </summary>
     [Collection("Pages")]
@@ -175,7 +175,7 @@ namespace ZenvaNia.Tests
     }
 
     /// <summary>
-    /// 在以 ZenvaNia.exe 为入口程序集的程序域里操作主窗体。
+    /// 在以 ZenvaNia.Client.exe 为入口程序集的程序域里操作主窗体。
     /// </summary>
     public class MainRunner : MarshalByRefObject
     {

@@ -19,7 +19,7 @@ using ZenvaNia.Sync;
 namespace ZenvaNia.Tests
 {
     /// <summary>
-    /// 主窗体的同步：每个安装（数据目录）是一个以 ZenvaNia.exe 为入口程序集的程序域（做法同 LoginTests），
+    /// 主窗体的同步：每个安装（数据目录）是一个以 ZenvaNia.Client.exe 为入口程序集的程序域（做法同 LoginTests），
     /// 按 TNLogin 登录后像 FrmMain 那样把任务交给 TNSyncCenter，等 FrmMain 的 Sync_* 执行函数收到的结果。
     /// </summary>
     [Collection("Pages")]
@@ -331,9 +331,17 @@ namespace ZenvaNia.Tests
         /// </summary>
         private string Run(TNTaskInfo task)
         {
+            return Run(() => TNSyncCenter.S.AddTaskAndBackgroudRun(task));
+        }
+
+        /// <summary>
+        /// 执行排任务的界面操作 queue，等法同上
+        /// </summary>
+        protected string Run(System.Action queue)
+        {
             mEnd.Reset();
             mResult = null;
-            TNSyncCenter.S.AddTaskAndBackgroudRun(task);
+            queue();
             if (!mEnd.WaitOne(60000)) return "timeout: " + string.Join(", ", Events()) + " phase " + TNDataSync.S.CurrentSyncPhase + " syncing " + TNDataSync.S.IsSyncing;
             for (int i = 0; i < 500 && TNDataSync.S.IsSyncing; i++) Thread.Sleep(20);
             // FrmMain 收到 RefreshUIEvent 后重读用户数据（ReloadTNDataUser）

@@ -38,6 +38,10 @@ namespace ZenvaNia.Common.Entity
         public static readonly string HostName = ConfigurationManager.AppSettings["HostName"];
         public static readonly int Port = int.Parse(ConfigurationManager.AppSettings["Port"] ?? "0");
         public static readonly string BaseUrl = ConfigurationManager.AppSettings["BaseUrl"];
+        /// <summary>
+        /// 更新服务器（TNAutoUpdate 的版本信息、FrmUpdate 的升级包）
+        /// </summary>
+        public static readonly string UpdateUrl = ConfigurationManager.AppSettings["UpdateUrl"];
         public const string TNAppKey = "ZenvaNiaWindows";
         public const string TNAppScret = "";
         public const string Channel = "official";

@@ -20,10 +20,11 @@ namespace ZenvaNia.Common.Tools
         }
 
         /// <summary>
-        /// 外壳“发送到”传入的文件列表；没有文件时不写。
+        /// 外壳“发送到”传入的文件列表：只取存在的文件（/start 等开关不算）；没有文件时不写。
         /// </summary>
         public bool WriteFileList(string[] files)
         {
+            files = files == null ? null : System.Array.FindAll(files, File.Exists);
             if (files == null || files.Length == 0)
             {
                 return false;
