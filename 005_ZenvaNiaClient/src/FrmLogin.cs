@@ -249,6 +249,12 @@ namespace ZenvaNia.Client
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void FrmLogin_Load(object sender, EventArgs e)
         {
+            // Mono raises Load again when ShowInTaskbar recreates the handle at login; a second
+            // wait registration would outlive mHandle.Unregister and take the hand-over signals.
+            if (mHandle != null)
+            {
+                return;
+            }
             TNControlTools.SetIme(this);
             // Timeout -1 waits with no limit, and executeOnlyOnce false runs the callback every
             // time TNMain.Wait is signaled, until mHandle is unregistered.

@@ -263,7 +263,7 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
-        public void TmpEdits()
+        public void RenameMoveDelete_InAGroup_ReachTheOtherMember()
         {
             GroupRunner a = Install("alice"), b = Install("bob");
             Ok(a.SyncAll());
