@@ -158,14 +158,14 @@ namespace ZenvaNia.Client
         {
             this.btnDownLoad.Enabled = false;
             this.btnOffset.Enabled = false;
-            this.webBrowser.Document.OpenNew(true);
+            this.webBrowser.Document?.OpenNew(true);
             if (this.webBrowser.Document == null)
             {
                 this.webBrowser.DocumentText = string.Empty;
             }
             string bodyHtml = "正在后台下载升级包，请稍候……<br/><br/><br/>您可以先做其他的事情，下载完成后，轻笔记会提示您进行升级!";
             string changeLogHtmlDocument = string.Format("<HTML><BODY style = \"FONT-FAMILY:'Microsoft YaHei'; FONT-SIZE: '12px'; \" >{0}<br/><br/><br/><center><a href = \"http://www.notes-site.example\" target = \"_blank\">轻笔记官方网站</a></center></BODY></HTML>", bodyHtml);
-            this.webBrowser.Document.Write(changeLogHtmlDocument);
+            this.webBrowser.DocumentText = changeLogHtmlDocument;
             if (this.AutoUpdateParam.Md5.Length == 32 && TNDataConverter.GetFileMD5String(string.Format("{0}{1}", TNAppParam.AppDataPath, "ZenvaNia-Setup.exe")) == this.AutoUpdateParam.Md5)
             {
                 this.progressBar.Value = this.progressBar.Maximum;
@@ -192,7 +192,7 @@ namespace ZenvaNia.Client
                     this.webBrowser.DocumentText = string.Empty;
                 }
                 string changeLogHtmlDocument = string.Format("<HTML><BODY style = \"FONT-FAMILY:'Microsoft YaHei'; FONT-SIZE: '12px'; \" >{0}<br/><br/><center><a href = \"http://www.notes-site.example\" target = \"_blank\">轻笔记官方网站</a></center></BODY></HTML>", this.AutoUpdateParam.ChangeLog);
-                this.webBrowser.Document.Write(changeLogHtmlDocument);
+                this.webBrowser.DocumentText = changeLogHtmlDocument;
             }
         }
     }

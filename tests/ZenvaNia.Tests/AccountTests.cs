@@ -20,6 +20,8 @@ namespace ZenvaNia.Tests
     /// 账户与外部服务：验证邮箱、第三方登录(绑定/一键注册)与解除绑定、检查更新、备份/还原/清空缓存。
     /// 程序在以 ZenvaNia.exe 为入口程序集的程序域里运行（做法同 LoginTests），连本测试自己的替身服务器；
     /// 数据目录是 XDG_CONFIG_HOME/ZenvaNia（ZenvaNia.Update.exe 由程序启动，继承这个环境变量，按同样的默认目录找数据）。
+    /// Mono 的 Application.StartupPath 取进程命令行的第一项（这里是测试宿主），所以测试期间把它设成 ZenvaNia.Client.exe，
+    /// 与 mono ZenvaNia.Client.exe 启动时一样，程序才能在启动目录找到 ZenvaNia.Update.exe。
     /// </summary>
     [Collection("Pages")]
     public class AccountTests : IDisposable
@@ -29,15 +31,21 @@ namespace ZenvaNia.Tests
         private readonly int mPort = FreePort(), mHttpPort = FreePort();
         private readonly List<AppDomain> mDomains = new List<AppDomain>();
         private readonly string mXdg = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        private readonly string[] mArgs = Environment.GetCommandLineArgs();
+
+        [System.Runtime.InteropServices.DllImport("__Internal")]
+        private static extern int mono_runtime_set_main_args(int argc, string[] argv);
 
         public AccountTests()
         {
             mServer.Start(mPort, mHttpPort, Path.Combine(mDir, "server"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(mDir, "xdg"));
+            mono_runtime_set_main_args(1, new[] { typeof(FrmMain).Assembly.Location });
         }
 
         public void Dispose()
         {
+            mono_runtime_set_main_args(mArgs.Length, mArgs);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", mXdg);
             mServer.Stop();
             foreach (AppDomain domain in mDomains)
@@ -218,10 +226,15 @@ namespace ZenvaNia.Tests
 
         public AccountRunner()
         {
-            // 提示框记下内容，以 mAnswer 关闭
+            // 提示框记下内容，以 mAnswer 关闭；未处理异常的窗体也记下并关闭，测试不会卡住
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
+                foreach (FrmError form in Application.OpenForms.OfType<FrmError>().Where(f => f.Visible).ToList())
+                {
+                    mMsgs.Add("FrmError: " + PageTestEnv.Get<TextBox>(form, "txtDetail").Text);
+                    form.Close();
+                }
                 foreach (FrmMsg form in Application.OpenForms.OfType<FrmMsg>().Where(f => f.Visible && f.DialogResult == DialogResult.None).ToList())
                 {
                     mMsgs.Add(form.Tip);
@@ -328,6 +341,11 @@ namespace ZenvaNia.Tests
                 return msg;
             }
             FrmMain main = Application.OpenForms.OfType<FrmMain>().FirstOrDefault();
+            if (main != null)
+            {
+                // Xvfb 没有窗口管理器，不会自动激活
+                PageTestEnv.Call(main, "FrmMain_Activated", main, EventArgs.Empty);
+            }
             Pump(() => !TNDataSync.S.IsSyncing);
             return string.Format("{0} {1} {2}{3}", msg, TNDataUser.S.Username, main != null && main.Visible ? "main" : "no main", login.Visible ? " login" : "");
         }

@@ -135,7 +135,8 @@ namespace ZenvaNia.Tests
             StartupRunner run = Running();
             string file = Path.Combine(mDir, "clip.json");
             File.WriteAllText(file, JsonConvert.SerializeObject(new Dictionary<string, string> { { "SendTo_HTML", "Clipped page\r\nhttp://example.org/page\r\n<p>Hello from the <b>plug-in</b></p>" } }));
-            SecondStart(string.Format("\"{0}\" /activex '{1}'", mExe, file));
+            // 参数是带单引号的路径（Mono 按 shell 的规则拆分 Arguments，所以外面再加双引号）
+            SecondStart(string.Format("\"{0}\" /activex \"'{1}'\"", mExe, file));
             string front = run.Front("plug-in");
             Assert.StartsWith("Clipped page ", front);
             Assert.Contains("<p>Hello from the <b>plug-in</b></p>", front);
