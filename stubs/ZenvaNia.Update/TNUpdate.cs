@@ -1,7 +1,7 @@
 // 替身：ZenvaNia.Update.exe（首个提交里没有）。Stand-in for the updater/maintenance program that the client starts
 // from its start-up folder: FrmMain "backup" (/backup), "restore" (/revert), "clear local cache" (/clear <tag>) and
 // FrmUpdate's install step (/setup). It references nothing of the app: the local data folder is the appSettings key
-// "AppDataPath" of the client's config beside it (ZenvaNia.Client.exe.config or ZenvaNia.exe.config), else the
+// "AppDataPath" of the client's config beside it (ZenvaNia.Client.exe.config), else the
 // client's default (ApplicationData/ZenvaNia).
 //   /backup       copies the data folder to <data folder>.Backup/<yyyyMMddHHmmss>
 //   /revert       replaces the data folder with the newest backup
@@ -109,7 +109,7 @@ namespace ZenvaNia.Update
         /// </summary>
         private static string DataPath()
         {
-            string config = new[] { "ZenvaNia.Client.exe.config", "ZenvaNia.exe.config" }.Select(f => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f)).FirstOrDefault(File.Exists);
+            string config = new[] { "ZenvaNia.Client.exe.config" }.Select(f => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f)).FirstOrDefault(File.Exists);
             string path = null;
             if (config != null)
             {

@@ -18,7 +18,7 @@ namespace ZenvaNia.Tests
 {
     /// <summary>
     /// 账户与外部服务：验证邮箱、第三方登录(绑定/一键注册)与解除绑定、检查更新、备份/还原/清空缓存。
-    /// 程序在以 ZenvaNia.exe 为入口程序集的程序域里运行（做法同 LoginTests），连本测试自己的替身服务器；
+    /// 程序在以 ZenvaNia.Client.exe 为入口程序集的程序域里运行（做法同 LoginTests），连本测试自己的替身服务器；
     /// 数据目录是 XDG_CONFIG_HOME/ZenvaNia（ZenvaNia.Update.exe 由程序启动，继承这个环境变量，按同样的默认目录找数据）。
     /// Mono 的 Application.StartupPath 取进程命令行的第一项（这里是测试宿主），所以测试期间把它设成 ZenvaNia.Client.exe，
     /// 与 mono ZenvaNia.Client.exe 启动时一样，程序才能在启动目录找到 ZenvaNia.Update.exe。
@@ -70,7 +70,7 @@ namespace ZenvaNia.Tests
         }
 
         /// <summary>
-        /// 新程序域：ZenvaNia.exe 从头启动（已有实例，交接后返回），再做 TNMain.Main 其后的启动步骤
+        /// 新程序域：ZenvaNia.Client.exe 从头启动（已有实例，交接后返回），再做 TNMain.Main 其后的启动步骤
         /// </summary>
         private AccountRunner Start(string client = "ZenvaNia")
         {
@@ -217,7 +217,7 @@ namespace ZenvaNia.Tests
     }
 
     /// <summary>
-    /// 在以 ZenvaNia.exe 为入口程序集的程序域里操作账户相关的窗体。
+    /// 在以 ZenvaNia.Client.exe 为入口程序集的程序域里操作账户相关的窗体。
     /// </summary>
     public class AccountRunner : MarshalByRefObject
     {
