@@ -148,7 +148,7 @@ namespace ZenvaNia.Tests
             Alice(false);
             AccountRunner run = Start("client2");
             Assert.Equal("绑定账户成功! alice main", run.LoginWith360("360-42", "Alice360", "alice", "pw123"));
-            Assert.Equal("360：Alice360 | 解除绑定成功! | ", run.UnbindInUserInfo());
+            Assert.Equal("360：Alice360 | 您是否要解除与[360：Alice360]的绑定？ / 解除绑定成功! | ", run.UnbindInUserInfo());
         }
 
         [Fact]
@@ -191,7 +191,7 @@ namespace ZenvaNia.Tests
             string backup = Directory.GetDirectories(Data() + ".Backup").Single();
             Assert.True(File.Exists(Path.Combine(backup, "ZenvaNia.db")));
 
-            string marker = Path.Combine(Data(), "Temp", "after-backup.txt");
+            string marker = Path.Combine(Data(), "after-backup.txt");
             File.WriteAllText(marker, "");
             run = Start();
             Assert.Equal(0, run.Login("alice", "pw123"));

@@ -263,7 +263,7 @@ namespace ZenvaNia.Tests
             string[] old = Environment.GetCommandLineArgs();
             string[] argv = new[] { exe }.Concat(args).ToArray();
             mono_runtime_set_main_args(argv.Length, argv);
-            Thread thread = new Thread(() => AppDomain.CurrentDomain.ExecuteAssembly(exe, args));
+            Thread thread = new Thread(() => AppDomain.CurrentDomain.ExecuteAssembly(exe, args)) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
             try
             {
