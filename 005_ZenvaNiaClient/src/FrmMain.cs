@@ -1740,7 +1740,7 @@ namespace ZenvaNia.Client
             {
                 Process.Start(new ProcessStartInfo
                 {
-                    FileName = string.Format("{0}\\{1}", Application.StartupPath, "ZenvaNia.Update.exe"),
+                    FileName = Path.Combine(Application.StartupPath, "ZenvaNia.Update.exe"),
                     Arguments = "/backup"
                 });
             }            
@@ -1758,7 +1758,7 @@ namespace ZenvaNia.Client
             {
                 Process.Start(new ProcessStartInfo
                 {
-                    FileName = string.Format("{0}\\{1}", Application.StartupPath, "ZenvaNia.Update.exe"),
+                    FileName = Path.Combine(Application.StartupPath, "ZenvaNia.Update.exe"),
                     Arguments = "/revert"
                 });
             }            
@@ -1794,7 +1794,7 @@ namespace ZenvaNia.Client
                 Process.Start(new ProcessStartInfo
                 {
                     Arguments = string.Format("{0} {1}", "/clear", encode),
-                    FileName = string.Format("{0}\\{1}", Application.StartupPath, "ZenvaNia.Update.exe")
+                    FileName = Path.Combine(Application.StartupPath, "ZenvaNia.Update.exe")
                 });
             }
             catch (Exception ex)

@@ -121,7 +121,7 @@ namespace ZenvaNia.Client
                     {
                         System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
                         {
-                            FileName = string.Format("{0}\\{1}", Application.StartupPath, "ZenvaNia.Update.exe"),
+                            FileName = System.IO.Path.Combine(Application.StartupPath, "ZenvaNia.Update.exe"),
                             Arguments = "/setup"
                         });
                         return;

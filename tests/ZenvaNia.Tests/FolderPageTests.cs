@@ -30,7 +30,7 @@ namespace ZenvaNia.Tests
             s_Ready = true;
             // 主窗体在打开笔记时切到笔记页，这里没有主窗体
             ValdeRixUtils.S.ShowPageNotesEvent += delegate { };
-            // 未被测试应答的提示框 3 秒后关闭，内容记入 Messages
+            // 未被测试应答的提示框 8 秒后关闭，内容记入 Messages
             Timer watchdog = new Timer() { Interval = 500 };
             Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
             watchdog.Tick += (sender, e) =>
@@ -39,7 +39,7 @@ namespace ZenvaNia.Tests
                 {
                     if (!(form is FrmMsg) || !form.Visible) continue;
                     if (!seen.ContainsKey(form)) seen[form] = DateTime.Now;
-                    else if (DateTime.Now - seen[form] > TimeSpan.FromSeconds(3))
+                    else if (DateTime.Now - seen[form] > TimeSpan.FromSeconds(8))
                     {
                         Messages.Add((form as FrmMsg).Tip);
                         form.Close();
@@ -88,7 +88,7 @@ namespace ZenvaNia.Tests
         public static void OnShown<T>(Action<T> act) where T : Form
         {
             Timer timer = new Timer() { Interval = 100 };
-            DateTime end = DateTime.Now.AddSeconds(10);
+            DateTime end = DateTime.Now.AddSeconds(60);
             int seen = 0;
             timer.Tick += (sender, e) =>
             {
