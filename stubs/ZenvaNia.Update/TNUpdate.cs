@@ -109,9 +109,9 @@ namespace ZenvaNia.Update
         /// </summary>
         private static string DataPath()
         {
-            string config = new[] { "ZenvaNia.Client.exe.config" }.Select(f => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f)).FirstOrDefault(File.Exists);
+            string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ZenvaNia.Client.exe.config");
             string path = null;
-            if (config != null)
+            if (File.Exists(config))
             {
                 XElement add = XDocument.Load(config).Root.Elements("appSettings").Elements("add").FirstOrDefault(e => (string)e.Attribute("key") == "AppDataPath");
                 path = add == null ? null : (string)add.Attribute("value");
