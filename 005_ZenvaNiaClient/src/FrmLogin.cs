@@ -724,15 +724,22 @@ namespace ZenvaNia.Client
         /// Raises the <see cref="E:System.Windows.Forms.Form.Closing"/> event.
         /// </summary>
         /// <param name="e">A <see cref="T:System.ComponentModel.CancelEventArgs"/> that contains the event data.</param>
-        protected override void OnClosing(CancelEventArgs e)
+        protected override void OnFormClosing(FormClosingEventArgs e)
         {
+            // Application.Exit does not raise OnClosing on Windows; Mono raises the closing events
+            // with ApplicationExitCall (and gives OnClosing no close reason), so that call passes here.
+            if (e.CloseReason == CloseReason.ApplicationExitCall)
+            {
+                base.OnFormClosing(e);
+                return;
+            }
             // While the form is hidden after a login, close requests are always cancelled.
             if (!this.Visible)
             {
                 e.Cancel = true;
                 return;
             }
-            base.OnClosing(e);
+            base.OnFormClosing(e);
             TopMost = false;
             DialogResult dialogResultStr = FrmMsg.ShowYesNo("您是否退出轻笔记？");
             if (dialogResultStr == DialogResult.Yes)
@@ -748,8 +755,10 @@ namespace ZenvaNia.Client
             {
                 // No resets the close button's look and cancels the close.
                 this.btnClose.State = EButtonState.Normal;
-                // Mono passes OnClosing a plain CancelEventArgs, not the FormClosingEventArgs.
-                e.Cancel = true;
+                if (e is FormClosingEventArgs)
+                {
+                    ((FormClosingEventArgs)e).Cancel = true;
+                }
             }
         }
         #endregion
