@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using Xunit;
 using ZenvaNia.Client;
 using ZenvaNia.Common.Entity;
@@ -28,7 +25,7 @@ namespace ZenvaNia.Tests
     {
         private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_account_" + Guid.NewGuid().ToString("N"));
         private readonly TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = FreePort(), mHttpPort = FreePort();
+        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
         private readonly List<AppDomain> mDomains = new List<AppDomain>();
         private readonly string mXdg = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
         private readonly string[] mArgs = Environment.GetCommandLineArgs();
@@ -55,14 +52,6 @@ namespace ZenvaNia.Tests
             try { Directory.Delete(mDir, true); } catch (Exception) { }
         }
 
-        private static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
 
         private string Data(string client = "ZenvaNia")
         {
@@ -75,17 +64,7 @@ namespace ZenvaNia.Tests
         private AccountRunner Start(string client = "ZenvaNia")
         {
             string exe = typeof(FrmMain).Assembly.Location;
-            XDocument config = XDocument.Load(exe + ".config");
-            XElement settings = config.Root.Element("appSettings");
-            Dictionary<string, string> values = new Dictionary<string, string>
-            {
-                { "AppDataPath", Data(client) }, { "Port", mPort.ToString() }, { "BaseUrl", "http://127.0.0.1:" + mHttpPort }, { "UpdateUrl", "http://127.0.0.1:" + mHttpPort }
-            };
-            settings.Elements("add").Where(e => values.ContainsKey((string)e.Attribute("key"))).Remove();
-            settings.Add(values.Select(v => new XElement("add", new XAttribute("key", v.Key), new XAttribute("value", v.Value))));
-            Directory.CreateDirectory(mDir);
-            string file = Path.Combine(mDir, client + ".config");
-            config.Save(file);
+            string file = PageTestEnv.WriteConfig(exe, Path.Combine(mDir, client + ".config"), Data(client), mPort, mHttpPort, "http://127.0.0.1:" + mHttpPort);
             AppDomain domain = AppDomain.CreateDomain(client, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
             mDomains.Add(domain);
             bool created;

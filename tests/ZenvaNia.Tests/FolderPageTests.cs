@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -48,6 +48,37 @@ namespace ZenvaNia.Tests
                 }
             };
             watchdog.Start();
+        }
+
+        public static int FreePort()
+        {
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// 复制 exe 的配置到 file，AppDataPath、Port、BaseUrl（给出 updateUrl 时还有 UpdateUrl）指向本测试的目录与替身服务器
+        /// </summary>
+        public static string WriteConfig(string exe, string file, string dataPath, int port, int httpPort, string updateUrl = null)
+        {
+            System.Xml.Linq.XDocument config = System.Xml.Linq.XDocument.Load(exe + ".config");
+            System.Xml.Linq.XElement settings = config.Root.Element("appSettings");
+            Dictionary<string, string> values = new Dictionary<string, string> { { "AppDataPath", dataPath }, { "Port", port.ToString() }, { "BaseUrl", "http://127.0.0.1:" + httpPort } };
+            if (updateUrl != null) values["UpdateUrl"] = updateUrl;
+            foreach (System.Xml.Linq.XElement e in new List<System.Xml.Linq.XElement>(settings.Elements("add")))
+            {
+                if (values.ContainsKey((string)e.Attribute("key"))) e.Remove();
+            }
+            foreach (KeyValuePair<string, string> v in values)
+            {
+                settings.Add(new System.Xml.Linq.XElement("add", new System.Xml.Linq.XAttribute("key", v.Key), new System.Xml.Linq.XAttribute("value", v.Value)));
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            config.Save(file);
+            return file;
         }
 
         public static readonly List<string> Messages = new List<string>();

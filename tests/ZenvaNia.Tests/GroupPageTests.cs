@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using ZenvaNia.Client;
@@ -159,7 +156,7 @@ namespace ZenvaNia.Tests
     {
         private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_group_" + Guid.NewGuid().ToString("N"));
         private readonly TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = FreePort(), mHttpPort = FreePort();
+        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
         private readonly List<AppDomain> mDomains = new List<AppDomain>();
 
         public GroupSyncTests()
@@ -177,28 +174,12 @@ namespace ZenvaNia.Tests
             try { Directory.Delete(mDir, true); } catch (Exception) { }
         }
 
-        private static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
 
         /// <summary>注册 user 并登录，打开群组页</summary>
         private GroupRunner Install(string user)
         {
             string exe = typeof(FrmMain).Assembly.Location;
-            XDocument config = XDocument.Load(exe + ".config");
-            XElement settings = config.Root.Element("appSettings");
-            settings.Elements("add").Where(e => new[] { "AppDataPath", "Port", "BaseUrl" }.Contains((string)e.Attribute("key"))).Remove();
-            settings.Add(new XElement("add", new XAttribute("key", "AppDataPath"), new XAttribute("value", Path.Combine(mDir, user))),
-                new XElement("add", new XAttribute("key", "Port"), new XAttribute("value", mPort)),
-                new XElement("add", new XAttribute("key", "BaseUrl"), new XAttribute("value", "http://127.0.0.1:" + mHttpPort)));
-            Directory.CreateDirectory(mDir);
-            string file = Path.Combine(mDir, user + ".config");
-            config.Save(file);
+            string file = PageTestEnv.WriteConfig(exe, Path.Combine(mDir, user + ".config"), Path.Combine(mDir, user), mPort, mHttpPort);
             AppDomain domain = AppDomain.CreateDomain(user, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
             mDomains.Add(domain);
             bool created;

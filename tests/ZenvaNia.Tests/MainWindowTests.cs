@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using Xunit;
 using ZenvaNia.Client;
 using ZenvaNia.Common.Entity;
@@ -28,7 +25,7 @@ namespace ZenvaNia.Tests
     {
         private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_main_" + Guid.NewGuid().ToString("N"));
         private readonly TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = FreePort(), mHttpPort = FreePort();
+        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
         private readonly List<AppDomain> mDomains = new List<AppDomain>();
 
         public MainWindowTests()
@@ -46,27 +43,11 @@ namespace ZenvaNia.Tests
             try { Directory.Delete(mDir, true); } catch (Exception) { }
         }
 
-        private static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
 
         private AppDomain Domain(string client)
         {
             string exe = typeof(FrmMain).Assembly.Location;
-            XDocument config = XDocument.Load(exe + ".config");
-            XElement settings = config.Root.Element("appSettings");
-            settings.Elements("add").Where(e => new[] { "AppDataPath", "Port", "BaseUrl" }.Contains((string)e.Attribute("key"))).Remove();
-            settings.Add(new XElement("add", new XAttribute("key", "AppDataPath"), new XAttribute("value", Path.Combine(mDir, client))),
-                new XElement("add", new XAttribute("key", "Port"), new XAttribute("value", mPort)),
-                new XElement("add", new XAttribute("key", "BaseUrl"), new XAttribute("value", "http://127.0.0.1:" + mHttpPort)));
-            Directory.CreateDirectory(mDir);
-            string file = Path.Combine(mDir, client + ".config");
-            config.Save(file);
+            string file = PageTestEnv.WriteConfig(exe, Path.Combine(mDir, client + ".config"), Path.Combine(mDir, client), mPort, mHttpPort);
             AppDomain domain = AppDomain.CreateDomain(client, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
             mDomains.Add(domain);
             bool created;

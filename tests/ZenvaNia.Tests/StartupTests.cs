@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using Newtonsoft.Json;
 using Xunit;
 using ZenvaNia.Client;
@@ -30,7 +27,7 @@ namespace ZenvaNia.Tests
     {
         private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_start_" + Guid.NewGuid().ToString("N"));
         private readonly TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = FreePort(), mHttpPort = FreePort();
+        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
         private readonly List<AppDomain> mDomains = new List<AppDomain>();
         private readonly string mExe = typeof(FrmMain).Assembly.Location;
         private WaitHandle mRunning;
@@ -54,14 +51,6 @@ namespace ZenvaNia.Tests
             try { Directory.Delete(mDir, true); } catch (Exception) { }
         }
 
-        private static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
 
         private static T Runner<T>(AppDomain domain)
         {
@@ -73,15 +62,7 @@ namespace ZenvaNia.Tests
         /// </summary>
         private AppDomain Domain()
         {
-            XDocument config = XDocument.Load(mExe + ".config");
-            XElement settings = config.Root.Element("appSettings");
-            settings.Elements("add").Where(e => new[] { "AppDataPath", "Port", "BaseUrl" }.Contains((string)e.Attribute("key"))).Remove();
-            settings.Add(new XElement("add", new XAttribute("key", "AppDataPath"), new XAttribute("value", Path.Combine(mDir, "cfg", "ZenvaNia"))),
-                new XElement("add", new XAttribute("key", "Port"), new XAttribute("value", mPort)),
-                new XElement("add", new XAttribute("key", "BaseUrl"), new XAttribute("value", "http://127.0.0.1:" + mHttpPort)));
-            Directory.CreateDirectory(mDir);
-            string file = Path.Combine(mDir, "client" + mDomains.Count + ".config");
-            config.Save(file);
+            string file = PageTestEnv.WriteConfig(mExe, Path.Combine(mDir, "client" + mDomains.Count + ".config"), Path.Combine(mDir, "cfg", "ZenvaNia"), mPort, mHttpPort);
             AppDomain domain = AppDomain.CreateDomain("client" + mDomains.Count, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(mExe), ConfigurationFile = file });
             mDomains.Add(domain);
             return domain;
