@@ -133,6 +133,12 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
+        public void NoteTab_SavedTitleShowsInList_CloseFromLabelMenu()
+        {
+            Assert.Equal("新标题 0", Main().SaveTitleThenCloseTab("新标题"));
+        }
+
+        [Fact]
         public void ChangePassword_ThroughServer_NewPasswordLogsIn()
         {
             Assert.Equal("修改密码成功!", Main(false).ChangePwd("pw123", "pw456"));
@@ -320,6 +326,26 @@ namespace ZenvaNia.Tests
             list.Items.Cast<TNListViewItem>().OrderByDescending(item => (item.Tag as TNDataNote).NoteLocalId).First().Selected = true;
             CatchMsg(() => PageTestEnv.Call(all, "btnDel_Click", null, EventArgs.Empty), DialogResult.Yes);
             return result + " " + (list.Items.Count - before) + " " + TNDataUser.S.TrashNoteNum;
+        }
+
+        /// <summary>
+        /// 我的笔记页新建笔记(在标签页打开)，改标题保存，再用标签栏右键菜单“关闭笔记”关闭：返回列表里的标题、剩下的标签页数
+        /// </summary>
+        public string SaveTitleThenCloseTab(string title)
+        {
+            Click(PageTestEnv.Get<TNPanel>(mFrm, "btnAll"));
+            PageAll all = PageTestEnv.Get<PageAll>(mFrm, "mPageAll");
+            all.NewNote(0);
+            Application.DoEvents();
+            TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
+            TNNoteEditor editor = PageTestEnv.Get<TNNoteEditor>(tabs.SelectedTab, "m_NoteEditor");
+            PageTestEnv.Get<TNTextBox>(editor, "txtTitle").Text = title;
+            string msg = "";
+            Assert.True(editor.SaveCurrentNote(ref msg), msg);
+            string shown = PageTestEnv.Get<TNListView>(all, "iconPageAll").Items[0].Text;
+            PageTestEnv.Call(PageTestEnv.Get<TNLabelControl>(ValdeRixUtils.S, "mLabelControl"), "tsmClose_Click", null, EventArgs.Empty);
+            Application.DoEvents();
+            return shown + " " + tabs.TabPages.Count;
         }
 
         public string ChangePwd(string oldPwd, string newPwd)

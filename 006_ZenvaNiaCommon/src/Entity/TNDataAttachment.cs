@@ -343,7 +343,7 @@ namespace ZenvaNia.Common.Entity
                             {
                                 System.IO.Directory.CreateDirectory(tmpdri.FullName);
                             }
-                            img.Save(imagePath);
+                            img.Save(imagePath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
                             img.Dispose();
                         }
                     }

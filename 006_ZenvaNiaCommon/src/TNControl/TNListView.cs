@@ -243,6 +243,8 @@ namespace ZenvaNia.Common.TNControl
                 return string.Format("{0}({1})", (item.Tag as TNDataCategory).CatName, (item.Tag as TNDataCategory).TotalNoteNum);
             if (item.Tag is TNDataTag)
                 return string.Format("{0}({1})", (item.Tag as TNDataTag).TagName, (item.Tag as TNDataTag).TagNoteNum);
+            if (item.Type == EIconType.Note)
+                return (item.Tag as TNDataNote).Title;
             return item.Title;
         }
 
