@@ -11,6 +11,7 @@ using ZenvaNia.Client;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.TNControl;
 using ZenvaNia.Common.Tools;
+using ZenvaNia.Db;
 using ZenvaNia.StubServer;
 
 namespace ZenvaNia.Tests
@@ -136,6 +137,12 @@ namespace ZenvaNia.Tests
         public void NoteTab_SavedTitleShowsInList_CloseFromLabelMenu()
         {
             Assert.Equal("新标题 0", Main().SaveTitleThenCloseTab("新标题"));
+        }
+
+        [Fact]
+        public void NoteLabelMenu_SyncCopyLinkCloseOthersOpenInWindow()
+        {
+            Assert.Equal("synced 笔记链接复制成功! 1 0 window", Main().LabelMenuCommands());
         }
 
         [Fact]
@@ -346,6 +353,36 @@ namespace ZenvaNia.Tests
             PageTestEnv.Call(PageTestEnv.Get<TNLabelControl>(ValdeRixUtils.S, "mLabelControl"), "tsmClose_Click", null, EventArgs.Empty);
             Application.DoEvents();
             return shown + " " + tabs.TabPages.Count;
+        }
+
+        /// <summary>
+        /// 打开两篇新笔记，对后一篇用标签栏右键菜单：同步此笔记、复制笔记链接、关闭其他笔记、独立窗口打开
+        /// </summary>
+        public string LabelMenuCommands()
+        {
+            Click(PageTestEnv.Get<TNPanel>(mFrm, "btnAll"));
+            PageAll all = PageTestEnv.Get<PageAll>(mFrm, "mPageAll");
+            all.NewNote(0);
+            all.NewNote(0);
+            Application.DoEvents();
+            TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
+            TNLabelControl labels = PageTestEnv.Get<TNLabelControl>(ValdeRixUtils.S, "mLabelControl");
+            long id = ((TNTabPage)tabs.SelectedTab).NoteLocalId;
+            PageTestEnv.Call(labels, "tsmSyncSingleNote_Click", null, EventArgs.Empty);
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (TNFactory.GetCompleteNote(id).NoteId < 1 && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            string result = (TNFactory.GetCompleteNote(id).NoteId > 0 ? "synced " : "not synced ")
+                + CatchMsg(() => PageTestEnv.Call(labels, "tsmCopyNoteLink_Click", null, EventArgs.Empty), DialogResult.OK);
+            PageTestEnv.Call(labels, "tsmCloseOther_Click", null, EventArgs.Empty);
+            result += " " + tabs.TabPages.Count;
+            PageTestEnv.Call(labels, "tsmOpen_Click", null, EventArgs.Empty);
+            Application.DoEvents();
+            FrmNoteEditor window = Application.OpenForms.OfType<FrmNoteEditor>().FirstOrDefault(f => f.NoteLocalId == id);
+            return result + " " + tabs.TabPages.Count + (window != null && window.Visible ? " window" : " no window");
         }
 
         public string ChangePwd(string oldPwd, string newPwd)

@@ -1,5 +1,8 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -8,6 +11,7 @@ using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.Tools;
 using ZenvaNia.Db;
 using ZenvaNia.HtmlEditor;
+using ZenvaNia.TagControlsList;
 
 namespace ZenvaNia.Tests
 {
@@ -90,6 +94,62 @@ namespace ZenvaNia.Tests
             Assert.True(frm.SaveCurrentNote(ref msg), msg);
             frm.Close();
             Assert.Null(mFactory.GetIAttachment().GetAttListByNoteLocalId(mNote.NoteLocalId));
+        }
+
+        private static TNNoteEditor NoteEditor(FrmNoteEditor frm)
+        {
+            return (TNNoteEditor)frm.Controls[0];
+        }
+
+        private TNDataNote Saved(FrmNoteEditor frm)
+        {
+            string msg = "";
+            Assert.True(frm.SaveCurrentNote(ref msg), msg);
+            return TNFactory.GetCompleteNote(mNote.NoteLocalId);
+        }
+
+        [Fact]
+        public void PastedFilesBecomeAttachmentOrText_RenamedAttachmentIsKept()
+        {
+            FrmNoteEditor frm = Open(true);
+            string png = TNAppParam.AppDataPath + "p.png", txt = TNAppParam.AppDataPath + "t.txt";
+            using (Bitmap bmp = new Bitmap(60, 60)) bmp.Save(png, ImageFormat.Png);
+            File.WriteAllText(txt, "文本文件内容");
+            PageTestEnv.Call(NoteEditor(frm), "PasteAttachment", png);
+            PageTestEnv.OnShown<FrmSelectPasteType>(f => { PageTestEnv.Get<RadioButton>(f, "rbtnText").Checked = true; ((Button)f.AcceptButton).PerformClick(); });
+            PageTestEnv.Call(NoteEditor(frm), "PasteAttachment", txt);
+            TNDataAttachment image = mFactory.GetIAttachment().GetAttListByNoteLocalId(mNote.NoteLocalId).Find(a => a.AttName == "p.png");
+            Assert.Contains(image.Digest, Editor(frm).GetHtml());
+            PageTestEnv.OnShown<FrmUpdateAtt>(f => { PageTestEnv.Get<TextBox>(f, "txtName").Text = "新名.png"; ((Button)f.AcceptButton).PerformClick(); });
+            Editor(frm).OnTNEditorEvent(new TNEditorEventArgs(ETNEditorEventType.RenameAtt, image.Digest));
+            TNDataNote saved = Saved(frm);
+            frm.Close();
+            Assert.Contains("文本文件内容", saved.Content);
+            Assert.Equal(new[] { "a.txt", "新名.png" }, saved.NoteAttList.ConvertAll(a => a.AttName).OrderBy(n => n).ToArray());
+        }
+
+        [Fact]
+        public void TagsTypedAndFolderPickedAreStored_AutoSaveSaves()
+        {
+            TNDataCategory other = new TNDataCategory { CatName = "生活", UserLocalId = 1, WritePriv = 1 };
+            mFactory.GetICategory().AddCategory(other);
+            TNDataUser.S.AddUserCat(other, 0);
+            FrmNoteEditor frm = Open(true);
+            TagControls tags = PageTestEnv.Get<TagControls>(NoteEditor(frm), "tagControls");
+            foreach (string name in new[] { "alpha", "beta" })
+            {
+                PageTestEnv.Call(tags, "ClickLabel");
+                PageTestEnv.Call(tags, "tag_AddTagControls", name, EventArgs.Empty);
+            }
+            Assert.True((bool)PageTestEnv.Call(NoteEditor(frm), "combCat_PreSelected", new TreeNode { Tag = other }));
+            Editor(frm).InsertHtml("<p>自动保存</p>");
+            TNAppParam.UserSetting.AutoSaveInterval = 30;
+            for (int i = 0; i <= 30; i++) PageTestEnv.Call(NoteEditor(frm), "timerAutoSave_Tick", null, EventArgs.Empty);
+            TNDataNote saved = TNFactory.GetCompleteNote(mNote.NoteLocalId);
+            frm.Close();
+            Assert.Contains("自动保存", saved.Content);
+            Assert.Equal(other.CatLocalId, saved.BelongCat.CatLocalId);
+            Assert.Equal(new[] { "alpha", "beta" }, saved.NoteTagList.ConvertAll(t => t.TagName).OrderBy(n => n).ToArray());
         }
 
         [Fact]
