@@ -115,9 +115,9 @@ namespace ZenvaNia.Tests
             string png = TNAppParam.AppDataPath + "p.png", txt = TNAppParam.AppDataPath + "t.txt";
             using (Bitmap bmp = new Bitmap(60, 60)) bmp.Save(png, ImageFormat.Png);
             File.WriteAllText(txt, "文本文件内容");
-            PageTestEnv.Call(NoteEditor(frm), "PasteAttachment", png);
+            Clipboard.SetFileDropList(new System.Collections.Specialized.StringCollection { png, txt });
             PageTestEnv.OnShown<FrmSelectPasteType>(f => { PageTestEnv.Get<RadioButton>(f, "rbtnText").Checked = true; ((Button)f.AcceptButton).PerformClick(); });
-            PageTestEnv.Call(NoteEditor(frm), "PasteAttachment", txt);
+            PageTestEnv.Call(NoteEditor(frm), "PasteClipboardContent");
             TNDataAttachment image = mFactory.GetIAttachment().GetAttListByNoteLocalId(mNote.NoteLocalId).Find(a => a.AttName == "p.png");
             Assert.Contains(image.Digest, Editor(frm).GetHtml());
             PageTestEnv.OnShown<FrmUpdateAtt>(f => { PageTestEnv.Get<TextBox>(f, "txtName").Text = "新名.png"; ((Button)f.AcceptButton).PerformClick(); });
