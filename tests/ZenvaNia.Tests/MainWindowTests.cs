@@ -134,15 +134,9 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
-        public void NoteTab_SavedTitleShowsInList_CloseFromLabelMenu()
+        public void NoteTabs_SavedTitleInList_LabelMenuCommands()
         {
-            Assert.Equal("新标题 0", Main().SaveTitleThenCloseTab("新标题"));
-        }
-
-        [Fact]
-        public void NoteLabelMenu_SyncCopyLinkCloseOthersOpenInWindow()
-        {
-            Assert.Equal("synced 笔记链接复制成功! 1 0 window", Main().LabelMenuCommands());
+            Assert.Equal("新标题 2 synced 笔记链接复制成功! 1 0 window", Main().NoteTabCommands("新标题"));
         }
 
         [Fact]
@@ -336,37 +330,25 @@ namespace ZenvaNia.Tests
         }
 
         /// <summary>
-        /// 我的笔记页新建笔记(在标签页打开)，改标题保存，再用标签栏右键菜单“关闭笔记”关闭：返回列表里的标题、剩下的标签页数
+        /// 我的笔记页新建三篇笔记(标签页)：最后一篇改标题保存后看列表，用标签栏右键菜单“关闭笔记”关闭；
+        /// 对接着选中的一篇：同步此笔记、复制笔记链接、关闭其他笔记、独立窗口打开
         /// </summary>
-        public string SaveTitleThenCloseTab(string title)
+        public string NoteTabCommands(string title)
         {
             Click(PageTestEnv.Get<TNPanel>(mFrm, "btnAll"));
             PageAll all = PageTestEnv.Get<PageAll>(mFrm, "mPageAll");
-            all.NewNote(0);
+            for (int i = 0; i < 3; i++) all.NewNote(0);
             Application.DoEvents();
             TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
+            TNLabelControl labels = PageTestEnv.Get<TNLabelControl>(ValdeRixUtils.S, "mLabelControl");
             TNNoteEditor editor = PageTestEnv.Get<TNNoteEditor>(tabs.SelectedTab, "m_NoteEditor");
             PageTestEnv.Get<TNTextBox>(editor, "txtTitle").Text = title;
             string msg = "";
             Assert.True(editor.SaveCurrentNote(ref msg), msg);
-            string shown = PageTestEnv.Get<TNListView>(all, "iconPageAll").Items[0].Text;
-            PageTestEnv.Call(PageTestEnv.Get<TNLabelControl>(ValdeRixUtils.S, "mLabelControl"), "tsmClose_Click", null, EventArgs.Empty);
+            string result = PageTestEnv.Get<TNListView>(all, "iconPageAll").Items[0].Text;
+            PageTestEnv.Call(labels, "tsmClose_Click", null, EventArgs.Empty);
             Application.DoEvents();
-            return shown + " " + tabs.TabPages.Count;
-        }
-
-        /// <summary>
-        /// 打开两篇新笔记，对后一篇用标签栏右键菜单：同步此笔记、复制笔记链接、关闭其他笔记、独立窗口打开
-        /// </summary>
-        public string LabelMenuCommands()
-        {
-            Click(PageTestEnv.Get<TNPanel>(mFrm, "btnAll"));
-            PageAll all = PageTestEnv.Get<PageAll>(mFrm, "mPageAll");
-            all.NewNote(0);
-            all.NewNote(0);
-            Application.DoEvents();
-            TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
-            TNLabelControl labels = PageTestEnv.Get<TNLabelControl>(ValdeRixUtils.S, "mLabelControl");
+            result += " " + tabs.TabPages.Count + " ";
             long id = ((TNTabPage)tabs.SelectedTab).NoteLocalId;
             PageTestEnv.Call(labels, "tsmSyncSingleNote_Click", null, EventArgs.Empty);
             DateTime end = DateTime.Now.AddSeconds(20);
@@ -375,7 +357,7 @@ namespace ZenvaNia.Tests
                 Application.DoEvents();
                 Thread.Sleep(50);
             }
-            string result = (TNFactory.GetCompleteNote(id).NoteId > 0 ? "synced " : "not synced ")
+            result += (TNFactory.GetCompleteNote(id).NoteId > 0 ? "synced " : "not synced ")
                 + CatchMsg(() => PageTestEnv.Call(labels, "tsmCopyNoteLink_Click", null, EventArgs.Empty), DialogResult.OK);
             PageTestEnv.Call(labels, "tsmCloseOther_Click", null, EventArgs.Empty);
             result += " " + tabs.TabPages.Count;
