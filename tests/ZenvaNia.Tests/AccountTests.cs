@@ -21,37 +21,26 @@ namespace ZenvaNia.Tests
     /// 与 mono ZenvaNia.Client.exe 启动时一样，程序才能在启动目录找到 ZenvaNia.Update.exe。
     /// </summary>
     [Collection("Pages")]
-    public class AccountTests : IDisposable
+    public class AccountTests : ClientDomainTests
     {
-        private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_account_" + Guid.NewGuid().ToString("N"));
-        private readonly TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
-        private readonly List<AppDomain> mDomains = new List<AppDomain>();
         private readonly string mXdg = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
         private readonly string[] mArgs = Environment.GetCommandLineArgs();
 
         [System.Runtime.InteropServices.DllImport("__Internal")]
         private static extern int mono_runtime_set_main_args(int argc, string[] argv);
 
-        public AccountTests()
+        public AccountTests() : base("account")
         {
-            mServer.Start(mPort, mHttpPort, Path.Combine(mDir, "server"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(mDir, "xdg"));
-            mono_runtime_set_main_args(1, new[] { typeof(FrmMain).Assembly.Location });
+            mono_runtime_set_main_args(1, new[] { mExe });
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             mono_runtime_set_main_args(mArgs.Length, mArgs);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", mXdg);
-            mServer.Stop();
-            foreach (AppDomain domain in mDomains)
-            {
-                try { AppDomain.Unload(domain); } catch (Exception) { }
-            }
-            try { Directory.Delete(mDir, true); } catch (Exception) { }
+            base.Dispose();
         }
-
 
         private string Data(string client = "ZenvaNia")
         {
@@ -63,18 +52,10 @@ namespace ZenvaNia.Tests
         /// </summary>
         private AccountRunner Start(string client = "ZenvaNia")
         {
-            string exe = typeof(FrmMain).Assembly.Location;
-            string file = PageTestEnv.WriteConfig(exe, Path.Combine(mDir, client + ".config"), Data(client), mPort, mHttpPort, "http://127.0.0.1:" + mHttpPort);
-            AppDomain domain = AppDomain.CreateDomain(client, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
-            mDomains.Add(domain);
-            bool created;
-            using (EventWaitHandle wait = new EventWaitHandle(false, EventResetMode.AutoReset, "ZENVANIA_FOR_WINDOWS", out created))
-            {
-                domain.ExecuteAssembly(exe);
-            }
-            LoginRunner login = (LoginRunner)domain.CreateInstanceAndUnwrap(typeof(LoginRunner).Assembly.FullName, typeof(LoginRunner).FullName);
-            login.Init();
-            return (AccountRunner)domain.CreateInstanceAndUnwrap(typeof(AccountRunner).Assembly.FullName, typeof(AccountRunner).FullName);
+            AppDomain domain = NewDomain(client, Data(client), "http://127.0.0.1:" + mHttpPort);
+            Launch(domain);
+            Runner<LoginRunner>(domain).Init();
+            return Runner<AccountRunner>(domain);
         }
 
         /// <summary>

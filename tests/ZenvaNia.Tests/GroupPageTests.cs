@@ -152,46 +152,22 @@ namespace ZenvaNia.Tests
     /// （"共享笔记"、"团队公告" 所有人可读，"申请加入" 要先 JOIN_PROJECT）。
     /// </summary>
     [Collection("Pages")]
-    public class GroupSyncTests : IDisposable
+    public class GroupSyncTests : ClientDomainTests
     {
-        private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_group_" + Guid.NewGuid().ToString("N"));
-        private readonly TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
-        private readonly List<AppDomain> mDomains = new List<AppDomain>();
-
-        public GroupSyncTests()
+        public GroupSyncTests() : base("group")
         {
-            mServer.Start(mPort, mHttpPort, Path.Combine(mDir, "server"));
         }
-
-        public void Dispose()
-        {
-            mServer.Stop();
-            foreach (AppDomain domain in mDomains)
-            {
-                try { AppDomain.Unload(domain); } catch (Exception) { }
-            }
-            try { Directory.Delete(mDir, true); } catch (Exception) { }
-        }
-
 
         /// <summary>注册 user 并登录，打开群组页</summary>
         private GroupRunner Install(string user)
         {
-            string exe = typeof(FrmMain).Assembly.Location;
-            string file = PageTestEnv.WriteConfig(exe, Path.Combine(mDir, user + ".config"), Path.Combine(mDir, user), mPort, mHttpPort);
-            AppDomain domain = AppDomain.CreateDomain(user, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
-            mDomains.Add(domain);
-            bool created;
-            using (EventWaitHandle wait = new EventWaitHandle(false, EventResetMode.AutoReset, "ZENVANIA_FOR_WINDOWS", out created))
-            {
-                domain.ExecuteAssembly(exe);
-            }
-            LoginRunner login = (LoginRunner)domain.CreateInstanceAndUnwrap(typeof(LoginRunner).Assembly.FullName, typeof(LoginRunner).FullName);
+            AppDomain domain = NewDomain(user);
+            Launch(domain);
+            LoginRunner login = Runner<LoginRunner>(domain);
             login.Init();
             Assert.Equal("", login.Register(user, user + "@mail.example", "pw123"));
             Assert.Equal(0, login.Loading(null, null));
-            GroupRunner run = (GroupRunner)domain.CreateInstanceAndUnwrap(typeof(GroupRunner).Assembly.FullName, typeof(GroupRunner).FullName);
+            GroupRunner run = Runner<GroupRunner>(domain);
             run.Init();
             run.Open();
             return run;

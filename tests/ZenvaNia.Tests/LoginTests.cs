@@ -22,46 +22,20 @@ namespace ZenvaNia.Tests
     /// 以 ZenvaNia.Client.exe 为入口程序集的应用程序域里运行（先占住单实例事件，TNMain.Main 按“第二个实例”交接后返回），
     /// 连接本测试自己端口上的替身服务器。
     /// </summary>
-    public class LoginTests : IDisposable
+    public class LoginTests : ClientDomainTests
     {
-        private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_login_" + Guid.NewGuid().ToString("N"));
-        private readonly TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
-        private readonly List<AppDomain> mDomains = new List<AppDomain>();
-
-        public LoginTests()
+        public LoginTests() : base("login")
         {
-            mServer.Start(mPort, mHttpPort, Path.Combine(mDir, "server"));
         }
-
-        public void Dispose()
-        {
-            mServer.Stop();
-            foreach (AppDomain domain in mDomains)
-            {
-                try { AppDomain.Unload(domain); } catch (Exception) { }
-            }
-            try { Directory.Delete(mDir, true); } catch (Exception) { }
-        }
-
 
         /// <summary>
         /// 在新的程序域里启动 ZenvaNia.Client.exe（数据目录 client），返回其中的 LoginRunner。
         /// </summary>
         private LoginRunner Start(string client, params string[] args)
         {
-            string exe = typeof(TNLogin).Assembly.Location;
-            string file = PageTestEnv.WriteConfig(exe, Path.Combine(mDir, client + ".config"), Path.Combine(mDir, client), mPort, mHttpPort);
-
-            AppDomain domain = AppDomain.CreateDomain(client, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
-            mDomains.Add(domain);
-            bool created;
-            using (EventWaitHandle wait = new EventWaitHandle(false, EventResetMode.AutoReset, "ZENVANIA_FOR_WINDOWS", out created))
-            {
-                domain.ExecuteAssembly(exe, args);
-                Assert.True(wait.WaitOne(0), "the second start signals the running instance");
-            }
-            LoginRunner runner = (LoginRunner)domain.CreateInstanceAndUnwrap(typeof(LoginRunner).Assembly.FullName, typeof(LoginRunner).FullName);
+            AppDomain domain = NewDomain(client);
+            Assert.True(Launch(domain, args), "the second start signals the running instance");
+            LoginRunner runner = Runner<LoginRunner>(domain);
             runner.Init();
             return runner;
         }

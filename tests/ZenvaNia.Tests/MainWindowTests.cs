@@ -22,46 +22,17 @@ namespace ZenvaNia.Tests
     /// 程序域里运行（做法同 LoginTests），登录到本测试自己的替身服务器。
     /// </summary>
     [Collection("Pages")]
-    public class MainWindowTests : IDisposable
+    public class MainWindowTests : ClientDomainTests
     {
-        private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_main_" + Guid.NewGuid().ToString("N"));
-        private readonly TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
-        private readonly List<AppDomain> mDomains = new List<AppDomain>();
-
-        public MainWindowTests()
+        public MainWindowTests() : base("main")
         {
-            mServer.Start(mPort, mHttpPort, Path.Combine(mDir, "server"));
         }
-
-        public void Dispose()
-        {
-            mServer.Stop();
-            foreach (AppDomain domain in mDomains)
-            {
-                try { AppDomain.Unload(domain); } catch (Exception) { }
-            }
-            try { Directory.Delete(mDir, true); } catch (Exception) { }
-        }
-
 
         private AppDomain Domain(string client)
         {
-            string exe = typeof(FrmMain).Assembly.Location;
-            string file = PageTestEnv.WriteConfig(exe, Path.Combine(mDir, client + ".config"), Path.Combine(mDir, client), mPort, mHttpPort);
-            AppDomain domain = AppDomain.CreateDomain(client, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
-            mDomains.Add(domain);
-            bool created;
-            using (EventWaitHandle wait = new EventWaitHandle(false, EventResetMode.AutoReset, "ZENVANIA_FOR_WINDOWS", out created))
-            {
-                domain.ExecuteAssembly(exe);
-            }
+            AppDomain domain = NewDomain(client);
+            Launch(domain);
             return domain;
-        }
-
-        private static T Runner<T>(AppDomain domain)
-        {
-            return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
         }
 
         /// <summary>

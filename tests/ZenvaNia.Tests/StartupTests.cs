@@ -23,38 +23,21 @@ namespace ZenvaNia.Tests
     /// MainWindowTests）；本进程先用 TNMain 自己的单实例事件（stubs/NamedEvent，跨进程）占住事件，
     /// 第二次启动是真正的 mono 进程，XDG_CONFIG_HOME 让它与程序域用同一个数据目录。
     /// </summary>
-    public class StartupTests : IDisposable
+    public class StartupTests : ClientDomainTests
     {
-        private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_start_" + Guid.NewGuid().ToString("N"));
-        private readonly TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
-        private readonly List<AppDomain> mDomains = new List<AppDomain>();
-        private readonly string mExe = typeof(FrmMain).Assembly.Location;
         private WaitHandle mRunning;
 
-        public StartupTests()
+        public StartupTests() : base("start")
         {
-            mServer.Start(mPort, mHttpPort, Path.Combine(mDir, "server"));
             // “发送到桌面”的快捷方式写到这里
             Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.Combine(mDir, "Desktop"));
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            mServer.Stop();
-            foreach (AppDomain domain in mDomains)
-            {
-                try { AppDomain.Unload(domain); } catch (Exception) { }
-            }
+            base.Dispose();
             if (mRunning != null) mRunning.Close();
             Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", null);
-            try { Directory.Delete(mDir, true); } catch (Exception) { }
-        }
-
-
-        private static T Runner<T>(AppDomain domain)
-        {
-            return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
         }
 
         /// <summary>
@@ -62,10 +45,7 @@ namespace ZenvaNia.Tests
         /// </summary>
         private AppDomain Domain()
         {
-            string file = PageTestEnv.WriteConfig(mExe, Path.Combine(mDir, "client" + mDomains.Count + ".config"), Path.Combine(mDir, "cfg", "ZenvaNia"), mPort, mHttpPort);
-            AppDomain domain = AppDomain.CreateDomain("client" + mDomains.Count, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(mExe), ConfigurationFile = file });
-            mDomains.Add(domain);
-            return domain;
+            return NewDomain("client" + mDomains.Count, Path.Combine(mDir, "cfg", "ZenvaNia"));
         }
 
         /// <summary>
@@ -157,10 +137,7 @@ namespace ZenvaNia.Tests
         public void Start_FirstInstance_HidesToTray()
         {
             AppDomain domain = Domain();
-            using (new EventWaitHandle(false, EventResetMode.AutoReset, "ZENVANIA_FOR_WINDOWS"))
-            {
-                domain.ExecuteAssembly(mExe);
-            }
+            Launch(domain);
             Register(domain, true);
             Runner<StartupRunner>(domain).CloseWait();
             AppDomain.Unload(domain);

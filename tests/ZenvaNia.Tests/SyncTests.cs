@@ -20,51 +20,27 @@ namespace ZenvaNia.Tests
     /// 按 TNLogin 登录后像 FrmMain 那样把任务交给 TNSyncCenter，等 FrmMain 的 Sync_* 执行函数收到的结果。
     /// </summary>
     [Collection("Pages")]
-    public class SyncTests : IDisposable
+    public class SyncTests : ClientDomainTests
     {
-        private readonly string mDir = Path.Combine(Path.GetTempPath(), "zn_sync_" + Guid.NewGuid().ToString("N"));
-        private TNStubServer mServer = new TNStubServer();
-        private readonly int mPort = PageTestEnv.FreePort(), mHttpPort = PageTestEnv.FreePort();
-        private readonly List<AppDomain> mDomains = new List<AppDomain>();
-
-        public SyncTests()
+        public SyncTests() : base("sync")
         {
-            mServer.Start(mPort, mHttpPort, Path.Combine(mDir, "server"));
         }
-
-        public void Dispose()
-        {
-            mServer.Stop();
-            foreach (AppDomain domain in mDomains)
-            {
-                try { AppDomain.Unload(domain); } catch (Exception) { }
-            }
-            try { Directory.Delete(mDir, true); } catch (Exception) { }
-        }
-
 
         /// <summary>
         /// 一个安装：数据目录 client，登录 alice（first 时先注册），返回其中的 SyncRunner
         /// </summary>
         private SyncRunner Install(string client, bool first)
         {
-            string exe = typeof(FrmMain).Assembly.Location;
-            string file = PageTestEnv.WriteConfig(exe, Path.Combine(mDir, client + ".config"), Path.Combine(mDir, client), mPort, mHttpPort);
-            AppDomain domain = AppDomain.CreateDomain(client, null, new AppDomainSetup() { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = file });
-            mDomains.Add(domain);
-            bool created;
-            using (EventWaitHandle wait = new EventWaitHandle(false, EventResetMode.AutoReset, "ZENVANIA_FOR_WINDOWS", out created))
-            {
-                domain.ExecuteAssembly(exe);
-            }
-            LoginRunner login = (LoginRunner)domain.CreateInstanceAndUnwrap(typeof(LoginRunner).Assembly.FullName, typeof(LoginRunner).FullName);
+            AppDomain domain = NewDomain(client);
+            Launch(domain);
+            LoginRunner login = Runner<LoginRunner>(domain);
             login.Init();
             if (first)
             {
                 Assert.Equal("", login.Register("alice", "alice@mail.example", "pw123"));
             }
             Assert.Equal(0, first ? login.Loading(null, null) : login.Loading("alice", "pw123"));
-            SyncRunner run = (SyncRunner)domain.CreateInstanceAndUnwrap(typeof(SyncRunner).Assembly.FullName, typeof(SyncRunner).FullName);
+            SyncRunner run = Runner<SyncRunner>(domain);
             run.Init();
             return run;
         }
