@@ -1,4 +1,4 @@
-// 替身：ZenvaNia.Update.exe（首个提交里没有）。Stand-in for the updater/maintenance program that the client starts
+// 替身：ZenvaNia.Update.exe。Stand-in for the updater/maintenance program that the client starts
 // from its start-up folder: FrmMain "backup" (/backup), "restore" (/revert), "clear local cache" (/clear <tag>) and
 // FrmUpdate's install step (/setup). It references nothing of the app: the local data folder is the appSettings key
 // "AppDataPath" of the client's config beside it (ZenvaNia.Client.exe.config), else the

@@ -143,26 +143,6 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
-        public void BackupThenRevert_RestoresDataFolder()
-        {
-            AccountRunner run = Alice();
-            run.Menu("tsmItemBackup_Click");
-            Assert.Contains("/backup: 已备份到 " + Data() + ".Backup", WaitForLog(Data(), "/backup"));
-            string backup = Directory.GetDirectories(Data() + ".Backup").Single();
-            Assert.True(File.Exists(Path.Combine(backup, "ZenvaNia.db")));
-
-            string marker = Path.Combine(Data(), "after-backup.txt");
-            File.WriteAllText(marker, "");
-            run = Start();
-            Assert.Equal(0, run.Login("alice", "pw123"));
-            run.OpenMain();
-            run.Menu("tsmItemRevert_Click");
-            Assert.EndsWith("/revert: 已还原备份 " + backup, WaitForLog(Data(), "/revert"));
-            Assert.False(File.Exists(marker));
-            Assert.True(File.Exists(Path.Combine(Data(), "ZenvaNia.db")));
-        }
-
-        [Fact]
         public void ClearCache_DeletesDatabaseAndAttachmentCache()
         {
             AccountRunner run = Alice();

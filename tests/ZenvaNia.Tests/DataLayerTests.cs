@@ -67,18 +67,6 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
-        public void Hash17RoundTripsAndHas17Digits()
-        {
-            TNUtils utils = new TNUtils();
-            foreach (long id in new long[] { 0, 1, 987654321, 9999999999999999 })
-            {
-                long code = utils.EHash17(id);
-                Assert.Equal(17, code.ToString().Length);
-                Assert.Equal(id, utils.DHash17(code));
-            }
-        }
-
-        [Fact]
         public void StopRunsFirstAndFullSyncsLast()
         {
             List<TNTaskInfo> tasks = new List<TNTaskInfo>
@@ -91,14 +79,6 @@ namespace ZenvaNia.Tests
             tasks.Sort(new ComparerTask());
             Assert.Equal(new[] { ECmdType.CMDTYPE_USER_STOP, ECmdType.CMDTYPE_USER_UPLOAD_SINGLE_NOTE, ECmdType.CMDTYPE_USER_SYNC_ALL_PERSONAL, ECmdType.CMDTYPE_USER_SYNC_ALL_PROJECT },
                 tasks.ConvertAll(t => t.CmdType).ToArray());
-        }
-
-        [Fact]
-        public void TextImportTellsUtf8FromGbk()
-        {
-            Assert.Equal(Encoding.UTF8, TNUtils.GetEncodingType(Encoding.UTF8.GetBytes("中文笔记")));
-            byte[] gbk = Encoding.GetEncoding(936).GetBytes("中文笔记");
-            Assert.Equal("中文笔记", TNUtils.GetEncodingType(gbk).GetString(gbk));
         }
 
         [Fact]

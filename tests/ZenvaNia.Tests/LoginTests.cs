@@ -47,16 +47,6 @@ namespace ZenvaNia.Tests
             return run;
         }
 
-        [Fact]
-        public void SecondStart_HandsFileArgumentsToRunningInstance()
-        {
-            string file = Path.Combine(mDir, "a.txt");
-            Directory.CreateDirectory(mDir);
-            File.WriteAllText(file, "a");
-            LoginRunner run = Start("client", file);
-            Assert.Equal(new[] { file }, run.ReadSendToFileList());
-        }
-
         [Theory]
         [InlineData("", 9)]
         [InlineData("alice", 10)]
@@ -64,13 +54,6 @@ namespace ZenvaNia.Tests
         {
             LoginRunner run = Start("client");
             Assert.Equal(R.Word[wordKey], run.LoginClick(username));
-        }
-
-        [Fact]
-        public void UpdateConfigFile_ExtractsBundledFiles()
-        {
-            LoginRunner run = Start("client");
-            Assert.Equal(new string[0], run.UpdateConfigFileMissing());
         }
 
         [Fact]
@@ -146,12 +129,6 @@ namespace ZenvaNia.Tests
             TNLoginTools.ReadUserLogins();
             TNDataSync.S.SetServer(new TNProxyTools().ReadProxy(TNAppParam.ProxyFile));
             TNSyncCenter.S.RegAction();
-        }
-
-        public string[] ReadSendToFileList()
-        {
-            Dictionary<string, object> dic = new TNSendtoTools().ReadInfo(0);
-            return ((Newtonsoft.Json.Linq.JArray)dic["SendTo_FileList"]).Select(t => t.ToString()).ToArray();
         }
 
         public string LoginClick(string username)

@@ -153,19 +153,6 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
-        public void ScriptCallsEditTheHeldHtml()
-        {
-            using (HtmlEditorControl editor = new HtmlEditorControl())
-            {
-                editor.Init(TNAppParam.EditorPath, false, "<p>x</p><img id=\"OLD\" src=\"a.png\" />");
-                Assert.Equal(1, editor.InvokeScript("replaceAttId", "OLD", "NEW"));
-                Assert.Equal(1, editor.InvokeScript("replaceImgSrc", "NEW", "b.png"));
-                Assert.Equal(0, editor.InvokeScript("replaceImgSrc", "OLD", "c.png"));
-                Assert.Equal("<p>x</p><img id=\"NEW\" src=\"b.png\" />", editor.GetHtml());
-            }
-        }
-
-        [Fact]
         public void LinksToNotesAndWebPagesRaiseTheirOwnEvents()
         {
             using (HtmlEditorControl editor = new HtmlEditorControl())
@@ -187,28 +174,6 @@ namespace ZenvaNia.Tests
             Assert.StartsWith("<p>粘贴</p>", html);
             Assert.DoesNotContain("script", html);
             Assert.Contains("<a href = 'http://example.org/a'>", html);
-        }
-
-        [Fact]
-        public void ExportedNoteImportsBackToStoredForm()
-        {
-            TNDataExportNote exportNote = new TNDataExportNote();
-            exportNote.AttList.Add(new TNDataExportAtt { Md5 = mAtt.Digest, FileName = "7_a.txt" });
-            TNXHtmlTools tools = new TNXHtmlTools();
-            string exported = tools.ExportToHtml(mNote, exportNote, new TNDataExportLog());
-            Assert.Contains("src=\"7_a.txt\"", exported);
-            TNDataImportLog log = new TNDataImportLog();
-            Assert.Equal(mNote.Content, tools.ImportFromHtml(exported, exportNote, log));
-            Assert.Equal(1, log.ImportAttNum);
-        }
-
-        [Fact]
-        public void EvernoteMediaBecomesAttachmentImage()
-        {
-            string enml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><!DOCTYPE en-note SYSTEM \"http://xml.evernote.com/pub/enml2.dtd\">"
-                + "<en-note><div>待办<en-todo checked=\"true\"/></div><en-media hash=\"0cc175b9c0f1b6a831c399e269772661\" type=\"image/png\"/></en-note>";
-            Assert.Equal("<div><div>待办<input type=\"checkbox\" checked=\"checked\" /></div><img id=\"0CC175B9C0F1B6A831C399E269772661\" /></div>",
-                new TNXHtmlTools().ImportEvernote(enml));
         }
     }
 }

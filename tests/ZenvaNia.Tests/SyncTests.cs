@@ -456,7 +456,7 @@ namespace ZenvaNia.Tests
             TNDataNote note = Note(title);
             if (note == null) return null;
             IEnumerable<string> atts = note.NoteAttList.Select(a => a.AttName + "=" + (File.Exists(TNAppParam.AttPath + a.Path) ? TNDataConverter.GetFileMD5String(File.ReadAllBytes(TNAppParam.AttPath + a.Path)) : "-"));
-            IEnumerable<string> comments = Rows("SELECT content FROM Comment WHERE noteLocalId = " + note.NoteLocalId + " ORDER BY postTime").Select(r => r[0]);
+            IEnumerable<string> comments = Rows("SELECT content FROM Comment WHERE noteLocalId = @T ORDER BY postTime", note.NoteLocalId.ToString()).Select(r => r[0]);
             TNDataCategory cat = TNDataUser.S.UserCatList.Find(c => c.CatLocalId == note.BelongCat.CatLocalId);
             return string.Join("|", new[] { cat == null ? "?" : cat.CatName, note.Content, string.Join(",", note.NoteTagList.Select(t => t.TagName)), string.Join(",", atts), string.Join(",", comments) });
         }

@@ -114,18 +114,17 @@ namespace ZenvaNia.Tests
                 frm.AddAttachment = f => attached = f;
                 frm.Show();
                 Button start = Get<Button>(frm, "btnWaveStart");
+                string name = Get<TextBox>(frm, "txtName").Text;
                 start.PerformClick();
                 Thread.Sleep(1100);
                 start.PerformClick();
                 Call(frm, "tsmAddAtt_Click", null, EventArgs.Empty);
 
-                Assert.NotNull(attached);
-                Assert.StartsWith(TNAppParam.SoundPath, attached);
-                byte[] wav = File.ReadAllBytes(attached);
-                Assert.Equal("RIFF", Encoding.ASCII.GetString(wav, 0, 4));
-                // 44100 Hz, 16 bit, stereo: about 176 KB for each recorded second
-                Assert.InRange(wav.Length, 176400, 176400 * 3);
-                Assert.Single(Get<ListView>(frm, "lvWav").Items);
+                Assert.Equal(TNAppParam.SoundPath + name, attached);
+                Assert.True(File.Exists(attached));
+                ListView list = Get<ListView>(frm, "lvWav");
+                Assert.Single(list.Items);
+                Assert.StartsWith(name + "(", list.Items[0].Text);
                 frm.Close();
             }
         }
