@@ -9,7 +9,7 @@ namespace ZenvaNia.Client
     /// <summary>
     /// 附件属性
     /// </summary>
-    public class FrmAttProperty : Form
+    public partial class FrmAttProperty : Form
     {
         /// <summary>
         /// 下载(另存)附件，参数为附件md5
@@ -18,19 +18,9 @@ namespace ZenvaNia.Client
 
         public FrmAttProperty(TNDataAttachment att)
         {
-            Text = "附件属性";
-            ClientSize = new Size(360, 200);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            Label lblInfo = new Label();
-            lblInfo.SetBounds(12, 12, 336, 140);
+            InitializeComponent();
             lblInfo.Text = string.Format("名称：{0}\r\n类型：{1}\r\n大小：{2} KB\r\n创建时间：{3:yyyy-MM-dd HH:mm}\r\n最后访问：{4:yyyy-MM-dd HH:mm}\r\nMD5：{5}",
                 att.AttName, att.Extension, (att.Size / 1024.0).ToString("N"), att.CreateTime, att.LastAccess, att.Digest);
-            Button btnDownload = new Button { Text = "下载", Location = new Point(190, 164) };
-            Button btnClose = new Button { Text = "关闭", Location = new Point(273, 164), DialogResult = DialogResult.Cancel };
             btnDownload.Click += (s, e) =>
             {
                 if (DownLoadAttByMd5Handler != null)
@@ -38,8 +28,6 @@ namespace ZenvaNia.Client
                     DownLoadAttByMd5Handler(att.Digest);
                 }
             };
-            Controls.AddRange(new Control[] { lblInfo, btnDownload, btnClose });
-            CancelButton = btnClose;
         }
     }
 }

@@ -14,17 +14,8 @@ namespace ZenvaNia.Client
     /// 修改密码：经 TNSyncCenter 的 CMDTYPE_USER_CHANGE_PWD 发送到服务器，
     /// 成功后由 TNSyncReceiver.ReceiveChangePassword 更新本地的密码
     /// </summary>
-    public class FrmChangePwd : Form
+    public partial class FrmChangePwd : Form
     {
-        private Label lblOld;
-        private Label lblNew;
-        private Label lblNew2;
-        private TNTextBox txtOld;
-        private TNTextBox txtNew;
-        private TNTextBox txtNew2;
-        private Button btnOk;
-        private Button btnCancel;
-
         public FrmChangePwd()
         {
             InitializeComponent();
@@ -87,81 +78,6 @@ namespace ZenvaNia.Client
             }
             FrmMsg.ShowNormal("修改密码成功!");
             DialogResult = DialogResult.OK;
-        }
-
-        private void InitializeComponent()
-        {
-            this.lblOld = new Label();
-            this.lblNew = new Label();
-            this.lblNew2 = new Label();
-            this.txtOld = new TNTextBox();
-            this.txtNew = new TNTextBox();
-            this.txtNew2 = new TNTextBox();
-            this.btnOk = new Button();
-            this.btnCancel = new Button();
-            this.SuspendLayout();
-            this.lblOld.AutoSize = true;
-            this.lblOld.Location = new Point(20, 23);
-            this.lblOld.Text = "原密码：";
-            this.lblNew.AutoSize = true;
-            this.lblNew.Location = new Point(20, 57);
-            this.lblNew.Text = "新密码：";
-            this.lblNew2.AutoSize = true;
-            this.lblNew2.Location = new Point(20, 91);
-            this.lblNew2.Text = "确认新密码：";
-            // 
-            // txtOld、txtNew、txtNew2
-            // 
-            this.txtOld.Location = new Point(106, 20);
-            this.txtOld.Name = "txtOld";
-            this.txtOld.PasswordChar = '*';
-            this.txtOld.Size = new Size(190, 23);
-            this.txtOld.TabIndex = 0;
-            this.txtNew.Location = new Point(106, 54);
-            this.txtNew.Name = "txtNew";
-            this.txtNew.PasswordChar = '*';
-            this.txtNew.Size = new Size(190, 23);
-            this.txtNew.TabIndex = 1;
-            this.txtNew2.Location = new Point(106, 88);
-            this.txtNew2.Name = "txtNew2";
-            this.txtNew2.PasswordChar = '*';
-            this.txtNew2.Size = new Size(190, 23);
-            this.txtNew2.TabIndex = 2;
-            // 
-            // btnOk
-            // 
-            this.btnOk.Location = new Point(140, 128);
-            this.btnOk.Name = "btnOk";
-            this.btnOk.Size = new Size(75, 27);
-            this.btnOk.TabIndex = 3;
-            this.btnOk.Text = "确定";
-            this.btnOk.Click += new EventHandler(this.btnOk_Click);
-            // 
-            // btnCancel
-            // 
-            this.btnCancel.DialogResult = DialogResult.Cancel;
-            this.btnCancel.Location = new Point(221, 128);
-            this.btnCancel.Name = "btnCancel";
-            this.btnCancel.Size = new Size(75, 27);
-            this.btnCancel.TabIndex = 4;
-            this.btnCancel.Text = "取消";
-            // 
-            // FrmChangePwd
-            // 
-            this.AcceptButton = this.btnOk;
-            this.CancelButton = this.btnCancel;
-            this.ClientSize = new Size(318, 170);
-            this.Controls.AddRange(new Control[] { this.lblOld, this.lblNew, this.lblNew2, this.txtOld, this.txtNew, this.txtNew2, this.btnOk, this.btnCancel });
-            this.Font = new Font("Microsoft YaHei", 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(134)));
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.Name = "FrmChangePwd";
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "修改密码";
-            this.ResumeLayout(false);
-            this.PerformLayout();
         }
     }
 }

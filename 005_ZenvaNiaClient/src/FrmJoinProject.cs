@@ -12,32 +12,12 @@ namespace ZenvaNia.Client
     /// <summary>
     /// 加入群组：输入群组号和验证信息，发送 JOIN_PROJECT
     /// </summary>
-    public class FrmJoinProject : Form
+    public partial class FrmJoinProject : Form
     {
-        private TextBox txtProjectId = new TextBox();
-        private TextBox txtMsg = new TextBox();
-
         public FrmJoinProject()
         {
-            Text = "加入群组";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterScreen;
-            ClientSize = new Size(360, 170);
-            Label lblId = new Label() { Text = "群组号", AutoSize = true, Location = new Point(15, 18) };
-            Label lblMsg = new Label() { Text = "验证信息", AutoSize = true, Location = new Point(15, 53) };
-            txtProjectId.SetBounds(90, 15, 250, 23);
-            txtMsg.SetBounds(90, 50, 250, 60);
-            txtMsg.Multiline = true;
-            txtMsg.MaxLength = 100;
-            Button btnJoin = new Button() { Text = "加入", Location = new Point(184, 128) };
-            Button btnCancel = new Button() { Text = "取消", Location = new Point(265, 128), DialogResult = DialogResult.Cancel };
-            btnJoin.Click += btnJoin_Click;
+            InitializeComponent();
             btnCancel.Click += (sender, e) => Close();
-            Controls.AddRange(new Control[] { lblId, txtProjectId, lblMsg, txtMsg, btnJoin, btnCancel });
-            AcceptButton = btnJoin;
-            CancelButton = btnCancel;
         }
 
         private void btnJoin_Click(object sender, EventArgs e)

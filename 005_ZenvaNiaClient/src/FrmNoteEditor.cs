@@ -8,7 +8,7 @@ namespace ZenvaNia.Client
     /// <summary>
     /// 在独立窗口中打开的笔记(与 TNTabPage 一样承载 TNNoteEditor)
     /// </summary>
-    public class FrmNoteEditor : Form, IEditor
+    public partial class FrmNoteEditor : Form, IEditor
     {
         public event SaveNoteHandler SaveNoteEvent;
         public event ChangeCategoryHandler ChangeCategoryEvent;
@@ -19,8 +19,7 @@ namespace ZenvaNia.Client
 
         public FrmNoteEditor(long noteLocalId, bool editState)
         {
-            ClientSize = new Size(950, 650);
-            StartPosition = FormStartPosition.CenterScreen;
+            InitializeComponent();
             mNoteEditor = new TNNoteEditor(noteLocalId, editState);
             mNoteEditor.Dock = DockStyle.Fill;
             Controls.Add(mNoteEditor);

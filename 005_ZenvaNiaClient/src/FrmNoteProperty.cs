@@ -9,31 +9,13 @@ namespace ZenvaNia.Client
     /// <summary>
     /// 笔记属性
     /// </summary>
-    public class FrmNoteProperty : Form
+    public partial class FrmNoteProperty : Form
     {
-        private ListView lvProperty = new ListView();
-
         public TNDataNote Note { get; set; }
 
         public FrmNoteProperty()
         {
-            Text = "笔记属性";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(380, 330);
-            lvProperty.SetBounds(10, 10, 360, 275);
-            lvProperty.View = View.Details;
-            lvProperty.HeaderStyle = ColumnHeaderStyle.None;
-            lvProperty.FullRowSelect = true;
-            lvProperty.Columns.Add("", 100);
-            lvProperty.Columns.Add("", 255);
-            Button btnOK = new Button() { Text = "确定", Location = new Point(295, 295), DialogResult = DialogResult.OK };
-            Controls.AddRange(new Control[] { lvProperty, btnOK });
-            AcceptButton = btnOK;
-            CancelButton = btnOK;
-            Load += FrmNoteProperty_Load;
+            InitializeComponent();
         }
 
         private void FrmNoteProperty_Load(object sender, EventArgs e)

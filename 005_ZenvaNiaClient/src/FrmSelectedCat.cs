@@ -9,11 +9,8 @@ namespace ZenvaNia.Client
     /// <summary>
     /// 选择群组中的文件夹（复制笔记到群组），只有有创建权限的文件夹可以选
     /// </summary>
-    public class FrmSelectedCat : Form
+    public partial class FrmSelectedCat : Form
     {
-        private TreeView tvCat = new TreeView();
-        private Button btnOK = new Button();
-
         public TNDataCategory SelectedCat
         {
             get { return tvCat.SelectedNode == null ? null : tvCat.SelectedNode.Tag as TNDataCategory; }
@@ -21,23 +18,8 @@ namespace ZenvaNia.Client
 
         public FrmSelectedCat()
         {
-            Text = "选择文件夹";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
-            ClientSize = new Size(320, 360);
-            tvCat.SetBounds(10, 10, 300, 300);
-            tvCat.HideSelection = false;
-            btnOK.Text = "确定";
-            btnOK.Location = new Point(150, 322);
-            btnOK.Enabled = false;
-            btnOK.DialogResult = DialogResult.OK;
-            Button btnCancel = new Button() { Text = "取消", Location = new Point(235, 322), DialogResult = DialogResult.Cancel };
+            InitializeComponent();
             tvCat.AfterSelect += (sender, e) => btnOK.Enabled = SelectedCat != null && SelectedCat.CreatePriv == 1;
-            Controls.AddRange(new Control[] { tvCat, btnOK, btnCancel });
-            AcceptButton = btnOK;
-            CancelButton = btnCancel;
             foreach (TNDataProject pro in TNDataUser.S.UserProjectList)
             {
                 TreeNode node = new TreeNode(pro.ProjectName) { Tag = pro };

@@ -12,36 +12,15 @@ namespace ZenvaNia.Client
     /// <summary>
     /// 通过邮件分享笔记：提交 SHARE_BY_EMAIL 任务，结果由主窗体回调 Success / Failed
     /// </summary>
-    public class FrmShareEmail : Form
+    public partial class FrmShareEmail : Form
     {
         private long m_NoteLocalId;
-        private TextBox txtTo = new TextBox();
-        private TextBox txtSubject = new TextBox();
-        private TextBox txtAddition = new TextBox();
-        private Button btnSend = new Button();
 
         public FrmShareEmail(long noteLocalId)
         {
+            InitializeComponent();
             m_NoteLocalId = noteLocalId;
-            Text = "分享到邮件";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            StartPosition = FormStartPosition.CenterScreen;
-            ClientSize = new Size(420, 260);
-            Label lblTo = new Label() { Text = "收件人", AutoSize = true, Location = new Point(12, 15) };
-            Label lblToTip = new Label() { Text = "多个邮箱用逗号或分号隔开", AutoSize = true, ForeColor = Color.Gray, Location = new Point(80, 40) };
-            Label lblSubject = new Label() { Text = "主题", AutoSize = true, Location = new Point(12, 68) };
-            Label lblAddition = new Label() { Text = "附言", AutoSize = true, Location = new Point(12, 100) };
-            txtTo.SetBounds(80, 12, 325, 23);
-            txtSubject.SetBounds(80, 65, 325, 23);
-            txtAddition.SetBounds(80, 97, 325, 110);
-            txtAddition.Multiline = true;
-            btnSend.Text = "发送";
-            btnSend.Location = new Point(249, 222);
-            btnSend.Click += btnSend_Click;
-            Button btnCancel = new Button() { Text = "取消", Location = new Point(330, 222) };
             btnCancel.Click += (sender, e) => Close();
-            Controls.AddRange(new Control[] { lblTo, txtTo, lblToTip, lblSubject, txtSubject, lblAddition, txtAddition, btnSend, btnCancel });
             TNDataNote note = new TNFactory().GetINote().GetCompleteNote(noteLocalId);
             if (note != null)
             {

@@ -158,7 +158,10 @@ namespace ZenvaNia.Client
         {
             this.btnDownLoad.Enabled = false;
             this.btnOffset.Enabled = false;
-            this.webBrowser.Document?.OpenNew(true);
+            if (this.webBrowser.Document != null)
+            {
+                this.webBrowser.Document.OpenNew(true);
+            }
             if (this.webBrowser.Document == null)
             {
                 this.webBrowser.DocumentText = string.Empty;

@@ -13,7 +13,7 @@ namespace ZenvaNia.Client
     /// <summary>
     /// 我的笔记页：所有个人笔记的列表与预览(与 PageCat 的笔记列表部分相同的控件)
     /// </summary>
-    public class PageAll : UserControl
+    public partial class PageAll : UserControl
     {
         private bool m_Loaded;
         private bool m_RefreshIconList = true;
@@ -30,18 +30,6 @@ namespace ZenvaNia.Client
             get { return m_RefreshIconList; }
             set { m_RefreshIconList = value; }
         }
-
-        private Panel pnlToolBar;
-        private TNPanel btnNewNote;
-        private TNPanel btnDel;
-        private SplitContainer split;
-        private TNListView iconPageAll;
-        private PreViewDocument preViewDocument;
-        private ContextMenuStrip cms;
-        private ToolStripMenuItem tsmViewNote;
-        private ToolStripMenuItem tsmEditNote;
-        private ToolStripMenuItem tsmDel;
-        private ToolStripMenuItem tsmShareNoteToGroup;
 
         public PageAll()
         {
@@ -269,117 +257,5 @@ namespace ZenvaNia.Client
         }
 
         #endregion
-
-        private void InitializeComponent()
-        {
-            this.pnlToolBar = new Panel();
-            this.btnNewNote = new TNPanel();
-            this.btnDel = new TNPanel();
-            this.split = new SplitContainer();
-            this.iconPageAll = new TNListView();
-            this.preViewDocument = new PreViewDocument();
-            this.cms = new ContextMenuStrip();
-            this.tsmViewNote = new ToolStripMenuItem();
-            this.tsmEditNote = new ToolStripMenuItem();
-            this.tsmDel = new ToolStripMenuItem();
-            this.tsmShareNoteToGroup = new ToolStripMenuItem();
-            this.pnlToolBar.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.split)).BeginInit();
-            this.split.Panel1.SuspendLayout();
-            this.split.Panel2.SuspendLayout();
-            this.split.SuspendLayout();
-            this.cms.SuspendLayout();
-            this.SuspendLayout();
-            // 
-            // pnlToolBar
-            // 
-            this.pnlToolBar.Controls.Add(this.btnDel);
-            this.pnlToolBar.Controls.Add(this.btnNewNote);
-            this.pnlToolBar.Dock = DockStyle.Top;
-            this.pnlToolBar.Name = "pnlToolBar";
-            this.pnlToolBar.Size = new Size(960, 40);
-            // 
-            // btnNewNote
-            // 
-            this.btnNewNote.BackColor = Color.Transparent;
-            this.btnNewNote.Location = new Point(8, 4);
-            this.btnNewNote.Name = "btnNewNote";
-            this.btnNewNote.Size = new Size(106, 31);
-            this.btnNewNote.TabStop = false;
-            this.btnNewNote.Click += new EventHandler(this.btnNewNote_Click);
-            // 
-            // btnDel
-            // 
-            this.btnDel.BackColor = Color.Transparent;
-            this.btnDel.Location = new Point(122, 4);
-            this.btnDel.Name = "btnDel";
-            this.btnDel.Size = new Size(31, 31);
-            this.btnDel.TabStop = false;
-            this.btnDel.Click += new EventHandler(this.btnDel_Click);
-            // 
-            // split
-            // 
-            this.split.Dock = DockStyle.Fill;
-            this.split.Name = "split";
-            this.split.Orientation = Orientation.Horizontal;
-            this.split.Panel1.Controls.Add(this.iconPageAll);
-            this.split.Panel2.Controls.Add(this.preViewDocument);
-            this.split.Size = new Size(960, 560);
-            this.split.SplitterDistance = 300;
-            this.split.TabIndex = 0;
-            // 
-            // iconPageAll
-            // 
-            this.iconPageAll.BackColor = Color.FromArgb(248, 252, 254);
-            this.iconPageAll.BorderStyle = BorderStyle.None;
-            this.iconPageAll.Dock = DockStyle.Fill;
-            this.iconPageAll.FirstPageItemCount = 80;
-            this.iconPageAll.FullRowSelect = true;
-            this.iconPageAll.ItemCount = 40;
-            this.iconPageAll.Name = "iconPageAll";
-            this.iconPageAll.OwnerDraw = true;
-            this.iconPageAll.PageEnable = true;
-            this.iconPageAll.ShowItemToolTips = true;
-            this.iconPageAll.TabIndex = 0;
-            this.iconPageAll.SelectedIndexChanged += new EventHandler(this.iconPageAll_SelectedIndexChanged);
-            this.iconPageAll.KeyDown += new KeyEventHandler(this.iconPageAll_KeyDown);
-            this.iconPageAll.MouseClick += new MouseEventHandler(this.iconPageAll_MouseClick);
-            this.iconPageAll.MouseDoubleClick += new MouseEventHandler(this.iconPageAll_MouseDoubleClick);
-            // 
-            // preViewDocument
-            // 
-            this.preViewDocument.Dock = DockStyle.Fill;
-            this.preViewDocument.Name = "preViewDocument";
-            this.preViewDocument.TabIndex = 1;
-            this.preViewDocument.EditNoteEvent += new EventHandler(this.preViewDocument_EditNoteEvent);
-            // 
-            // cms
-            // 
-            this.cms.Items.AddRange(new ToolStripItem[] { this.tsmViewNote, this.tsmEditNote, this.tsmDel, this.tsmShareNoteToGroup });
-            this.cms.Name = "cms";
-            this.tsmViewNote.Text = "查看笔记";
-            this.tsmViewNote.Click += new EventHandler(this.tsmViewNote_Click);
-            this.tsmEditNote.Text = "编辑笔记";
-            this.tsmEditNote.Click += new EventHandler(this.tsmViewNote_Click);
-            this.tsmDel.Text = "删除";
-            this.tsmDel.Click += new EventHandler(this.btnDel_Click);
-            this.tsmShareNoteToGroup.Text = "复制到群组";
-            this.tsmShareNoteToGroup.Click += new EventHandler(this.tsmShareNoteToGroup_Click);
-            // 
-            // PageAll
-            // 
-            this.Controls.Add(this.split);
-            this.Controls.Add(this.pnlToolBar);
-            this.Name = "PageAll";
-            this.Size = new Size(960, 600);
-            this.Load += new EventHandler(this.PageAll_Load);
-            this.pnlToolBar.ResumeLayout(false);
-            this.split.Panel1.ResumeLayout(false);
-            this.split.Panel2.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.split)).EndInit();
-            this.split.ResumeLayout(false);
-            this.cms.ResumeLayout(false);
-            this.ResumeLayout(false);
-        }
     }
 }

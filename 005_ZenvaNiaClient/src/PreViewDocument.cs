@@ -11,39 +11,19 @@ namespace ZenvaNia.Client
     /// <summary>
     /// 笔记预览区：显示笔记标题和正文文字（关键字高亮），点击“编辑”或双击正文时触发 EditNoteEvent（sender 为笔记）
     /// </summary>
-    public class PreViewDocument : UserControl
+    public partial class PreViewDocument : UserControl
     {
         public event EventHandler EditNoteEvent;
 
         private TNDataNote m_Note;
         private TNDataNote m_DelayNote;
         private string m_Key = "";
-        private Label lblTitle = new Label();
-        private LinkLabel lnkEdit = new LinkLabel();
-        private RichTextBox rtbContent = new RichTextBox();
-        private Timer timerDelay = new Timer();
 
         public PreViewDocument()
         {
-            Panel pnlTop = new Panel() { Dock = DockStyle.Top, Height = 30, BackColor = Color.White };
-            lblTitle.Dock = DockStyle.Fill;
-            lblTitle.TextAlign = ContentAlignment.MiddleLeft;
-            lblTitle.Font = new Font("Microsoft YaHei", 10.5F, FontStyle.Bold);
-            lnkEdit.Dock = DockStyle.Right;
-            lnkEdit.AutoSize = true;
-            lnkEdit.Padding = new Padding(0, 7, 10, 0);
-            lnkEdit.Text = "编辑";
-            lnkEdit.Visible = false;
+            InitializeComponent();
             lnkEdit.LinkClicked += (sender, e) => OnEditNote();
-            pnlTop.Controls.Add(lblTitle);
-            pnlTop.Controls.Add(lnkEdit);
-            rtbContent.Dock = DockStyle.Fill;
-            rtbContent.ReadOnly = true;
-            rtbContent.BorderStyle = BorderStyle.None;
-            rtbContent.BackColor = Color.White;
             rtbContent.DoubleClick += (sender, e) => OnEditNote();
-            Controls.Add(rtbContent);
-            Controls.Add(pnlTop);
             timerDelay.Tick += (sender, e) =>
             {
                 timerDelay.Stop();

@@ -12,12 +12,8 @@ namespace TreeComboBox
     /// <summary>
     /// 下拉框，下拉部分为一棵树
     /// </summary>
-    public class TreeComboBox : UserControl
+    public partial class TreeComboBox : UserControl
     {
-        private readonly TextBox txtSelected = new TextBox();
-        private readonly Button btnDrop = new Button();
-        private readonly TreeView tvNodes = new TreeView();
-        private readonly Form dropDown = new Form();
         private TreeNode mSelectedNode;
 
         public event PreSelectedNode PreSelected;
@@ -80,24 +76,9 @@ namespace TreeComboBox
 
         public TreeComboBox()
         {
+            InitializeComponent();
             MaxDropDownItems = 8;
             TreeViewWidth = 200;
-            txtSelected.ReadOnly = true;
-            txtSelected.Dock = DockStyle.Fill;
-            btnDrop.Text = "▼";
-            btnDrop.Dock = DockStyle.Right;
-            btnDrop.Width = 20;
-            tvNodes.BorderStyle = BorderStyle.None;
-            tvNodes.HideSelection = false;
-            Controls.Add(txtSelected);
-            Controls.Add(btnDrop);
-            tvNodes.Dock = DockStyle.Fill;
-            dropDown.FormBorderStyle = FormBorderStyle.FixedSingle;
-            dropDown.ControlBox = false;
-            dropDown.Text = "";
-            dropDown.ShowInTaskbar = false;
-            dropDown.StartPosition = FormStartPosition.Manual;
-            dropDown.Controls.Add(tvNodes);
             dropDown.Deactivate += (s, e) => dropDown.Hide();
 
             btnDrop.Click += (s, e) => ShowDropDown();

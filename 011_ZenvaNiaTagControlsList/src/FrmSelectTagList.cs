@@ -10,9 +10,8 @@ namespace ZenvaNia.TagControlsList
     /// <summary>
     /// 选择标签：列出用户的全部标签，勾选的为笔记的标签
     /// </summary>
-    public class FrmSelectTagList : Form
+    public partial class FrmSelectTagList : Form
     {
-        private readonly CheckedListBox clbTag = new CheckedListBox();
         private int mMaxNoteTagNum = 10;
 
         public int MaxNoteTagNum
@@ -28,26 +27,7 @@ namespace ZenvaNia.TagControlsList
 
         public FrmSelectTagList(TNDataNote note, List<TNDataTag> userTagList)
         {
-            Text = "选择标签";
-            ClientSize = new Size(260, 320);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            clbTag.Dock = DockStyle.Fill;
-            clbTag.CheckOnClick = true;
-            clbTag.DisplayMember = "TagName";
-            Button btnOk = new Button { Text = "确定", Location = new Point(90, 6) };
-            Button btnCancel = new Button { Text = "取消", Location = new Point(175, 6), DialogResult = DialogResult.Cancel };
-            Panel pnlBottom = new Panel { Dock = DockStyle.Bottom, Height = 36 };
-            pnlBottom.Controls.Add(btnOk);
-            pnlBottom.Controls.Add(btnCancel);
-            Controls.Add(clbTag);
-            Controls.Add(pnlBottom);
-            AcceptButton = btnOk;
-            CancelButton = btnCancel;
-            btnOk.Click += btnOk_Click;
+            InitializeComponent();
             SelectedTagList = new List<TNDataTag>();
             BingTagList(note, userTagList);
         }

@@ -8,10 +8,8 @@ namespace ZenvaNia.TagControlsList
     /// <summary>
     /// 控件：一个标签(标签名 + 删除按钮)；没有标签时为输入新标签名的文本框
     /// </summary>
-    public class TagControlItem : UserControl
+    public partial class TagControlItem : UserControl
     {
-        private readonly TextBox txtTag = new TextBox();
-        private readonly Label lblDel = new Label();
         private TNDataTag mCurrentTag;
 
         /// <summary>
@@ -48,19 +46,7 @@ namespace ZenvaNia.TagControlsList
 
         public TagControlItem()
         {
-            txtTag.BorderStyle = BorderStyle.None;
-            txtTag.Location = new Point(2, 4);
-            txtTag.Width = 80;
-            lblDel.Text = "×";
-            lblDel.AutoSize = true;
-            lblDel.Cursor = Cursors.Hand;
-            lblDel.Visible = false;
-            Controls.Add(txtTag);
-            Controls.Add(lblDel);
-            Size = new Size(100, 24);
-            Margin = new Padding(2, 1, 2, 1);
-            lblDel.Location = new Point(txtTag.Right + 2, 4);
-
+            InitializeComponent();
             lblDel.Click += (s, e) => OnEvent(DelTagControlItem, this);
             txtTag.TextChanged += (s, e) =>
             {

@@ -13,15 +13,29 @@ namespace ZenvaNia.Common.TNControl
     {
         private IContainer components;
         private Color m_NormalForeColor = Color.Blue;
+        private Color m_ColorMouseDown = Color.Red;
+        private bool m_IsLink = true;
 
-        public Color ColorMouseDown { get; set; } = Color.Red;
+        public Color ColorMouseDown
+        {
+            get { return m_ColorMouseDown; }
+            set { m_ColorMouseDown = value; }
+        }
 
-        public bool IsLink { get; set; } = true;
+        public bool IsLink
+        {
+            get { return m_IsLink; }
+            set { m_IsLink = value; }
+        }
 
         public Color NormalForeColor
         {
             get { return m_NormalForeColor; }
-            set { m_NormalForeColor = value; ForeColor = value; }
+            set
+            {
+                m_NormalForeColor = value;
+                ForeColor = value;
+            }
         }
 
         public TNLabel()
@@ -48,7 +62,10 @@ namespace ZenvaNia.Common.TNControl
         protected override void OnMouseEnter(EventArgs e)
         {
             base.OnMouseEnter(e);
-            if (IsLink) Cursor = Cursors.Hand;
+            if (IsLink)
+            {
+                Cursor = Cursors.Hand;
+            }
         }
 
         protected override void OnMouseLeave(EventArgs e)

@@ -19,6 +19,9 @@ namespace ZenvaNia.Common.TNControl
         private TNListViewItem m_LastSelected;
         private TNListViewItem m_CacheFlagItem;
         private List<TNListViewItem> m_CacheList = new List<TNListViewItem>();
+        private int m_FirstPageItemCount = 80;
+        private int m_ItemCount = 40;
+        private bool m_PageEnable = true;
         private static Font s_TitleFont = new Font("Microsoft YaHei", 9F, FontStyle.Bold);
         private static Font s_TextFont = new Font("Microsoft YaHei", 9F);
 
@@ -38,17 +41,29 @@ namespace ZenvaNia.Common.TNControl
         /// <summary>
         /// 第一页显示的项数
         /// </summary>
-        public int FirstPageItemCount { get; set; } = 80;
+        public int FirstPageItemCount
+        {
+            get { return m_FirstPageItemCount; }
+            set { m_FirstPageItemCount = value; }
+        }
 
         /// <summary>
         /// 之后每页加载的项数
         /// </summary>
-        public int ItemCount { get; set; } = 40;
+        public int ItemCount
+        {
+            get { return m_ItemCount; }
+            set { m_ItemCount = value; }
+        }
 
         /// <summary>
         /// 分页开启属性
         /// </summary>
-        public bool PageEnable { get; set; } = true;
+        public bool PageEnable
+        {
+            get { return m_PageEnable; }
+            set { m_PageEnable = value; }
+        }
 
         public EIconMode IconMode
         {
