@@ -237,6 +237,10 @@ namespace ZenvaNia.Common.Entity {
             }
             if (tDataCat != null) {
                 tDataCat.CatNoteNum += num;
+                // UserNoteNum is the sum of CatNoteNum over the user's folders (see DownLoadFullUser).
+                if (type == 1) {
+                    UserNoteNum += num;
+                }
                 cat = tDataCat;
                 if (notifyFlag) {
                     NotifyCatNumChanged(type);
