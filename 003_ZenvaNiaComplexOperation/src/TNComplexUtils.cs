@@ -1,11 +1,11 @@
 using System;
 using System.IO;
 
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.TNControl;
-using ZenvaNia.Base.Tools;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
+using ZenvaNia.Common.Tools;
 using ZenvaNia.SyncBase;
-using ZenvaNia.Local;
+using ZenvaNia.Db;
 
 namespace ZenvaNia.ComplexOperation
 {

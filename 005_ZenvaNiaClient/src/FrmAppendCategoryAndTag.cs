@@ -2,10 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ZenvaNia.Base.Tools;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.Define;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.Tools;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common;
+using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.Client
 {

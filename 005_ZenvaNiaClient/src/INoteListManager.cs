@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 
 namespace ZenvaNia.Client
 {

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.TNControl;
-using ZenvaNia.Local;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
+using ZenvaNia.Db;
 using ZenvaNia.ComplexOperation.ComplexSync;
 using ZenvaNia.ComplexOperation.ComplexLocal;
 namespace ZenvaNia.Client
@@ -20,7 +20,7 @@ namespace ZenvaNia.Client
         {
             get { return TNApp.Singleton().UIManager.NoteEditManager; }
         }
-        public static TNNoteListControl NoteListManager
+        public static TNLVNoteListControl NoteListManager
         {
             get { return TNApp.Singleton().UIManager.NoteListManager; }
         }

@@ -40,7 +40,7 @@ namespace ZenvaNia.Client
             this.lLblFirst = new System.Windows.Forms.LinkLabel();
             this.lLblDown = new System.Windows.Forms.LinkLabel();
             this.pnlMain = new System.Windows.Forms.Panel();
-            this.tnListBox = new ZenvaNia.Base.TNControl.TNListBox();
+            this.tnListBox = new ZenvaNia.Common.TNControl.TNListBox();
             this.pnlTop = new System.Windows.Forms.Panel();
             this.combRank = new System.Windows.Forms.ComboBox();
             this.cmsNoteFalse = new System.Windows.Forms.ContextMenuStrip(this.components);
@@ -380,7 +380,7 @@ namespace ZenvaNia.Client
 		private System.Windows.Forms.LinkLabel lLblFirst;
 		private System.Windows.Forms.LinkLabel lLblDown;
 		private System.Windows.Forms.Panel pnlMain;
-		private ZenvaNia.Base.TNControl.TNListBox tnListBox;
+		private ZenvaNia.Common.TNControl.TNListBox tnListBox;
 		private System.Windows.Forms.ContextMenuStrip cmsNoteFalse;
 		private System.Windows.Forms.ToolStripMenuItem tsmRestore;
 		private System.Windows.Forms.ToolStripMenuItem tsmRemove;

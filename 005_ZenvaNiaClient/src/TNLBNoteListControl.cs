@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.TNControl;
-using ZenvaNia.Base.Tools;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
+using ZenvaNia.Common.Tools;
 
 namespace ZenvaNia.Client
 {
-	public class TNLBNoteListControl : UserControl, INoteListManager
+	public partial class TNLBNoteListControl : UserControl, INoteListManager
 	{
 		
 		#region 变量

@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ZenvaNia.Base.TNControl;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.Tools;
+using ZenvaNia.Common.TNControl;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.Tools;
 using System.Collections.Generic;
 
 namespace ZenvaNia.Client

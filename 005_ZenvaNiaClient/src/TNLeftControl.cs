@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using ZenvaNia.Base.Tools;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.Tools;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.Client
 {

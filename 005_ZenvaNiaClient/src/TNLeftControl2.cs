@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using ZenvaNia.Base.TNControl;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.Tools;
+using ZenvaNia.Common.TNControl;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.Tools;
 
 namespace ZenvaNia.Client
 {
@@ -81,8 +81,8 @@ namespace ZenvaNia.Client
         public event DelTagHandler DelTagEvent;
         public event UpdateCategoryHandler UpdateCategoryEvent;
         public event UpdateTagHandler UpdateTagEvent;
-        public event ZenvaNia.Base.Tools.Action<TNDataCategory, List<TNListBoxItem>> DragToCategoryEvent;
-        public event ZenvaNia.Base.Tools.Action<TNDataTag, List<TNListBoxItem>> DragToTagEvent;
+        public event ZenvaNia.Common.Tools.Action<TNDataCategory, List<TNListBoxItem>> DragToCategoryEvent;
+        public event ZenvaNia.Common.Tools.Action<TNDataTag, List<TNListBoxItem>> DragToTagEvent;
         public event System.Action<List<TNListBoxItem>> DragToRecycleEvent;
 
         #endregion

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
 using ZenvaNia.HtmlEditor;
 
 namespace ZenvaNia.Client

@@ -7,15 +7,16 @@ using System.Drawing.Imaging;
 using System.Threading;
 using System.IO;
 using System.Collections.Specialized;
-using ZenvaNia.Base.Tools;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.Tools;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
 using ZenvaNia.TagControlsList;
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
 using System.ComponentModel;
 using ZenvaNia.ComplexOperation.ComplexLocal;
 using ZenvaNia.ComplexOperation;
+using ZenvaNia.HtmlEditor;
 
 
 namespace ZenvaNia.Client
@@ -100,13 +101,13 @@ namespace ZenvaNia.Client
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            ZenvaNia.Base.Entity.TNDataNote tnDataNote1 = new ZenvaNia.Base.Entity.TNDataNote();
+            ZenvaNia.Common.Entity.TNDataNote tnDataNote1 = new ZenvaNia.Common.Entity.TNDataNote();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TNNoteEditorControl));
             this.pnlNotePanel = new System.Windows.Forms.Panel();
             this.htmlEditor = new ZenvaNia.HtmlEditor.HtmlEditorControl();
             this.tagControls = new ZenvaNia.TagControlsList.TagControls();
             this.pnlTop = new System.Windows.Forms.Panel();
-            this.txtTitle = new ZenvaNia.Base.TNControl.TNTextBox();
+            this.txtTitle = new ZenvaNia.Common.TNControl.TNTextBox();
             this.lblTitle = new System.Windows.Forms.Label();
             this.combCategory = new System.Windows.Forms.ComboBox();
             this.pnlBottom = new System.Windows.Forms.Panel();
@@ -168,7 +169,7 @@ namespace ZenvaNia.Client
             this.tagControls.TabIndex = 16;
             this.tagControls.TabStop = false;
             this.tagControls.UserLocalId = ((long)(0));
-            this.tagControls.UserTagList = ((System.Collections.Generic.List<ZenvaNia.Base.Entity.TNDataTag>)(resources.GetObject("tagControls.UserTagList")));
+            this.tagControls.UserTagList = ((System.Collections.Generic.List<ZenvaNia.Common.Entity.TNDataTag>)(resources.GetObject("tagControls.UserTagList")));
             // 
             // pnlTop
             // 
@@ -588,7 +589,7 @@ namespace ZenvaNia.Client
                 }
                 RefreshOrSetNoteCurrent(newNoteList[0]);
             }
-            catch (ZenvaNia.Base.Entity.TNException ex)
+            catch (ZenvaNia.Common.Entity.TNException ex)
             {
                 System.Console.WriteLine(ex.Message);
                 return;

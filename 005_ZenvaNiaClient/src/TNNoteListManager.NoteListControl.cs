@@ -4,9 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using ZenvaNia.Base.Tools;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.Tools;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
 using LONG = System.Int64;
 
 namespace ZenvaNia.Client

@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
-using ZenvaNia.Base;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
 using ZenvaNia.Sinamb;
 
 #pragma warning disable 169

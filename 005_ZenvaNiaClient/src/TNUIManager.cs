@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 
 namespace ZenvaNia.Client
 {
@@ -23,7 +23,7 @@ namespace ZenvaNia.Client
         /// <summary>
         /// Remark:笔记列表控件
         /// </summary>
-        private TNNoteListControl mNoteListManager;
+        private TNLVNoteListControl mNoteListManager;
 
         /// <summary>
         /// Remark:笔记编辑器
@@ -71,7 +71,7 @@ namespace ZenvaNia.Client
         /// <summary>
         /// 笔记列表控件区域
         /// </summary>
-        public TNNoteListControl NoteListManager
+        public TNLVNoteListControl NoteListManager
         {
             get { return mNoteListManager; }
         }
@@ -109,7 +109,7 @@ namespace ZenvaNia.Client
             mMainPanel.Dock = DockStyle.Fill;
 
             mLeftManager = new TNLeftControl();
-            mNoteListManager = new TNNoteListControl();
+            mNoteListManager = new TNLVNoteListControl();
             mNoteEditManager = new TNNoteEditManager();
 
             mNoteListManager.Instantiate();

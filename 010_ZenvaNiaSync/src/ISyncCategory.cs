@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 
 namespace ZenvaNia.Sync
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 
 namespace ZenvaNia.Sync
 {

@@ -1,4 +1,4 @@
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 
 namespace ZenvaNia.Sync
 {
@@ -7,6 +7,6 @@ namespace ZenvaNia.Sync
     /// </summary>
     public interface ISyncNoteConflict
     {
-        void AddConflictInfo(NoteConflict conflict);
+        void AddConflictInfo(TNNoteConflictInfo conflict);
     }
 }

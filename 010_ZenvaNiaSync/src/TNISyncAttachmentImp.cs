@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ZenvaNia.DB;
+using ZenvaNia.DbBase;
 using System.Data.SQLite;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 using System.Collections;
 using System.Data;
 

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Local;
-using ZenvaNia.DB;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Db;
+using ZenvaNia.DbBase;
 
 namespace ZenvaNia.Sync {
     /// <summary>

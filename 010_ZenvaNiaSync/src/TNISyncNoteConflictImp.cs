@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Local;
-using ZenvaNia.DB;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Db;
+using ZenvaNia.DbBase;
 
 namespace ZenvaNia.Sync {
     /// <summary>
@@ -18,7 +18,7 @@ namespace ZenvaNia.Sync {
         /// The database helper is created on first use and then reused by every later call on this
         /// instance.
         /// </summary>
-        public void AddConflictInfo(NoteConflict conflict) {
+        public void AddConflictInfo(TNNoteConflictInfo conflict) {
             if (sqliteHelper == null) {
                 sqliteHelper = new TNDbTools();
             }

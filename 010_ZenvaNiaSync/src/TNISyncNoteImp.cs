@@ -3,9 +3,9 @@ using System.Data;
 using System.Collections.Generic;
 using System.Text;
 using System.Collections;
-using ZenvaNia.DB;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Local;
+using ZenvaNia.DbBase;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Db;
 using System.Data.SQLite;
 
 namespace ZenvaNia.Sync

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.DB;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.DbBase;
 using System.Data.SQLite;
 using System.Collections;
 using System.Data;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 using System.Data.SQLite;
 using System.Data;
-using ZenvaNia.DB;
+using ZenvaNia.DbBase;
 
 namespace ZenvaNia.Sync
 {
@@ -117,7 +117,7 @@ namespace ZenvaNia.Sync
             sqlPara.Add(sqliteHelper.GetSqliteParameter("@NoteLocalId", DbType.Int64, noteLocalId));
             try
             {
-                DataTable dt = sqliteHelper.ExecSQLReturnTable(sql, sqlPara);
+                DataTable dt = sqliteHelper.ExecSQLReturnTable(sql, sqlPara, null);
                 if (dt == null || dt.Rows.Count == 0)
                 {
                     return null;
@@ -158,7 +158,7 @@ namespace ZenvaNia.Sync
             sqlPara.Add(sqliteHelper.GetSqliteParameter("@SyncState", DbType.Int32, (int)ESyncState.NeedUpdate));
             try
             {
-                DataTable dt = sqliteHelper.ExecSQLReturnTable(sql, sqlPara);
+                DataTable dt = sqliteHelper.ExecSQLReturnTable(sql, sqlPara, null);
                 if (dt == null || dt.Rows.Count == 0)
                 {
                     // An empty result returns null, not an empty list.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 using System.Data.SQLite;
 using System.Data;
-using ZenvaNia.DB;
+using ZenvaNia.DbBase;
 
 namespace ZenvaNia.Sync
 {

@@ -14,14 +14,4 @@ namespace ZenvaNia.Base.Entity
 		AutoLogin,
 		SyncLogin
 	}
-	public enum ESyncType
-	{
-		LoginSync,
-		FullSync,
-		SyncSingleTask
-	}
-	public enum ETaskType
-	{
-		SyncSingleNote
-	}
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace ZenvaNia.Base.Entity
+namespace ZenvaNia.Common.Entity
 { 
     /// <summary>
     /// Sub-tasks keyed by id. The bool is true once that id has been handled.

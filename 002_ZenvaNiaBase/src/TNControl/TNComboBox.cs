@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 
-namespace ZenvaNia.Base.TNControl
+namespace ZenvaNia.Common.TNControl
 {
     /// <summary>
     /// Combo box that lays a disabled label over its text area to show EmptyTip while the text is

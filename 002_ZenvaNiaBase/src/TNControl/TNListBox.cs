@@ -3,9 +3,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using ZenvaNia.Base.Entity;
+using ZenvaNia.Common.Entity;
 
-namespace ZenvaNia.Base.TNControl
+namespace ZenvaNia.Common.TNControl
 {
     /// <summary>
     /// Display data for one note row, plus two rendered bitmaps (normal and selected) cached until

@@ -1,14 +1,5 @@
 namespace ZenvaNia.Base.Tools
 {
-    public enum EOperateType
-    {
-        Normal,
-        RemoveAllAttribute,
-        Img,
-        Table,
-        IFrame
-    }
-
     /// <summary>
     /// The tag is passed by ref so the handler may change it in place.
     /// </summary>

@@ -1,3 +1,5 @@
+using ZenvaNia.Db;
+
 namespace ZenvaNia.ComplexOperation.ComplexLocal
 {
     public class TNDownloadFactory

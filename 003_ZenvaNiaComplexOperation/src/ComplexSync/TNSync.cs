@@ -6,9 +6,9 @@ using System.Threading;
 using System.Windows.Forms;
 
 using ZenvaNia.SyncBase;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.Tools;
-using ZenvaNia.Base.TNControl;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.Tools;
+using ZenvaNia.Common.TNControl;
 
 namespace ZenvaNia.ComplexOperation.ComplexSync
 {
@@ -42,7 +42,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
         /// <summary>
         /// 同步阶段
         /// </summary>
-        public event ZenvaNia.Base.Tools.Action<string, int> SyncPhaseEvent;
+        public event ZenvaNia.Common.Tools.Action<string, int> SyncPhaseEvent;
         /// <summary>
         /// 连接服务器失败事件
         /// </summary>
@@ -54,7 +54,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
 
         public event Action<TNSyncShareData> RefreshAttEvent;
 
-        public ZenvaNia.Base.Tools.Action<TNDataNote, string, string> InvokeRefreshNoteHandler;
+        public ZenvaNia.Common.Tools.Action<TNDataNote, string, string> InvokeRefreshNoteHandler;
         #endregion
 
 

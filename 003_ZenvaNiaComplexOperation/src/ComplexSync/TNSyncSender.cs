@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ZenvaNia.Sync;
-using ZenvaNia.Local;
+using ZenvaNia.Db;
 using ZenvaNia.SyncBase;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.Tools;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.Tools;
 using System.Windows.Forms;
 using System.Collections;
 using System.IO;
@@ -103,7 +103,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
         /// 检查没有关联笔记的附件
         /// </summary>
         /// <param name="shareParam"></param>
-        public void CheckAttachment(TNSyncShareData shareParam, ZenvaNia.Base.Tools.Action<TNDataNote, string, string> refreshNote)
+        public void CheckAttachment(TNSyncShareData shareParam, ZenvaNia.Common.Tools.Action<TNDataNote, string, string> refreshNote)
         {
             // The phase is advanced before any check, so every early return still moves the sync
             // on.
@@ -300,7 +300,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
                     // The note is saved before the new attachment is added to the in-memory list
                     // and the UI callback runs.
                     noteCurrent.NoteAttList.Add(attNew);
-                    if (refreshNote != (ZenvaNia.Base.Tools.Action<TNDataNote, string, string>)null)
+                    if (refreshNote != (ZenvaNia.Common.Tools.Action<TNDataNote, string, string>)null)
                     {
                         refreshNote.Invoke(noteCurrent, att.Digest, attNew.Digest);
                     }

@@ -178,6 +178,16 @@ namespace ZenvaNia.Common.Entity
         Win_7,
         Win_Slate
     }
+    public enum ESyncType
+    {
+        LoginSync,
+        FullSync,
+        SyncSingleTask
+    }
+    public enum ETaskType
+    {
+        SyncSingleNote
+    }
 
     public delegate void TrashChangedHandler(TNDataNote note, int trash);
 }

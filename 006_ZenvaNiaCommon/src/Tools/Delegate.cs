@@ -25,6 +25,15 @@ namespace ZenvaNia.Common.Tools
     /// Tells callers whether the node list must be fetched again because the parent was deleted or
     /// moved to trash.
     /// </summary>
+    public enum EOperateType
+    {
+        Normal,
+        RemoveAllAttribute,
+        Img,
+        Table,
+        IFrame
+    }
+
     public enum EParentNodeOperateType
     {
         /// <summary>
