@@ -75,7 +75,7 @@ namespace ZenvaNia.ComplexOperation
                 tda.Revision = -1;
                 tda.UploadFlag = -1;
                 tda.ServerUploadFlag = -1;
-                new TNFactory().GetIAttachmentInDB().AddAttachment(tda);
+                new TNFactory().GetIAttachment().AddAttachment(tda);
 
                 tda.AttId = -1;
                 tda.AttName = fileName;
@@ -95,7 +95,7 @@ namespace ZenvaNia.ComplexOperation
 
                 bool boContain = false;
                 // The uppercased name is compared with each enum name in declared order, and the
-                // first suffix match wins. A file with no match is typed as ext_txt.
+                // first suffix match wins. A file with no match is typed as _TXT.
                 foreach (string s in Enum.GetNames(typeof(EAttExtension)))
                 {
                     if (tda.AttName.ToUpper().EndsWith(s))
@@ -106,9 +106,9 @@ namespace ZenvaNia.ComplexOperation
                     }
                 }
                 if (!boContain)
-                    tda.Type = EAttExtension.ext_txt;
+                    tda.Type = EAttExtension._TXT;
 
-                new TNFactory().GetIAttachmentInDB().UpdateAttachment(tda);
+                new TNFactory().GetIAttachment().UpdateAttachment(tda);
 
                 // This must be the same bucket folder as tda.Path, or the stored path will not
                 // find the copy.

@@ -14,11 +14,6 @@ namespace ZenvaNia.Local
 
         void UpdateNote(TNDataNote note);
 
-        /// <summary>
-        /// 获取一则笔记，包括附件、标签
-        /// </summary>
-        /// <param name="note"></param>
-        void GetCompleteNote(TNDataNote note);
 
         /// <summary>
         /// 删除整个列表的笔记,单纯更改trash

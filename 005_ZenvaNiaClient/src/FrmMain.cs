@@ -68,7 +68,7 @@ namespace ZenvaNia.Client
         /// Brings the window up, but only after the unlock check passes. A window that is minimized
         /// or has an empty client area is maximized.
         /// </summary>
-        private void ShowZenvaNia()
+        public void ShowZenvaNia()
         {
             if (!Unlock())
             {

@@ -56,6 +56,28 @@ namespace ZenvaNia.Client
             mNoteEditor.SetNoteInfoEvent += (note, type) => Text = note.Title;
         }
 
+        private readonly TNNoteEditorControl mNoteEditorControl;
+
+        /// <summary>
+        /// 旧一代界面的编辑窗口（TNNoteEditManager.OpenNoteNewWindow）：承载 TNNoteEditorControl
+        /// </summary>
+        public FrmNoteEditor()
+        {
+            ClientSize = new Size(950, 650);
+            StartPosition = FormStartPosition.CenterScreen;
+            mNoteEditorControl = new TNNoteEditorControl();
+            mNoteEditorControl.Dock = DockStyle.Fill;
+            Controls.Add(mNoteEditorControl);
+        }
+
+        /// <summary>
+        /// 旧一代编辑窗口中的编辑器（另一构造的窗口中为 null）
+        /// </summary>
+        public TNNoteEditorControl NoteEditor
+        {
+            get { return mNoteEditorControl; }
+        }
+
         public long NoteLocalId
         {
             get { return mNoteEditor.NoteLocalId; }

@@ -39,6 +39,14 @@ namespace ZenvaNia.Client
             }
             this.m_item = item;
         }
+
+        /// <summary>
+        /// 旧一代左侧树（TNLeftControl）：type 为 "Category" 或 "Tag"，node.Tag 是要重命名的文件夹或标签
+        /// </summary>
+        public FrmUpdateCategoryAndTag(String type, TreeNode node)
+            : this(new TNListViewItem(node.Tag, type == "Tag" ? EIconType.Tag : EIconType.Category))
+        {
+        }
         /// <summary>
         /// 监测新名称是一个有效值
         /// </summary>

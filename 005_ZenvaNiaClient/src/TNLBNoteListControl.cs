@@ -471,7 +471,7 @@ namespace ZenvaNia.Client
 				{
 					// After purging, the notes are marked REAL_DEL so that editors still holding
 					// them can tell they are gone.
-					note.Trash = (int)ETrashState.REAL_DEL;
+					note.Trash = (int)ETNTrash.REAL_DEL;
 				}
 				SetNewMainNoteAndCloseNewWindow(lsNoteTemp, null);
 
@@ -501,7 +501,7 @@ namespace ZenvaNia.Client
 			TNApp.Factory.GetINote().ClearRecycle(
 				TNApp.Singleton().UserCurrent.UserLocalId);
 			
-			if (TNApp.NoteEditor.NoteTrashCurrent == (int)ETrashState.IN_RECYCLE)
+			if (TNApp.NoteEditor.NoteTrashCurrent == (int)ETNTrash.IN_RECYCLE)
 			{
 				TNApp.NoteEditor.SetNoteCurrent(null, true);
 			}
@@ -515,7 +515,7 @@ namespace ZenvaNia.Client
 				if (frm.IsDisposed || frm.Disposing)
 					continue;
 					
-				if (frm is FrmNoteEditor && (frm as FrmNoteEditor).NoteEditor.NoteTrashCurrent == (int)ETrashState.IN_RECYCLE)
+				if (frm is FrmNoteEditor && (frm as FrmNoteEditor).NoteEditor.NoteTrashCurrent == (int)ETNTrash.IN_RECYCLE)
 				{
 					(frm as FrmNoteEditor).NoteEditor.SetNoteCurrent(null, true);
 				}
@@ -528,7 +528,7 @@ namespace ZenvaNia.Client
 			// emptied bin has nothing left to show.
 			if (TNApp.NoteListManager.NoteFrom == ENoteFrom.RECYCLE)//回收站
 			{
-				TNApp.LeftManager.SelectDefaultCat(true);
+				TNApp.LeftManager.SelectDefaultCat();
 			}
 				
 			}
@@ -1159,7 +1159,7 @@ namespace ZenvaNia.Client
 							tag.TagNoteNum += 1;
 						}
 					}
-					item.Trash = (int)ETrashState.NORMAL;
+					item.Trash = (int)ETNTrash.NORMAL;
 				}
 				
 				foreach (TNListBoxItem item in itemList)
@@ -1348,7 +1348,7 @@ namespace ZenvaNia.Client
 				{
 					//如果当前编辑笔记为回收站笔记，则重新设置编辑笔记
 					TNNoteEditorControl noteEditor = TNApp.NoteEditor;
-					if (noteEditor.NoteTrashCurrent == (int)ETrashState.IN_RECYCLE)
+					if (noteEditor.NoteTrashCurrent == (int)ETNTrash.IN_RECYCLE)
 					{
 						noteEditor.SetNoteCurrent(null, true);
 					}
@@ -1363,7 +1363,7 @@ namespace ZenvaNia.Client
 						if (frm.IsDisposed || frm.Disposing)
 							continue;
 							
-						if (frm is FrmNoteEditor && (frm as FrmNoteEditor).NoteEditor.NoteTrashCurrent == (int)ETrashState.IN_RECYCLE)
+						if (frm is FrmNoteEditor && (frm as FrmNoteEditor).NoteEditor.NoteTrashCurrent == (int)ETNTrash.IN_RECYCLE)
 						{
 							lsFrm.Add(frm);
 						}
@@ -1523,7 +1523,7 @@ namespace ZenvaNia.Client
 			{
 				// Only after storage accepts the move does each note leave its old folder's count
 				// and join the new folder's count.
-				TNApp.Factory.GetINote().ChangeCategory(lsNote, catNew);
+				TNApp.Factory.GetINote().ChangeBelongCategory(lsNote, catNew);
 				lsNote.ForEach(e => {
 				                       	e.State = ESyncState.SYNCED;
 				                       	e.BelongCat.CatNoteNum -= 1;
@@ -1628,7 +1628,7 @@ namespace ZenvaNia.Client
 							item.TagNoteNum -= 1;
 						}
 					}
-					note.Trash = (int)ETrashState.IN_RECYCLE;
+					note.Trash = (int)ETNTrash.IN_RECYCLE;
 				}
 
 				mNeedDownLoad = false;

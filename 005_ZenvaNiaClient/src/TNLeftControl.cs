@@ -331,8 +331,8 @@ namespace ZenvaNia.Client
             mTagDBValueChangedHandler = new EventHandler(tag_TagDBValueChanged);
             mUserTrueNoteNumChangedHandler = new EventHandler(CurrentUser_UserTrueNoteNumChanged);
             mUserTrashNoteNumChangedHandler = new EventHandler(mUser_UserTrashNoteNumChanged);
-            this.pnlCatList.UpDownValueChanged = pnlCatUpDownValueChanged;
-            this.pnlTagList.UpDownValueChanged = pnlTagUpDownValueChanged;
+            this.pnlCatList.UpDownValueChanged += pnlCatUpDownValueChanged;
+            this.pnlTagList.UpDownValueChanged += pnlTagUpDownValueChanged;
             SetSortTsmItem();
         }
 
@@ -592,7 +592,7 @@ namespace ZenvaNia.Client
                     TNDataCategory catDefault = TNApp.Singleton().UserCurrent.GetDefaultCat();
                     // The default folder is passed along with the folder being removed, and
                     // listeners get it as well.
-                    TNApp.Factory.GetICategory().RemoveCategory(cat, catDefault);
+                    TNApp.Factory.GetICategory().DelCategory(cat, catDefault);
                     this.SuspendLayout();
                     tvCat.Nodes[0].Nodes.Remove(mLastSelectedNode);                    
                     TNApp.Singleton().UserCurrent.UserCatList.Remove(cat);
@@ -1471,10 +1471,10 @@ namespace ZenvaNia.Client
         //从ListView控件拖动数据到该控件
         void tvCat_DragEnter(object sender, DragEventArgs e)
         {
-            // Only a List<ListViewItem> payload counts as notes. Other data gets All, which
-            // DragOver passes through untouched and DragDrop rejects, because only Copy is
-            // accepted there.
-            if (e.Data.GetData(typeof(List<ListViewItem>)) != null)
+            // Only a List<ListViewItem> payload (or the list-box list's List<TNListBoxItem>) counts
+            // as notes. Other data gets All, which DragOver passes through untouched and DragDrop
+            // rejects, because only Copy is accepted there.
+            if (e.Data.GetData(typeof(List<ListViewItem>)) != null || e.Data.GetData(typeof(List<TNListBoxItem>)) != null)
                 e.Effect = DragDropEffects.Copy;  //设置拖动图标
             else
                 e.Effect = DragDropEffects.All;
@@ -1511,11 +1511,16 @@ namespace ZenvaNia.Client
                 List<ListViewItem> itemList = e.Data.GetData(typeof(List<ListViewItem>)) as List<ListViewItem>;
                 DragNoteListToCategoryEvent(node.Tag as TNDataCategory, itemList);
             }
+            List<TNListBoxItem> lsItem = e.Data.GetData(typeof(List<TNListBoxItem>)) as List<TNListBoxItem>;
+            if (node.Tag is TNDataCategory && lsItem != null && DragToCategoryEvent != null)
+            {
+                DragToCategoryEvent(node.Tag as TNDataCategory, lsItem);
+            }
         }
 
         void tvRecycle_DragEnter(object sender, DragEventArgs e)
         {
-            if (e.Data.GetData(typeof(List<ListViewItem>)) != null)
+            if (e.Data.GetData(typeof(List<ListViewItem>)) != null || e.Data.GetData(typeof(List<TNListBoxItem>)) != null)
                 e.Effect = DragDropEffects.Copy;  //设置拖动图标
             else
                 e.Effect = DragDropEffects.All;
@@ -1530,7 +1535,19 @@ namespace ZenvaNia.Client
                 List<ListViewItem> itemList = e.Data.GetData(typeof(List<ListViewItem>)) as List<ListViewItem>;
                 DragNoteListToRecycleEvent(itemList);
             }
+            List<TNListBoxItem> lsItem = e.Data.GetData(typeof(List<TNListBoxItem>)) as List<TNListBoxItem>;
+            if (lsItem != null && DragToRecycleEvent != null)
+            {
+                DragToRecycleEvent(lsItem);
+            }
         }
+
+        /// <summary>
+        /// 列表框样式的笔记列表（TNLBNoteListControl）拖来的笔记：拖到文件夹、回收站（本控件的标签树不接受拖放，DragToTagEvent 不会发出）
+        /// </summary>
+        public event ZenvaNia.Common.Tools.Action<TNDataCategory, List<TNListBoxItem>> DragToCategoryEvent;
+        public event ZenvaNia.Common.Tools.Action<TNDataTag, List<TNListBoxItem>> DragToTagEvent;
+        public event System.Action<List<TNListBoxItem>> DragToRecycleEvent;
         #endregion
 
         #endregion

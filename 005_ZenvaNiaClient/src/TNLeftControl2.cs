@@ -737,7 +737,7 @@ namespace ZenvaNia.Client
                 try
                 {
                     TNDataCategory defaultCategory = TNApp.Singleton().UserCurrent.GetDefaultCat();
-                    TNApp.Factory.GetICategory().RemoveCategory(category, defaultCategory);
+                    TNApp.Factory.GetICategory().DelCategory(category, defaultCategory);
 
                     // The node and list entry are removed only after RemoveCategory succeeds. A
                     // TNException leaves both untouched.

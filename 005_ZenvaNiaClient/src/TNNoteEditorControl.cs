@@ -625,6 +625,35 @@ namespace ZenvaNia.Client
         }
 
         /// <summary>
+        /// 设置正在编辑的笔记；isSave 为 false 时放弃当前笔记未保存的修改
+        /// </summary>
+        public void SetNoteCurrent(TNDataNote note, bool isSave)
+        {
+            if (!isSave)
+            {
+                SaveState = 0;
+            }
+            SetNoteCurrent(note);
+        }
+
+        /// <summary>
+        /// 当前笔记已被删除（trash 3），不再改变界面状态
+        /// </summary>
+        public void SetTrash()
+        {
+            SetTrash(3);
+        }
+
+        /// <summary>
+        /// 选中标题（新建笔记后）
+        /// </summary>
+        public void SelectedTitle()
+        {
+            txtTitle.Focus();
+            txtTitle.SelectAll();
+        }
+
+        /// <summary>
         /// 替换笔记中的附件
         /// </summary>
         /// <param name="note">笔记</param>
@@ -674,7 +703,7 @@ namespace ZenvaNia.Client
                 //更新附件状态
                 List<TNDataAttachment> attUseList = tempNote.NoteAttList.FindAll(delegate(TNDataAttachment att) { return att.IsUse == true && att.Trash == 1; });
                 List<TNDataAttachment> attNoUseList = tempNote.NoteAttList.FindAll(delegate(TNDataAttachment att) { return att.IsUse == false && att.Trash == 0; });
-                TNApp.Factory.GetIAttachmentInDB().SetTrash(attUseList, attNoUseList);
+                TNApp.Factory.GetIAttachment().SetTrash(attUseList, attNoUseList);
 
                 foreach (TNDataAttachment att in attUseList)
                 {
@@ -1001,27 +1030,27 @@ namespace ZenvaNia.Client
             mCombSelectIndexChanged = new EventHandler(combCategory_SelectedIndexChanged);
             mNodeTextChanged = new EventHandler(richTxt_TextChanged);
 
-            mXHtmlTools.GetAttByDigestHandler = new ReturnAttachmentHanlder(GetAttByDigest);
-            mXHtmlTools.DownLoadImgHandler = new ReturnAttachmentHanlder(xHtmlTools_DownLoadImgHandler);
-            mXHtmlTools.DownLoadAttHandler = new DownLoadZenvaNiaAttHandler(xHtmlTools_DownLoadAttHandler);
-            mXHtmlTools.SetAttUseingHandler = new ReturnAttachmentHanlder(SetAttUseing);
+            mXHtmlTools.GetAttByDigestHandler = new GetAttByStringDelegate(GetAttByDigest);
+            mXHtmlTools.DownLoadAttHandler = new GetAttByStringDelegate(xHtmlTools_DownLoadImgHandler);
+            mXHtmlTools.DownLoadTNAttHandler = new DownLoadAttDelegate(xHtmlTools_DownLoadAttHandler);
+            mXHtmlTools.SetAttUseingHandler = new GetAttByStringDelegate(SetAttUseing);
 
             mMonitor = new TNMonitorTools();
             txtTitle.TextChanged += mNodeTextChanged;
             combCategory.SelectedIndexChanged += mCombSelectIndexChanged;
-            mMonitor.HtmlTextChangedEvent += new Base.Tools.Action(monitor_HtmlTextChangedEvent);             
+            mMonitor.HtmlTextChangedEvent += new System.Action<bool>(monitor_HtmlTextChangedEvent);             
 
             htmlEditor.Monitor = mMonitor;
             htmlEditor.InsertAttachmentPrompt = new ZenvaNia.HtmlEditor.InsertAttPromptHandler(InsertAttPrompt);
             htmlEditor.DownLoadAttByMd5Handler = new System.Action<string>(DownLoadAttByMd5);
-            htmlEditor.OpenAttByMd5Handler = new Base.Tools.Action<string, bool>(OpenAttByMd5);
+            htmlEditor.OpenAttByMd5Handler = new Common.Tools.Action<string, bool>(OpenAttByMd5);
             htmlEditor.ShowAttPropertyHandler = new System.Action<string>(ShowAttProperty);
-            htmlEditor.SendEmailHanlder = new Base.Tools.Action(SendEmail);
+            htmlEditor.SendEmailHanlder = new Common.Tools.Action(SendEmail);
             htmlEditor.InsertAttachmentFirst = new ZenvaNia.HtmlEditor.InsertAttFirstHandler(AddAttachment);
             htmlEditor.InsertAttachmentSecond = new ZenvaNia.HtmlEditor.InsertAttSecondHandler(AddAttachment);
-            htmlEditor.PasteContentHandler = new Base.Tools.Action(PasteContent);
-            htmlEditor.ShowNotePropertyHandler = new Base.Tools.Action(ShowNoteProperty);
-            htmlEditor.DownLoadAllAttHandler = new Base.Tools.Action(DownLoadAllAtt);
+            htmlEditor.PasteContentHandler = new Common.Tools.Action(PasteContent);
+            htmlEditor.ShowNotePropertyHandler = new Common.Tools.Action(ShowNoteProperty);
+            htmlEditor.DownLoadAllAttHandler = new Common.Tools.Action(DownLoadAllAtt);
             htmlEditor.StatusValueChangedEvent += new ZenvaNia.HtmlEditor.StatusValueChangedHandler(htmlEditor_StatusValueChangedEvent);
             
             mMaxAttSize = TNAppParam.MaxAttSize;
@@ -1244,7 +1273,7 @@ namespace ZenvaNia.Client
                 att.Revision = -1;
                 att.UploadFlag = -1;
                 att.ServerUploadFlag = -1;
-                TNApp.Factory.GetIAttachmentInDB().AddAttachment(att);
+                TNApp.Factory.GetIAttachment().AddAttachment(att);
                 
                 att.AttId = -1;
                 att.CreateTime = DateTime.Now;
@@ -1267,7 +1296,7 @@ namespace ZenvaNia.Client
                 {
                     att.Type = EAttExtension.None;
                 }
-                TNApp.Factory.GetIAttachmentInDB().UpdateAttachment(att);
+                TNApp.Factory.GetIAttachment().UpdateAttachment(att);
 
                 string strAttPath = mAttFilePath + "\\" + (att.AttLocalId / 1000).ToString();
                 if (mFileTools == null)
@@ -1348,7 +1377,7 @@ namespace ZenvaNia.Client
                 att.Revision = -1;
                 att.UploadFlag = -1;
                 att.ServerUploadFlag = -1;
-                TNApp.Factory.GetIAttachmentInDB().AddAttachment(att);
+                TNApp.Factory.GetIAttachment().AddAttachment(att);
 
                 att.AttId = -1;
                 att.AttName = attOld.AttName;
@@ -1358,7 +1387,7 @@ namespace ZenvaNia.Client
                 att.State = ESyncState.New;                
                 att.Trash = 0;
                 att.Type = attOld.Type;
-                TNApp.Factory.GetIAttachmentInDB().UpdateAttachment(att);
+                TNApp.Factory.GetIAttachment().UpdateAttachment(att);
 
                 string strAttPath = mAttFilePath + "\\" + (att.AttLocalId / 1000).ToString();
                 if (!Directory.Exists(strAttPath))
@@ -1477,7 +1506,7 @@ namespace ZenvaNia.Client
             {
                 return;
             }
-            if (!bo && att.Type > EAttExtension.AttStart && att.Type < EAttExtension.AttEnd && att.Type != EAttExtension.Pdf)
+            if (!bo && att.Type > EAttExtension.UNKONW && att.Type <= EAttExtension._HTML && att.Type != EAttExtension._PDF)
             {
                 return;
             }
@@ -1552,7 +1581,7 @@ namespace ZenvaNia.Client
             {
                 return;
             }
-            ZenvaNia.HtmlEditor.FrmAttProperty frmAttProperty = new ZenvaNia.HtmlEditor.FrmAttProperty(att, null);
+            FrmAttProperty frmAttProperty = new FrmAttProperty(att);
             frmAttProperty.DownLoadAttByMd5Handler = DownLoadAttByMd5;
             frmAttProperty.ShowDialog();
         }
@@ -1745,7 +1774,7 @@ namespace ZenvaNia.Client
             }
             if (attOld == null)
             {
-                attOld = TNApp.Factory.GetIAttachmentInDB().GetAttByMd5(strMD5, 0);
+                attOld = TNApp.Factory.GetIAttachment().GetAttByMd5(strMD5, 0);
                 if (attOld == null)
                 {
                     return null;
@@ -1849,7 +1878,7 @@ namespace ZenvaNia.Client
                 {
                     using (FrmTipPrompt frm = new FrmTipPrompt())
                     {
-                        frm.SetParam(new TNDoWorkHandler3(GetPasteHtml), new System.Action<RunWorkerCompletedEventArgs>(AsyncCompleted), strFullHtml, "正在粘贴");
+                        frm.SetParam(new TNDoWorkHandler(GetPasteHtml), new System.Action<RunWorkerCompletedEventArgs>(AsyncCompleted), strFullHtml, "正在粘贴");
                         frm.ShowDialog();
                     }
                 }
@@ -2018,7 +2047,7 @@ namespace ZenvaNia.Client
             intEndOfLine = strFullHtml.IndexOf('<');
             string strBody = strFullHtml.Substring(intEndOfLine);
             //网页转换为程序适应格式
-            mXHtmlTools.LoadStringAsXml(worker, e, ref strBody, strSource);
+            mXHtmlTools.LoadStringAsXml(worker, e, ref strBody, strSource, TNAppParam.UserSetting.IsNeedLink);
             return strBody;
         }
 
@@ -2431,7 +2460,7 @@ namespace ZenvaNia.Client
             {
                 List<TNDataNote> notes = new List<TNDataNote>();
                 notes.Add(mNoteCurrent);
-                TNApp.Factory.GetINote().ChangeCategory(notes, selectedCat.Cat);
+                TNApp.Factory.GetINote().ChangeBelongCategory(notes, selectedCat.Cat);
                 mNoteCurrent.State = ESyncState.Modify;
                 mNoteCurrent.BelongCat.CatNoteNum -= 1;
                 selectedCat.Cat.CatNoteNum += 1;
@@ -2704,7 +2733,7 @@ namespace ZenvaNia.Client
         /// <summary>
         /// 当笔记内容改变时调用
         /// </summary>
-        private void monitor_HtmlTextChangedEvent()
+        private void monitor_HtmlTextChangedEvent(bool isMust)
         {
             richTxt_TextChanged(null, null);
         }

@@ -1551,7 +1551,7 @@ namespace ZenvaNia.Client
             }
             catch (Exception e)
             {
-                (new TNUtils()).WriteLog(string.Format("TNNoteListControl.CloseNewWindowAndSetNewMainNote() {0}", e.Message), ELogType.Normal);
+                (new TNUtils()).WriteLog(string.Format("TNNoteListControl.CloseNewWindowAndSetNewMainNote() {0}", e.Message), ELogType.Log);
             }
         }
 
@@ -2288,7 +2288,7 @@ namespace ZenvaNia.Client
 
             try
             {
-                TNApp.Factory.GetINote().ChangeCategory(lsNote, catNew);
+                TNApp.Factory.GetINote().ChangeBelongCategory(lsNote, catNew);
 
                 // Each note is moved from its old folder count to the new one, after the storage
                 // call succeeds; a note with a null BelongCat would throw here.

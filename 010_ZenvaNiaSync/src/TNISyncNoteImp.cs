@@ -681,7 +681,7 @@ namespace ZenvaNia.Sync
         /// </summary>
         public void Sync_AddNote(TNDataNote note)
         {
-            ITNLocalNote lNote = new TNFactory().GetINote();
+            INote lNote = new TNFactory().GetINote();
             lNote.AddNote(note);
         }
         /// <summary>
@@ -692,7 +692,7 @@ namespace ZenvaNia.Sync
         {
             // Nothing is written for a null note or for one the server reports as in the recycle
             // state.
-            if (note == null || note.Trash == (int)ENoteTrash.Recycle )
+            if (note == null || note.Trash == (int)ETNTrash.Recycle )
             {// SYNC_NOTE_BY_ID 回送的数据有不更新的时候
                 return ;
             }
@@ -721,7 +721,7 @@ namespace ZenvaNia.Sync
                         }
                         // A live note cannot sit in a trashed category, so the category is
                         // restored first.
-                        if (note.Trash != (int)ENoteTrash.Trash && int.Parse(dtTemp.Rows[0]["trash"].ToString().Trim()) == (int)ENoteTrash.Trash)
+                        if (note.Trash != (int)ETNTrash.Trash && int.Parse(dtTemp.Rows[0]["trash"].ToString().Trim()) == (int)ETNTrash.Trash)
                         {
                             sqlText = " UPDATE Category SET trash = 0 WHERE catId = @CatId "; // 本地数据改变
                             sqliteHelper.ExecSQL(sqlText, paramList, tran);
@@ -807,7 +807,7 @@ namespace ZenvaNia.Sync
                                 }
                                 // A tag the server still uses on a live link is taken out of the
                                 // trash locally.
-                                if (tag.Trash == (int)ENoteTrash.Nothing && trash == 1)
+                                if (tag.Trash == (int)ETNTrash.Nothing && trash == 1)
                                 {// 确保Tag表中的所有tag都是正常的
                                     sqlText = " UPDATE Tag set trash = 0 WHERE tagId = @TagId ";
                                     sqliteHelper.ExecSQL(sqlText, paramList, tran);

@@ -244,7 +244,7 @@ namespace ZenvaNia.Sync
             sqlPara.Add(sqliteHelper.GetSqliteParameter("@UserLocalId", DbType.Int64, userLocalId));
             try
             {
-                object obj = sqliteHelper.ExecSQLReturnObject(sql, sqlPara).ToString().Trim();
+                object obj = sqliteHelper.ExecSQLReturnObject(sql, sqlPara, null).ToString().Trim();
                 if (obj == null)
                 {
                     return -1;

@@ -42,7 +42,7 @@ namespace ZenvaNia.Sync
                 sqlPara.Add(sqliteHelper.GetSqliteParameter("@Revision", DbType.Int64, user.Revision));
                 sqlPara.Add(sqliteHelper.GetSqliteParameter("@UserLocalId", DbType.Int64, user.UserLocalId));
                 sqlPara.Add(sqliteHelper.GetSqliteParameter("@SyncState", DbType.Int32, (int)ESyncState.Synced));
-                sqliteHelper.ExecSQL(sql, sqlPara);
+                sqliteHelper.ExecSQL(sql, sqlPara, null);
             }
             catch (SQLiteException err)
             {
@@ -145,7 +145,7 @@ namespace ZenvaNia.Sync
             sqlPara.Add(sqliteHelper.GetSqliteParameter("@Revision", DbType.Int64, user.Revision));
             try
             {
-                sqliteHelper.ExecSQL(sql, sqlPara);
+                sqliteHelper.ExecSQL(sql, sqlPara, null);
             }
             catch (SQLiteException err)
             {
@@ -247,7 +247,7 @@ namespace ZenvaNia.Sync
             sqlPara.Add(sqliteHelper.GetSqliteParameter("@Password", DbType.String, password));
             try
             {
-                sqliteHelper.ExecSQL(sql, sqlPara);
+                sqliteHelper.ExecSQL(sql, sqlPara, null);
             }
             catch (SQLiteException err)
             {
@@ -276,7 +276,7 @@ namespace ZenvaNia.Sync
             sqlPara.Add(sqliteHelper.GetSqliteParameter("@SyncRevision", DbType.Int64, syncRevision));
             try
             {
-                sqliteHelper.ExecSQL(sql, sqlPara);
+                sqliteHelper.ExecSQL(sql, sqlPara, null);
             }
             catch (SQLiteException err)
             {
@@ -305,7 +305,7 @@ namespace ZenvaNia.Sync
                 List<SQLiteParameter> sqlPara = new List<SQLiteParameter>();
                 sqlPara.Add(sqliteHelper.GetSqliteParameter("@Username", DbType.String, username));
                 sqlPara.Add(sqliteHelper.GetSqliteParameter("@UserEmail", DbType.String, email));
-                sqliteHelper.ExecSQL(sql, sqlPara);
+                sqliteHelper.ExecSQL(sql, sqlPara, null);
             }
             catch (SQLiteException err)
             {

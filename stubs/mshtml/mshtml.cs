@@ -1,5 +1,5 @@
 // Stand-in for the mshtml COM interop assembly (Microsoft.mshtml), which cannot be had outside
-// Windows. Only the interfaces and members that 006 TNMonitorTools uses.
+// Windows. Only the interfaces and members that 006 TNMonitorTools and 005 TNSinaLoginControl use.
 namespace mshtml
 {
     public interface IHTMLChangeSink
@@ -10,5 +10,11 @@ namespace mshtml
     public interface IMarkupContainer2
     {
         void RegisterForDirtyRange(IHTMLChangeSink pChangeSink, out uint pdwCookie);
+    }
+
+    public interface IHTMLElement
+    {
+        IHTMLElement parentElement { get; }
+        string outerHTML { get; set; }
     }
 }

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 
 using ZenvaNia.SyncBase;
+using ZenvaNia.Sync;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.Tools;
 using ZenvaNia.Common.TNControl;

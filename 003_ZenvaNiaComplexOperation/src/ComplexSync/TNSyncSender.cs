@@ -137,7 +137,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
             }
             TNFactory localfactory = new TNFactory();
 
-            ComplexLocal.TNIDownLoadImp iDownLoad = new ComplexLocal.TNIDownLoadImp();
+            TNIDownLoadImp iDownLoad = new TNIDownLoadImp();
             foreach (string f in files)
             {
                 #region  检查本地缓存的无效附件
@@ -307,7 +307,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
 
                     // The old attachment record and the cached file are removed last. If an
                     // earlier step throws, the file stays and is retried on the next run.
-                    localfactory.GetIAttachmentInDB().DelAttachment(att);
+                    localfactory.GetIAttachment().DelAttachment(att);
                     System.IO.File.Delete(f);
                 }
                 catch (TNException ex)
@@ -582,7 +582,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
                 foreach (TNDataCategory cat in data)
                 {
                     shareParam.CurrentSyncCommand = "UPDATE_CAT";
-                    update_cat = new TNCmd_UPDATE_CAT(cat);
+                    update_cat = new TNCmd_UPDATE_CAT(cat, 0);
                     shareParam.CurrentSyncLocalId = cat.CatLocalId;
                     shareParam.PhaseTempData = update_cat;
                     SendJsonMsgTransfer(socketClient, shareParam, update_cat);
@@ -797,7 +797,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
                 data.BelongCat.CatId = cat.CatId;
                 List<TNDataNote> catNote = new List<TNDataNote>();
                 catNote.Add(data);
-                (new TNFactory()).GetINote().ChangeCategory(catNote, cat);
+                (new TNFactory()).GetINote().ChangeBelongCategory(catNote, cat);
             }
             return data;
         }

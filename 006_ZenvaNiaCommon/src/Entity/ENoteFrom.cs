@@ -21,5 +21,15 @@ namespace ZenvaNia.Common.Entity
         Open,      // 笔记面板, 从主界面中打开
         Time,      // 按年月查看
         None,      // 空白占位符
+        CATEGORY = Category,
+        BelongCat = Category,
+        ALL_NOTE = AllCategory,
+        AllCat = AllCategory,
+        ALL_TAG = AllTag,
+        TAG = Tag,
+        SelectTag = Tag,
+        RECYCLE = Recycle,
+        SEARCH = Search,
+        SearchKeyWord = Search,
     }
 }

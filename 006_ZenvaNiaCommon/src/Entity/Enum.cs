@@ -123,7 +123,18 @@ namespace ZenvaNia.Common.Entity
         add = Update,
         Modify = Update,
         Sync = Update,
-        NONE = Over
+        NONE = Over,
+        Add = Update,
+        New = Update,
+        SS_NEW = Update,
+        StateCreated = Update,
+        NeedUpdate = Update,
+        Updated = Update,
+        NotSync = Update,
+        Idle = Over,
+        Idea = Over,
+        Synced = Over,
+        SYNCED = Over
     }
 
     public enum ETNDataType
@@ -187,6 +198,22 @@ namespace ZenvaNia.Common.Entity
     public enum ETaskType
     {
         SyncSingleNote
+    }
+
+    /// <summary>
+    /// 笔记的 trash 值：0 正常，1 已删除，2 在回收站（旧一代界面与旧同步引擎读它的各个名字）
+    /// </summary>
+    public enum ETNTrash
+    {
+        Normal = 0,
+        Remove = 1,
+        Recycle = 2,
+        RecycleRemove = Recycle,
+        NORMAL = Normal,
+        REAL_DEL = Remove,
+        IN_RECYCLE = Recycle,
+        Nothing = Normal,
+        Trash = Remove
     }
 
     public delegate void TrashChangedHandler(TNDataNote note, int trash);

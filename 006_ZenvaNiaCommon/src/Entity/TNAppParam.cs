@@ -101,6 +101,7 @@ namespace ZenvaNia.Common.Entity
         public static string ExportPath { get { return Dir(AppDataPath, "Export"); } }
         public static string ImportPath { get { return Dir(AppDataPath, "Import"); } }
         public static string SoundPath { get { return Dir(AppDataPath, "Sound"); } }
+        public static string BackupPath { get { return Dir(AppDataPath, "Backup"); } }
         public static string EditorPath { get { return Path.Combine(StartupPath, "Editor", "editor.html"); } }
 
         #endregion

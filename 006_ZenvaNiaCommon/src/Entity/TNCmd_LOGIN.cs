@@ -41,6 +41,16 @@ namespace ZenvaNia.Common.Entity
             this.REFRESH_TOKEN = "";
             this.DEV_KEY = "";
         }
+
+        /// <summary>
+        /// 旧同步引擎（TNSyncSender）用当前用户的用户名和密码登录
+        /// </summary>
+        public TNCmd_LOGIN(TNDataUser user)
+            : this()
+        {
+            this.USERNAME = user.Username.Trim();
+            this.PASSWORD = user.Password.Trim();
+        }
     }
 
     public class TNCmd_SYNC_NETDISK

@@ -108,14 +108,37 @@ namespace ZenvaNia.Common.Entity
         public string CatName
         {
             get { return m_CatName; }
-            set { m_CatName = value; }
+            set
+            {
+                bool changed = m_CatName != value;
+                m_CatName = value;
+                if (changed && IsTriggerEvent && CategoryDBValueChanged != null) CategoryDBValueChanged(this, EventArgs.Empty);
+            }
         }
 
         public int CatNoteNum
         {
             get { return m_CatNoteNum; }
-            set { m_CatNoteNum = value; }
+            set
+            {
+                bool changed = m_CatNoteNum != value;
+                m_CatNoteNum = value;
+                if (changed && IsTriggerEvent && CategoryCacheValueChanged != null) CategoryCacheValueChanged(this, EventArgs.Empty);
+            }
         }
+
+        /// <summary>
+        /// 名称（存库的值）改变；旧一代界面 TNLeftControl 据此改名入库
+        /// </summary>
+        public event EventHandler CategoryDBValueChanged;
+        /// <summary>
+        /// 笔记数（只用于显示的值）改变
+        /// </summary>
+        public event EventHandler CategoryCacheValueChanged;
+        /// <summary>
+        /// 为 false 时改值不发出上面两个事件（同步写入服务器的值时）
+        /// </summary>
+        public bool IsTriggerEvent = true;
 
         /// <summary>
         /// TotalNoteNum is for display only and has no database field.

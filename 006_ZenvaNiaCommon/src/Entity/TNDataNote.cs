@@ -43,6 +43,7 @@ namespace ZenvaNia.Common.Entity
 
         public string Content; //HTML内容
         public int NeedDownloadContent;
+        public bool IsReadFull; //附件列表已读取（旧一代编辑器打开笔记时读取一次）
         public string SubContent; //HTML内容的摘要
 
         public int ReadPriv;
@@ -78,6 +79,7 @@ namespace ZenvaNia.Common.Entity
         public List<TNDataAttachment> NoteAttList
         {
             get { return m_NoteAttList; }
+            set { m_NoteAttList = value; }
         }
 
         public string Source; //笔记来源

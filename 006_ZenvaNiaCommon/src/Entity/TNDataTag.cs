@@ -14,9 +14,26 @@ namespace ZenvaNia.Common.Entity
             }
             set
             {
+                bool changed = tagName != value;
                 tagName = value;
+                if (changed && IsTriggerEvent && TagDBValueChanged != null) TagDBValueChanged(this, EventArgs.Empty);
             }
         }
+
+        /// <summary>
+        /// 名称（存库的值）改变；旧一代界面 TNLeftControl 据此改名入库
+        /// </summary>
+        [field: NonSerialized]
+        public event EventHandler TagDBValueChanged;
+        /// <summary>
+        /// 笔记数（只用于显示的值）改变
+        /// </summary>
+        [field: NonSerialized]
+        public event EventHandler TagCacheValueChanged;
+        /// <summary>
+        /// 为 false 时改值不发出上面两个事件（同步写入服务器的值时）
+        /// </summary>
+        public bool IsTriggerEvent = true;
         private int m_TagNoteNum;
         public int TagNoteNum
         {
@@ -31,8 +48,10 @@ namespace ZenvaNia.Common.Entity
                 // setter clears the flag.
                 if ((value != m_TagNoteNum) || (value == 0))
                 {
+                    bool changed = value != m_TagNoteNum;
                     m_TagNoteNum = value;
                     m_TagNoteNumChanged = true;
+                    if (changed && IsTriggerEvent && TagCacheValueChanged != null) TagCacheValueChanged(this, EventArgs.Empty);
                 }
             }
         }

@@ -161,6 +161,7 @@ namespace ZenvaNia.Common.Entity {
         private List<TNDataCategory> m_UserCatList;
         public List<TNDataCategory> UserCatList {
             get { return m_UserCatList; }
+            set { m_UserCatList = value; }
         }
 
         /// <summary>
@@ -196,6 +197,7 @@ namespace ZenvaNia.Common.Entity {
         private List<TNDataTag> m_UserTagList;
         public List<TNDataTag> UserTagList {
             get { return m_UserTagList; }
+            set { m_UserTagList = value; }
         }
 
         /// <summary>
@@ -370,8 +372,18 @@ namespace ZenvaNia.Common.Entity {
         private int m_UserNoteNum;
         public int UserNoteNum {
             get { return m_UserNoteNum; }
-            set { m_UserNoteNum = value; }
+            set {
+                bool changed = m_UserNoteNum != value;
+                m_UserNoteNum = value;
+                if (changed && UserTrueNoteNumChanged != null) UserTrueNoteNumChanged(this, EventArgs.Empty);
+            }
         }
+
+        /// <summary>
+        /// 笔记总数、回收站笔记数改变（旧一代界面 TNLeftControl 刷新显示）
+        /// </summary>
+        public event EventHandler UserTrueNoteNumChanged;
+        public event EventHandler UserTrashNoteNumChanged;
 
         private int m_TrashNoteNum;
         /// <summary>
@@ -383,8 +395,10 @@ namespace ZenvaNia.Common.Entity {
                 // Assigning zero always sets the changed flag, even when the count is already
                 // zero, so a cleared trash is always reported.
                 if (value != m_TrashNoteNum || value == 0) {
+                    bool changed = value != m_TrashNoteNum;
                     m_TrashNoteNum = value;
                     TrashNoteNumChanged = true;
+                    if (changed && UserTrashNoteNumChanged != null) UserTrashNoteNumChanged(this, EventArgs.Empty);
                 }
             }
         }

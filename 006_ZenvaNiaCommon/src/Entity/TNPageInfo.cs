@@ -36,6 +36,53 @@ namespace ZenvaNia.Common.Entity
             mTotalRecords = total;
         }
 
+        /// <summary>
+        /// 总页数（至少 1 页）
+        /// </summary>
+        public int PageNums
+        {
+            get { return mTotalRecords <= 0 ? 1 : (mTotalRecords + PageMaxRecords - 1) / PageMaxRecords; }
+        }
+
+        /// <summary>
+        /// 翻页（旧一代笔记列表的页码栏）：页码改变时返回 true
+        /// </summary>
+        public bool First()
+        {
+            return SetIndex(1);
+        }
+
+        public bool Up()
+        {
+            return SetIndex(PageIndex - 1);
+        }
+
+        public bool Down()
+        {
+            return SetIndex(PageIndex + 1);
+        }
+
+        public bool Last()
+        {
+            return SetIndex(PageNums);
+        }
+
+        public bool SetIndex(string index)
+        {
+            int i;
+            return int.TryParse(index, out i) && SetIndex(i);
+        }
+
+        private bool SetIndex(int index)
+        {
+            if (index < 1 || index > PageNums || index == PageIndex)
+            {
+                return false;
+            }
+            PageIndex = index;
+            return true;
+        }
+
         public string GetOrderBySql()
         {
             return string.Format("ORDER BY {0} {1}", s_SortColumns[(int)SortField], SortType == ESortType.Asc ? "ASC" : "DESC");

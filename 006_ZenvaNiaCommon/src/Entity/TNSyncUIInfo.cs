@@ -12,6 +12,9 @@ namespace ZenvaNia.Common.Entity
         public bool IsRefreshCacheList;
         public bool IsRefreshNoteList;
         public bool IsRefreshDefaultCat;
+        public bool IsRefreshAttList;
+        public bool IsRefreshLeftList;
+        public bool IsRefreshUserInfo;
 
         //上传Note记录
         private List<long> mUpNoteLocalIdList;

@@ -166,6 +166,20 @@ namespace ZenvaNia.Common.Entity
         public bool UsePage;
         public int PageNum;
 
+        //旧一代界面（TNLeftControl、笔记列表、TNUIManager）：未获焦点时选中项的颜色、背景色、布局与文件夹/标签排序（不存盘）
+        public Color ColorLow = Color.FromArgb(229, 229, 229);
+        public Color ColorBack = Color.White;
+        public bool LeftListVisible = true;
+        public bool NoteListVisible = true;
+        public bool NoteEditorVisible = true;
+        public bool LeftRightLayout = true;
+        public int SplitLeftRightDistance;
+        public int SplitUpDownDistance;
+        public ESortField SortFieldCatList;
+        public ESortType SortTypeCatList;
+        public ESortField SortFieldTagList;
+        public ESortType SortTypeTagList;
+
         public bool AutoSyncNoteContent;
         public bool AutoSyncAttachment;
         public bool AutoSyncComment;

@@ -43,7 +43,11 @@ namespace ZenvaNia.Common.TNControl
         OK,
         Yes,
         No,
-        like = Yes
+        like = Yes,
+        NO = No,
+        BtnNo = No,
+        NoButton = No,
+        Second = No
     }
 
     public enum EIconMode

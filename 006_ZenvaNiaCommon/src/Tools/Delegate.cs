@@ -61,7 +61,9 @@ namespace ZenvaNia.Common.Tools
         /// 弹起事件
         /// </summary>
         KeysUp,
-        CanNot = KeysUp
+        CanNot = KeysUp,
+        Down = KeysDown,
+        Up = KeysUp
     }
 
     public delegate TNDataAttachment GetAttByStringDelegate(string str);
@@ -115,7 +117,8 @@ namespace ZenvaNia.Common.Tools
     public enum SB
     {
         SB_HORZ,
-        SB_VERT
+        SB_VERT,
+        VScrollBar = SB_VERT
     }
 
     /// <summary>

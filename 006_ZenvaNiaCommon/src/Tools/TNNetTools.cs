@@ -40,6 +40,15 @@ namespace ZenvaNia.Common.Tools
         }
 
         /// <summary>
+        /// GET 下载到内存，mimeType 为应答的 ContentType
+        /// </summary>
+        public void DownLoadFile(string url, ref byte[] buffer, Dictionary<string, string> headers, ref string mimeType)
+        {
+            Dictionary<string, string> result = DownLoadFile(url, ref buffer, headers);
+            result.TryGetValue("ContentType", out mimeType);
+        }
+
+        /// <summary>
         /// GET 下载到临时文件，tempPath 为文件路径，失败时为 null
         /// </summary>
         public Dictionary<string, string> DownLoadFile(string url, ref string tempPath)

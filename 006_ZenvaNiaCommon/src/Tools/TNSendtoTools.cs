@@ -55,6 +55,20 @@ namespace ZenvaNia.Common.Tools
             }
         }
 
+        /// <summary>
+        /// 发送到文件中的文件列表（读后删除）；没有时返回null。
+        /// </summary>
+        public Newtonsoft.Json.Linq.JArray ReadInfo()
+        {
+            Dictionary<string, object> dic = ReadInfo(0);
+            object files = null;
+            if (dic != null)
+            {
+                dic.TryGetValue(mKeys[(int)ESourceType.FILELIST], out files);
+            }
+            return files as Newtonsoft.Json.Linq.JArray;
+        }
+
         private bool Write(string file, string key, object value)
         {
             try

@@ -117,6 +117,15 @@ namespace ZenvaNia.Common.Tools
         }
 
         /// <summary>
+        /// 作为邮件正文(mailto 的 body)：笔记 html 的纯文本，已转义
+        /// </summary>
+        public void GetEmailBody(ref string strBody)
+        {
+            HtmlDocument doc = Load(strBody);
+            strBody = System.Uri.EscapeDataString(HtmlEntity.DeEntitize(doc.DocumentNode.InnerText));
+        }
+
+        /// <summary>
         /// 导出：附件指向导出目录中的文件(exportNote.AttList，先于内容导出)
         /// </summary>
         public string ExportToHtml(TNDataNote note, TNDataExportNote exportNote, TNDataExportLog log)

@@ -37,6 +37,11 @@ namespace ZenvaNia.Db
         /// Loads a note in full by its local id.
         /// </summary>
         TNDataNote GetCompleteNote(long noteLocalId);
+        /// <summary>
+        /// 获取一则笔记，包括附件、标签
+        /// </summary>
+        /// <param name="note"></param>
+        void GetCompleteNote(TNDataNote note);
         
         #endregion
 

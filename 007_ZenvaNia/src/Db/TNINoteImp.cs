@@ -197,6 +197,40 @@ namespace ZenvaNia.Db
             }
         }
 
+        /// <summary>
+        /// 读取笔记的附件列表,并记录访问时间和访问次数
+        /// </summary>
+        /// <param name="note"></param>
+        public void GetCompleteNote(TNDataNote note) {
+            if (mDbTools == null) {
+                mDbTools = new TNDbTools();
+            }
+            string strSql = "UPDATE Note SET lastAccess = @LastAccess, accessTimes = @AccessTimes WHERE noteLocalId = @NoteLocalId";
+            try {
+                List<SQLiteParameter> param = new List<SQLiteParameter>();
+                param.Add(mDbTools.GetSqliteParameter("@NoteLocalId", DbType.Int32, note.NoteLocalId));
+
+                // The attachment list is replaced only when the lookup returns non-null, so a note
+                // keeps any list it already had when there are no attachments.
+                List<TNDataAttachment> attList = new TNFactory().GetIAttachment().GetAttListByNoteLocalId(note.NoteLocalId);
+                if (attList != null) {
+                    note.NoteAttList = attList;
+                }
+
+                // The values are written exactly as they stand on the note. The caller must have
+                // already advanced LastAccess and AccessTimes, because this method does not
+                // increment them.
+                param.Add(mDbTools.GetSqliteParameter("@LastAccess", DbType.Int64, note.LastAccess.Ticks));
+                param.Add(mDbTools.GetSqliteParameter("@AccessTimes", DbType.Int32, note.AccessTimes));
+                mDbTools.ExecSQL(strSql, param, null);
+
+            } catch (SQLiteException ex) {
+                throw new TNException("读取笔记信息失败!", ex, "ImplementINote", "Local");
+            } catch (TNException ex) {
+                throw new TNException("读取笔记信息失败!", ex, "ImplementINote", "Local");
+            }
+        }
+
         public TNDataNote GetCompleteNote(long noteLocalId)
         {
             if (mDbTools == null)
