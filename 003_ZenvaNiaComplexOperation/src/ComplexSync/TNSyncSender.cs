@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ZenvaNia.Sync;
-using ZenvaNia.Local;
+using ZenvaNia.Db;
 using ZenvaNia.SyncBase;
-using ZenvaNia.Base.Entity;
-using ZenvaNia.Base.Tools;
+using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.Tools;
 using System.Windows.Forms;
 using System.Collections;
 using System.IO;
@@ -103,7 +103,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
         /// 检查没有关联笔记的附件
         /// </summary>
         /// <param name="shareParam"></param>
-        public void CheckAttachment(TNSyncShareData shareParam, ZenvaNia.Base.Tools.Action<TNDataNote, string, string> refreshNote)
+        public void CheckAttachment(TNSyncShareData shareParam, ZenvaNia.Common.Tools.Action<TNDataNote, string, string> refreshNote)
         {
             // The phase is advanced before any check, so every early return still moves the sync
             // on.
@@ -137,7 +137,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
             }
             TNFactory localfactory = new TNFactory();
 
-            ComplexLocal.TNIDownLoadImp iDownLoad = new ComplexLocal.TNIDownLoadImp();
+            TNIDownLoadImp iDownLoad = new TNIDownLoadImp();
             foreach (string f in files)
             {
                 #region  检查本地缓存的无效附件
@@ -300,14 +300,14 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
                     // The note is saved before the new attachment is added to the in-memory list
                     // and the UI callback runs.
                     noteCurrent.NoteAttList.Add(attNew);
-                    if (refreshNote != (ZenvaNia.Base.Tools.Action<TNDataNote, string, string>)null)
+                    if (refreshNote != (ZenvaNia.Common.Tools.Action<TNDataNote, string, string>)null)
                     {
                         refreshNote.Invoke(noteCurrent, att.Digest, attNew.Digest);
                     }
 
                     // The old attachment record and the cached file are removed last. If an
                     // earlier step throws, the file stays and is retried on the next run.
-                    localfactory.GetIAttachmentInDB().DelAttachment(att);
+                    localfactory.GetIAttachment().DelAttachment(att);
                     System.IO.File.Delete(f);
                 }
                 catch (TNException ex)
@@ -582,7 +582,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
                 foreach (TNDataCategory cat in data)
                 {
                     shareParam.CurrentSyncCommand = "UPDATE_CAT";
-                    update_cat = new TNCmd_UPDATE_CAT(cat);
+                    update_cat = new TNCmd_UPDATE_CAT(cat, 0);
                     shareParam.CurrentSyncLocalId = cat.CatLocalId;
                     shareParam.PhaseTempData = update_cat;
                     SendJsonMsgTransfer(socketClient, shareParam, update_cat);
@@ -797,7 +797,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
                 data.BelongCat.CatId = cat.CatId;
                 List<TNDataNote> catNote = new List<TNDataNote>();
                 catNote.Add(data);
-                (new TNFactory()).GetINote().ChangeCategory(catNote, cat);
+                (new TNFactory()).GetINote().ChangeBelongCategory(catNote, cat);
             }
             return data;
         }

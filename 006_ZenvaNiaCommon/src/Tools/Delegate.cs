@@ -25,6 +25,15 @@ namespace ZenvaNia.Common.Tools
     /// Tells callers whether the node list must be fetched again because the parent was deleted or
     /// moved to trash.
     /// </summary>
+    public enum EOperateType
+    {
+        Normal,
+        RemoveAllAttribute,
+        Img,
+        Table,
+        IFrame
+    }
+
     public enum EParentNodeOperateType
     {
         /// <summary>
@@ -52,7 +61,9 @@ namespace ZenvaNia.Common.Tools
         /// 弹起事件
         /// </summary>
         KeysUp,
-        CanNot = KeysUp
+        CanNot = KeysUp,
+        Down = KeysDown,
+        Up = KeysUp
     }
 
     public delegate TNDataAttachment GetAttByStringDelegate(string str);
@@ -106,7 +117,8 @@ namespace ZenvaNia.Common.Tools
     public enum SB
     {
         SB_HORZ,
-        SB_VERT
+        SB_VERT,
+        VScrollBar = SB_VERT
     }
 
     /// <summary>
