@@ -1040,9 +1040,10 @@ namespace ZenvaNia.Sync
                                 action.RunChildAction(ECmdType.CMDTYPE_INVOKE_LOADING, new TNDataNotify(ENotifyType.SYNC_PERSONAL, task.DataType, TNDataSync.S.RedoInfo.CurrentRedoIndex,
                                     5, 5));
                                 // The project folder list is fetched once per full project sync.
-                                // Redo and later passes reuse what is already stored.
+                                // A redo pass fetches it again, so folders whose parent came in the
+                                // same reply are linked to it.
                                 if (TNDataSync.S.IsSyncOverExit && false == TNDataSync.S.RedoInfo.IsRedo ||
-                                    TNDataSync.S.ContainsPhase(ETNDataType.Project) && task.TopCmdType == ECmdType.CMDTYPE_USER_SYNC_ALL_PROJECT)
+                                    TNDataSync.S.ContainsPhase(ETNDataType.Project) && task.TopCmdType == ECmdType.CMDTYPE_USER_SYNC_ALL_PROJECT && TNDataSync.S.RedoInfo.CurrentRedoIndex == 0)
                                 {
                                     TNDataSync.S.CurrentSyncPhase += 1;
                                     break;

@@ -239,6 +239,19 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
+        public void NewMember_FirstSyncKeepsASubFolderUnderItsParent()
+        {
+            GroupRunner a = Install("alice");
+            Ok(a.SyncAll());
+            a.NewFolder("共享笔记", "资料", "附录");
+            Ok(a.SyncAll());
+            GroupRunner b = Install("bob");
+            Ok(b.SyncAll());
+            Assert.Equal(new[] { "讨论", "资料" }, b.List("共享笔记", null));
+            Assert.Equal(new[] { "附录" }, b.List("共享笔记", "资料"));
+        }
+
+        [Fact]
         public void JoinProject_NewGroupAppearsAfterJoin()
         {
             GroupRunner a = Install("alice");
@@ -352,6 +365,13 @@ namespace ZenvaNia.Tests
         {
             List(group, null);
             PageTestEnv.RenameByDialog(PageTestEnv.Select(mList, Folder(group, folder)), name);
+        }
+
+        /// <summary>文件夹里“新建文件夹”</summary>
+        public void NewFolder(string group, string folder, string name)
+        {
+            List(group, folder);
+            PageTestEnv.CreateByDialog(mPage, new FrmNewCatAndTag("Category", Folder(group, folder), Project(group)), name);
         }
 
         public void Move(string group, string folder, string title, string to)
