@@ -432,6 +432,7 @@ namespace ZenvaNia.Client
             {
                 new TNFactory().GetICategory().SetDefaultCategory(cat);
                 TNDataUser.S.DefaultCatLocalId = cat.CatLocalId;
+                TNDataUser.S.State = ESyncState.SS_WAIT_SYNC;
                 ShowLeftCatList();
             }
             catch (TNException ex)

@@ -179,6 +179,19 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
+        public void DefaultFolderSetOnThePage_ReachesTheOtherInstall()
+        {
+            SyncRunner a = Install("a", true);
+            a.AddFolder("项目");
+            Ok(a.SyncAll());
+            a.SetDefault("项目");
+            Ok(a.SyncAll());
+            SyncRunner b = Install("b", false);
+            Ok(b.SyncAll());
+            Assert.Equal("项目", b.DefaultFolder());
+        }
+
+        [Fact]
         public void Comment_PostedOnOneInstall_ReachesTheOther()
         {
             SyncRunner a = Install("a", true);
@@ -373,6 +386,17 @@ namespace ZenvaNia.Tests
                 CreateTime = DateTime.Now, LastUpdate = DateTime.Now, ReadPriv = 1, WritePriv = 1, DeletePriv = 1, CreatePriv = 1, ManagePriv = 1 };
             mFactory.GetICategory().AddCategory(cat);
             TNDataUser.S.AddUserCat(cat, 0);
+        }
+
+        /// <summary>文件夹页“设置为默认文件夹”（PageCat.SetDefaultCat）</summary>
+        public void SetDefault(string name)
+        {
+            PageTestEnv.Call(PageTestEnv.Show(new PageCat()), "SetDefaultCat", Cat(name));
+        }
+
+        public string DefaultFolder()
+        {
+            return TNDataUser.S.GetDefaultCat().CatName;
         }
 
         public void AddNote(string folder, string title, string content)
