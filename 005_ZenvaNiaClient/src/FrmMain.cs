@@ -663,6 +663,7 @@ namespace ZenvaNia.Client
 
             TNAction.RegRunner(ECmdType.RefreshTaskUI, Sync_RefreshTaskUI);
             TNAction.RegRunner(ECmdType.FrmMain_Notify, UI_FrmMain_Notify);
+            TNAction.RegRunner(ECmdType.ShowProgress, UI_FrmMain_Notify);
         }
         #endregion
 

@@ -42,7 +42,7 @@ namespace ZenvaNia.Client
             TNDataNote note = Note;
             try
             {
-                TNDataNote complete = new TNFactory().GetINote().GetCompleteNote(Note.NoteLocalId);
+                TNDataNote complete = TNFactory.GetCompleteNote(Note.NoteLocalId);
                 if (complete != null && complete.UserLocalId > 0) note = complete;
             }
             catch (TNException ex)

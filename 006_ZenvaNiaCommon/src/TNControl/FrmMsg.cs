@@ -51,6 +51,8 @@ namespace ZenvaNia.Common.TNControl
             btnOK.Visible = !yesNo;
             btnYes.Visible = yesNo;
             btnNo.Visible = yesNo;
+            // Mono 的自动大小标签不按 MaximumSize 换行，这里按换行后的大小撑开
+            lblTip.MinimumSize = lblTip.GetPreferredSize(lblTip.MaximumSize);
             ClientSize = new Size(Math.Max(300, lblTip.Right + 20), lblTip.Bottom + 55);
             Button focus = !yesNo ? btnOK : (FocusButton == EFocusButton.No ? btnNo : btnYes);
             AcceptButton = focus;
