@@ -342,7 +342,8 @@ namespace ZenvaNia.StubServer
             return r;
         }
 
-        /// <summary>提醒：用户所在群组里别人在 RemindTime 之后改过的笔记，给出条数和最新的一条。</summary>
+        /// <summary>提醒：用户所在群组里别人在 RemindTime 之后改过的笔记，给出条数和最新的一条；remindTime 是最新一条的时间，
+        /// 客户端点“查看”时把它传回 setRemindTime，这些提醒就不再给出。</summary>
         private object PushInfo(TNStubUser u)
         {
             List<TNStubNote> list = mStore.Notes.Where(n => n.ProjectId > 0 && !n.Pending && n.Trash == 0 && n.UpdateUserId != u.UserId
@@ -354,7 +355,7 @@ namespace ZenvaNia.StubServer
             Dictionary<string, object> r = Code(0, "OK");
             r["data"] = new Dictionary<string, object>
             {
-                { "result", 0 }, { "remindCount", list.Count }, { "remindTime", u.RemindTime }, { "updateTime", last.UpdateTime },
+                { "result", 0 }, { "remindCount", list.Count }, { "remindTime", last.UpdateTime }, { "updateTime", last.UpdateTime },
                 { "nickname", mStore.NicknameOf(last.UpdateUserId) }, { "title", last.Title ?? "" }, { "noteId", last.NoteId }, { "remindType", 1 },
                 { "projectName", p == null ? "" : p.ProjectName }, { "projectId", last.ProjectId }, { "status", "unread" }
             };
