@@ -71,6 +71,15 @@ namespace ZenvaNia.Client
 
             this.ResumeLayout(true);
         }
+        protected override void OnEnter(EventArgs e)
+        {
+            // Mono gives this control the focus while a page holding the focus is being removed,
+            // before the selected index moves off that page; the removed page is not entered.
+            if (this.SelectedIndex < this.TabCount)
+            {
+                base.OnEnter(e);
+            }
+        }
         public void CloseOther(long noteLocalId)
         {
             TNTabPage tabpage = null;

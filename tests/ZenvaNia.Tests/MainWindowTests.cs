@@ -111,6 +111,12 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
+        public void NoteTabs_CloseLastWithFocusInside_TabCloses()
+        {
+            Assert.Equal("0 pageHome", Main().CloseLastFocusedTab());
+        }
+
+        [Fact]
         public void ChangePassword_ThroughServer_NewPasswordLogsIn()
         {
             Assert.Equal("修改密码成功!", Main(false).ChangePwd("pw123", "pw456"));
@@ -336,6 +342,22 @@ namespace ZenvaNia.Tests
             Application.DoEvents();
             FrmNoteEditor window = Application.OpenForms.OfType<FrmNoteEditor>().FirstOrDefault(f => f.NoteLocalId == id);
             return result + " " + tabs.TabPages.Count + (window != null && window.Visible ? " window" : " no window");
+        }
+
+        /// <summary>
+        /// 概览页上新建笔记(唯一的标签页)，焦点在其标题框时用标签栏右键菜单“关闭笔记”：返回 出错提示、余下标签数、最前页
+        /// </summary>
+        public string CloseLastFocusedTab()
+        {
+            string error = "";
+            PageTestEnv.OnShown<FrmError>(frm => { error = "error "; frm.Close(); });
+            PageTestEnv.Get<PageAll>(mFrm, "mPageAll").NewNote(0);
+            Application.DoEvents();
+            TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
+            PageTestEnv.Get<TNTextBox>(PageTestEnv.Get<TNNoteEditor>(tabs.SelectedTab, "m_NoteEditor"), "txtTitle").Focus();
+            PageTestEnv.Call(PageTestEnv.Get<TNLabelControl>(ValdeRixUtils.S, "mLabelControl"), "tsmClose_Click", null, EventArgs.Empty);
+            Application.DoEvents();
+            return error + tabs.TabPages.Count + " " + Front();
         }
 
         public string ChangePwd(string oldPwd, string newPwd)
