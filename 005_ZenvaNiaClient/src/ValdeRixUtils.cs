@@ -1077,13 +1077,13 @@ namespace ZenvaNia.Client
         private void ShowNoteInNewWindow(long id)
         {
             TNTabPage page = this.mTabControl.GetTabPageById(id);
+            // The edit state is read before ExitNote ends it, so the new window opens in the
+            // same mode.
+            bool flagEdit = page != null && page.EditState;
             if (page == null || !page.ExitNote())
             {
                 return;
             }
-            // The edit state is read before the tab is removed, so the new window opens in the
-            // same mode.
-            bool flagEdit = page.EditState;
             long pageId = -1;
             this.mLabelControl.SelfRemove(id, out pageId);
             this.mTabControl.SelfRemove(page, pageId);
