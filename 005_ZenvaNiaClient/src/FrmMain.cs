@@ -218,9 +218,11 @@ namespace ZenvaNia.Client
 
             //打开上次未关闭的卡片
             List<long> lst = TNDataConverter.JsonConverterToTFromString<List<long>>(TNAppParam.UserSetting.LastOpenNoteList);
-            // An empty or unreadable list returns here, before StartReceive.
+            // An empty or unreadable list opens no note, but a pending send-to request is still
+            // handled.
             if (lst == null || lst.Count == 0)
             {
+                StartReceive();
                 return;
             }
             foreach (var item in lst)
@@ -583,12 +585,12 @@ namespace ZenvaNia.Client
         private void StartReceive()
         {
             // Handles a note sent to the app from outside. It runs on first activation and
-            // whenever TNMain.Wait is signalled.
+            // whenever TNMain.Wait is signalled. Only a second start brings the window up first,
+            // so a "/start" launch with nothing pending stays in the tray.
             if (Disposing || IsDisposed)
             {
                 return;
             }
-            ShowZenvaNia();
             // A pending send-to file wins. A new note opens in the all-notes page and the info
             // record is not read.
             if (File.Exists(TNAppParam.TempSendToFile))
@@ -1418,6 +1420,7 @@ namespace ZenvaNia.Client
                 Invoke(new WaitOrTimerCallback(WaitOrTimerCallBack), state, timeout);
                 return;
             }
+            ShowZenvaNia();
             StartReceive();
         }
         private void btnLock_Click(object sender, EventArgs e)

@@ -143,6 +143,17 @@ namespace ZenvaNia.Tests
             AppDomain.Unload(domain);
             Assert.Equal("hidden tray", Runner<StartupRunner>(Domain()).FirstStart(mExe, "/start"));
         }
+
+        [Fact]
+        public void OpenNote_FirstInstanceNoNotesLeftOpen_OpensThatNote()
+        {
+            AppDomain domain = Domain();
+            Launch(domain);
+            Register(domain, true);
+            Runner<StartupRunner>(domain).CloseWait();
+            AppDomain.Unload(domain);
+            Assert.Equal("visible tray 从今天起，告别总是满世界找东西的日子", Runner<StartupRunner>(Domain()).FirstStart(mExe, "/opennote", "1"));
+        }
     }
 
     /// <summary>
@@ -239,7 +250,8 @@ namespace ZenvaNia.Tests
                 {
                     PageTestEnv.Call(frm, "FrmMain_Activated", frm, EventArgs.Empty);
                     Application.DoEvents();
-                    string state = (frm.Visible ? "visible" : "hidden") + (PageTestEnv.Get<NotifyIcon>(frm, "notifyIcon").Visible ? " tray" : "");
+                    TNTabPage page = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl").SelectedTab as TNTabPage;
+                    string state = (frm.Visible ? "visible" : "hidden") + (PageTestEnv.Get<NotifyIcon>(frm, "notifyIcon").Visible ? " tray" : "") + (page != null ? " " + page.Title : "");
                     Application.ExitThread();
                     return state;
                 }));
