@@ -1091,7 +1091,7 @@ namespace ZenvaNia.Client
             }
             strFullHtml = e.Argument.ToString();
 
-            string url = TNAppParam.HostName.IndexOf("s2") > -1 ? "http://s2.notes-test.example" : "http://www.notes-home.example";
+            string url = TNAppParam.BaseUrl;
 
 
             url = String.Format("{0}/open/fetch_url_content?client_id={1}&client_secret={2}&url={3}", url,TNAppParam.TNAppKey,TNAppParam.TNAppScret,strFullHtml);
