@@ -414,7 +414,7 @@ namespace ZenvaNia.Client
                 return;
             }
 
-            mNote.BelongCat.CatLocalId = newCatLocalId;
+            mNote.BelongCat = new TNDataCategory() { CatLocalId = newCatLocalId };
             BandingCatList();
         }
 

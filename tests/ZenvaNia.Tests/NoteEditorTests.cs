@@ -153,6 +153,21 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
+        public void NoteMovedWhileOpen_EditorShowsNewFolder_FoldersKeepTheirIds()
+        {
+            TNDataCategory other = new TNDataCategory { CatName = "生活", UserLocalId = 1 };
+            mFactory.GetICategory().AddCategory(other);
+            TNDataUser.S.AddUserCat(other, 0);
+            long[] ids = TNDataUser.S.UserCatList.ConvertAll(c => c.CatLocalId).ToArray();
+            FrmNoteEditor frm = Open(false);
+            ValdeRixUtils.S.NoteListChangeCat(other, new System.Collections.Generic.List<TNDataNote> { mNote });
+            string shown = PageTestEnv.Get<TreeComboBox.TreeComboBox>(NoteEditor(frm), "combCat").SelectedNode.Text;
+            frm.Close();
+            Assert.Equal("生活", shown);
+            Assert.Equal(ids, TNDataUser.S.UserCatList.ConvertAll(c => c.CatLocalId).ToArray());
+        }
+
+        [Fact]
         public void ScriptCallsEditTheHeldHtml()
         {
             using (HtmlEditorControl editor = new HtmlEditorControl())
