@@ -1042,9 +1042,10 @@ namespace ZenvaNia.Client
                 TNAppParam.UserLogins.ChangeTNUserLogin(false);
                 TNAppParam.UserSetting.WriteUserSetting(TNDataUser.S.Username);
                 timerAutoLock.Enabled = TNAppParam.UserSetting.IsAutoLock;
-                // The message timer is reapplied only when NewDataPathFlag is 1. MsgInterval must
-                // be at least 1, as in Load.
-                if (TNDataUser.S.NewDataPathFlag == 1)
+                // The message timer is reapplied only when NewDataPathFlag is 0 (not a backup
+                // database), as the sync timer in FrmUserSettings. MsgInterval must be at least 1,
+                // as in Load.
+                if (TNDataUser.S.NewDataPathFlag == 0)
                 {
                     timerMsg.Enabled = TNAppParam.UserSetting.AutoMsg;
                     timerMsg.Interval = TNAppParam.UserSetting.MsgInterval * 60 * 1000;
