@@ -1678,7 +1678,7 @@ namespace ZenvaNia.Client
         /// </summary>
         private string GetEmailBody()
         {
-            string strBody = htmlEditor.GetBodyHtml();
+            string strBody = htmlEditor.GetHtml();
             if (strBody == null)
             {
                 return "";
@@ -2200,7 +2200,7 @@ namespace ZenvaNia.Client
             }
             mNoteCurrent.NoteTagList = this.tagControls.NoteCurrent.NoteTagList;
             mNoteCurrent.NoteAttList.ForEach(delegate(TNDataAttachment att) { att.IsUse = false; });
-            string strBody = htmlEditor.GetSaveBodyHtml();
+            string strBody = htmlEditor.GetHtml();
             mXHtmlTools.ShowTNMLToSaveTNML(ref strBody);
             mNoteCurrent.Content = strBody;
             mNoteCurrent.ContentDigest = TNDataConverter.GetMD5String(mNoteCurrent.Content);
@@ -2273,7 +2273,7 @@ namespace ZenvaNia.Client
                             else if(filter.Type == FilterType.Up)
                             {
                                 //则调用使文字恢复到正确位置的方法
-                                htmlEditor.ResetPHeight();
+                                htmlEditor.ResetHeight();
                                 filter.IsStop = false;
                             }
                         }break;

@@ -299,16 +299,6 @@ namespace ZenvaNia.HtmlEditor
             }
         }
 
-        public string GetBodyHtml()
-        {
-            return GetHtml();
-        }
-
-        public string GetSaveBodyHtml()
-        {
-            return GetHtml();
-        }
-
         public string GetDocumentHtml()
         {
             return string.Format("<html><body>{0}</body></html>", GetHtml());
@@ -410,11 +400,6 @@ namespace ZenvaNia.HtmlEditor
             {
                 InsertHtml(System.Web.HttpUtility.HtmlEncode(Clipboard.GetText()).Replace("\r\n", "<br />").Replace("\n", "<br />"));
             }
-        }
-
-        public void ResetPHeight()
-        {
-            ResetHeight();
         }
 
         public void Bold() { ExecCommand("Bold"); }
