@@ -28,6 +28,7 @@ namespace ZenvaNia.Client
             // control select another one, and that page's id is what gets reported.
             Boolean bSelected = tabPage == this.SelectedTab;
 
+            this.SelectBeforeRemove(tabPage);
             this.TabPages.Remove(tabPage);
             this.NoteLocalIdList.Remove(tabPage.NoteLocalId);
             tabPage.TNDisposed();
@@ -65,19 +66,22 @@ namespace ZenvaNia.Client
                 }
             }
 
+            this.SelectBeforeRemove(tabPage);
             this.TabPages.Remove(tabPage);
             this.NoteLocalIdList.Remove(tabPage.NoteLocalId);
             tabPage.TNDisposed();
 
             this.ResumeLayout(true);
         }
-        protected override void OnEnter(EventArgs e)
+        private void SelectBeforeRemove(TNTabPage tabPage)
         {
-            // Mono gives this control the focus while a page holding the focus is being removed,
-            // before the selected index moves off that page; the removed page is not entered.
-            if (this.SelectedIndex < this.TabCount)
+            // Mono's TabControl moves its selected index only after the page is gone, and the
+            // repaint that the focus change during the removal causes reads the page at that
+            // index. When the last page is the selected one, its left neighbour (none when it is
+            // the only page) is selected first, as the control would do afterwards.
+            if (tabPage == this.SelectedTab && this.SelectedIndex == this.TabCount - 1)
             {
-                base.OnEnter(e);
+                this.SelectedIndex = this.SelectedIndex - 1;
             }
         }
         public void CloseOther(long noteLocalId)
@@ -95,6 +99,7 @@ namespace ZenvaNia.Client
                 {
                     if (tabpage.NoteLocalId != noteLocalId)
                     {
+                        this.SelectBeforeRemove(tabpage);
                         this.TabPages.Remove(tabpage);
                         this.NoteLocalIdList.Remove(tabpage.NoteLocalId);
                         tabpage.TNDisposed();

@@ -113,7 +113,9 @@ namespace ZenvaNia.Tests
         [Fact]
         public void NoteTabs_CloseLastWithFocusInside_TabCloses()
         {
-            Assert.Equal("0 pageHome", Main().CloseLastFocusedTab());
+            MainRunner main = Main();
+            Assert.Equal("0 pageHome", main.CloseLastFocusedTab(1));
+            Assert.Equal("0 pageHome", main.CloseLastFocusedTab(2));
         }
 
         [Fact]
@@ -347,15 +349,20 @@ namespace ZenvaNia.Tests
         /// <summary>
         /// 概览页上新建笔记(唯一的标签页)，焦点在其标题框时用标签栏右键菜单“关闭笔记”：返回 出错提示、余下标签数、最前页
         /// </summary>
-        public string CloseLastFocusedTab()
+        /// <summary>
+        /// 新建 count 个笔记，count 为 2 时右键最后一个标签“关闭其他”；再把焦点放进剩下的笔记，从标签菜单关闭它
+        /// </summary>
+        public string CloseLastFocusedTab(int count)
         {
             string error = "";
             PageTestEnv.OnShown<FrmError>(frm => { error = "error "; frm.Close(); });
-            PageTestEnv.Get<PageAll>(mFrm, "mPageAll").NewNote(0);
+            for (int i = 0; i < count; i++) { PageTestEnv.Get<PageAll>(mFrm, "mPageAll").NewNote(0); }
             Application.DoEvents();
             TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
+            TNLabelControl labels = PageTestEnv.Get<TNLabelControl>(ValdeRixUtils.S, "mLabelControl");
+            if (count == 2) { PageTestEnv.Call(labels, "tsmCloseOther_Click", null, EventArgs.Empty); }
             PageTestEnv.Get<TNTextBox>(PageTestEnv.Get<TNNoteEditor>(tabs.SelectedTab, "m_NoteEditor"), "txtTitle").Focus();
-            PageTestEnv.Call(PageTestEnv.Get<TNLabelControl>(ValdeRixUtils.S, "mLabelControl"), "tsmClose_Click", null, EventArgs.Empty);
+            PageTestEnv.Call(labels, "tsmClose_Click", null, EventArgs.Empty);
             Application.DoEvents();
             return error + tabs.TabPages.Count + " " + Front();
         }

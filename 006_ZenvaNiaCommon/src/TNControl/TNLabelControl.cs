@@ -449,9 +449,10 @@ namespace ZenvaNia.Common.TNControl
             TNLabelItem item = mList.Find(temp => { return temp.NoteLocalId == noteLocalId; });
             if (item == null) { return; }
             flowPanel.SuspendLayout();
-            // Only the panel is cleared. The one kept tab is re-added and pressed, and the
-            // drop-down button is turned off.
+            // The panel and the list are cleared. The one kept tab is re-added and pressed, and
+            // the drop-down button is turned off.
             flowPanel.Controls.Clear();
+            mList.RemoveAll(temp => { return temp != item; });
             pnlUnvisible.Enabled = false;
             flowPanel.Controls.Add(item);
             mActiveLabel = item;
