@@ -347,10 +347,7 @@ namespace ZenvaNia.Tests
         }
 
         /// <summary>
-        /// 概览页上新建笔记(唯一的标签页)，焦点在其标题框时用标签栏右键菜单“关闭笔记”：返回 出错提示、余下标签数、最前页
-        /// </summary>
-        /// <summary>
-        /// 新建 count 个笔记，count 为 2 时右键最后一个标签“关闭其他”；再把焦点放进剩下的笔记，从标签菜单关闭它
+        /// 新建 count 个笔记(count 为 2 时先用标签栏右键菜单“关闭其他”)，焦点在余下笔记的标题框时用右键菜单“关闭笔记”：返回 出错提示、余下标签数、最前页
         /// </summary>
         public string CloseLastFocusedTab(int count)
         {
