@@ -102,21 +102,21 @@ namespace ZenvaNia.Base.TNControl
             switch (Orientation)
             {
                 case Orientation.Vertical:
-                    // The strip is centred on the clip height. For a 200-high clip and length 22
-                    // it spans y 89..111, and the arrow points left from the clip's left edge with
+                    // The strip is centred on the control height. For a 200-high control and length 22
+                    // it spans y 89..111, and the arrow points left from the control's left edge with
                     // its base at y 97..103 on the right edge.
-                    mRect = new Rectangle(new Point(e.ClipRectangle.X, (e.ClipRectangle.Height - mClickLen) / 2), new Size(e.ClipRectangle.Width, mClickLen));
-                    points = new[] { new Point(e.ClipRectangle.X, e.ClipRectangle.Height / 2),
-                   new Point(e.ClipRectangle.Right,e.ClipRectangle.Height/2-3) ,
-                   new Point(e.ClipRectangle.Right,e.ClipRectangle.Height/2+3)};
+                    mRect = new Rectangle(new Point(ClientRectangle.X, (ClientRectangle.Height - mClickLen) / 2), new Size(ClientRectangle.Width, mClickLen));
+                    points = new[] { new Point(ClientRectangle.X, ClientRectangle.Height / 2),
+                   new Point(ClientRectangle.Right,ClientRectangle.Height/2-3) ,
+                   new Point(ClientRectangle.Right,ClientRectangle.Height/2+3)};
                     break;
                 case Orientation.Horizontal:
                     // Same layout along the width, with the arrow pointing up from a base on the
                     // bottom edge.
-                    mRect = new Rectangle(new Point((e.ClipRectangle.Width - mClickLen) / 2, e.ClipRectangle.Y), new Size(mClickLen, e.ClipRectangle.Height));
-                    points = new[] { new Point(e.ClipRectangle.Width / 2, e.ClipRectangle.Y),
-                   new Point(e.ClipRectangle.Width/2-3,e.ClipRectangle.Bottom) ,
-                   new Point(e.ClipRectangle.Width/2+3,e.ClipRectangle.Bottom)};
+                    mRect = new Rectangle(new Point((ClientRectangle.Width - mClickLen) / 2, ClientRectangle.Y), new Size(mClickLen, ClientRectangle.Height));
+                    points = new[] { new Point(ClientRectangle.Width / 2, ClientRectangle.Y),
+                   new Point(ClientRectangle.Width/2-3,ClientRectangle.Bottom) ,
+                   new Point(ClientRectangle.Width/2+3,ClientRectangle.Bottom)};
                     break;
             }
             // Colours are read on each paint, so a change shows after the next Invalidate.
