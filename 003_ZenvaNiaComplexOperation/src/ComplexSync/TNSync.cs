@@ -21,6 +21,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
         int             mSyncInterval; 
         System.Windows.Forms.Timer mSyncTimer;
         SocketAsyncParam mSocketASyncParam;
+        private readonly object mSyncStartLock = new object();
 
         public bool IsSyncing { get { return mSocketASyncParam.ShareParam.IsSyncing; } }
         /// <summary>
@@ -138,14 +139,18 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
         /// </summary>
         public void SyncAtOnce()
         {
-            //同步中
-            if (mSocketASyncParam.ShareParam.IsSyncing) return;
+            lock (mSyncStartLock)
+            {
+                //同步中
+                if (mSocketASyncParam.ShareParam.IsSyncing) return;
+                if (mThread != null && mThread.IsAlive) return;
 
-            mThread = new Thread(new ParameterizedThreadStart(StartSync));
-            // The thread runs in the background so an unfinished sync does not keep the process
-            // alive on exit.
-            mThread.IsBackground = true;
-            mThread.Start(mSocketASyncParam);
+                mThread = new Thread(new ParameterizedThreadStart(StartSync));
+                // The thread runs in the background so an unfinished sync does not keep the process
+                // alive on exit.
+                mThread.IsBackground = true;
+                mThread.Start(mSocketASyncParam);
+            }
         }
         #endregion
 
@@ -262,10 +267,9 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
                     DealError(ref strMsg);
                     return -1;
                 }
-                // When app registration reports an error that only allows an upgrade, login still
-                // stops here with -1. This differs from RegAtMainThread and SendApp, which carry
-                // on.
-                return -1;
+                // When app registration reports an error that only allows an upgrade, login
+                // carries on, as RegAtMainThread and SendApp do.
+                //可以升级 继续向下执行
             }
 
             //点击取消 退出
@@ -654,8 +658,8 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
                     }
                 }
                 // After a failed connect the method returns without calling SyncOver. No success
-                // or failure event fires, only ConnectServerFaieldEvent, and IsSyncing stays as
-                // set above.
+                // or failure event fires, only ConnectServerFaieldEvent, and IsSyncing is cleared.
+                shareParam.IsSyncing = false;
                 return;
             }
 
@@ -1000,10 +1004,10 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
             // The '$' marks are removed only from the copy shown in the dialog. shareParam.ShowMsg
             // itself keeps them.
             msg = msg.Replace("$", "");
-            // IndexOf must be greater than 0, so a phrase at the very start of the message, after
-            // the '$' marks are removed, is not matched. Any message matching neither phrase lets
+            // The mandatory phrase is matched anywhere, including at the very start of the
+            // message after the '$' marks are removed. Any message matching neither phrase lets
             // the caller continue.
-            if (msg.IndexOf("必须升级") > 0)
+            if (msg.IndexOf("必须升级") >= 0)
             {
                 FrmMsg.ShowNormal(msg);
                 return false;
