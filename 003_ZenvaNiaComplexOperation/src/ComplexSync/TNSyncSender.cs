@@ -1428,6 +1428,7 @@ namespace ZenvaNia.ComplexOperation.ComplexSync
                     shareParam.SetShowMsgParam(ex.ShowMsg, ex);
                     return;
                 }
+                shareParam.IsSendEnd = true;
                 return;
             }
 
