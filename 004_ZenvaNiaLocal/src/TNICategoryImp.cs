@@ -93,8 +93,8 @@ namespace ZenvaNia.Local
                     parameterList.Add(sqliteHelper.GetSqliteParameter("@CatLocalId", DbType.Int64, delCat.CatLocalId));
                     parameterList.Add(sqliteHelper.GetSqliteParameter("@Trash", DbType.Int32, 1));
                     parameterList.Add(sqliteHelper.GetSqliteParameter("@SyncState", DbType.Int32, 1));
-                    // Only notes with trash = 0 block removal. Those with other trash values are
-                    // allowed through and handled in step 3.
+                    // Only notes with trash = 0 block removal. Step 3 moves those in the recycle
+                    // bin (trash = 2) and the deleted ones not yet synced.
                     object obj = sqliteHelper.ExecSQLReturnObject(strSQL, parameterList, tran);
                     if (obj != null)
                     {
@@ -114,7 +114,7 @@ namespace ZenvaNia.Local
                     // @CatLocalId keeps its Int64 binding.
                     sqliteHelper.ExecSQL(strSQL, parameterList, tran);
                     // 3、将移动到回收站的笔记的文件夹设置到默认文件夹下
-                    strSQL = " UPDATE Note SET catLocalId = @NewCatLocalId, syncState = @SyncState WHERE catLocalId = @OldCatLocalId AND trash = 2";
+                    strSQL = " UPDATE Note SET catLocalId = @NewCatLocalId, syncState = @SyncState WHERE catLocalId = @OldCatLocalId AND ((trash = 1 AND syncState = 1) OR trash = 2)";
                     parameterList.Clear();
                     parameterList.Add(sqliteHelper.GetSqliteParameter("@OldCatLocalId", DbType.Int64, delCat.CatLocalId));
                     parameterList.Add(sqliteHelper.GetSqliteParameter("@NewCatLocalId", DbType.Int64, defaultCat.CatLocalId));
