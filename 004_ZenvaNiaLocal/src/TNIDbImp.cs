@@ -265,12 +265,16 @@ namespace ZenvaNia.Local
                     // 保存程序的状态版本号的表
                     if (setting.DbVersion != TNAppParam.DbVersion || setting.ProtocolVersion != TNAppParam.ProtocolVersion)
                     {
-                        // -1 in both fields means the Setting table may be missing, so it is not
-                        // dropped. Any other mismatch drops the table and recreates it with the
-                        // app's current versions.
+                        // -1 in both fields means the Setting table may be missing, so it is
+                        // dropped only if it exists. Any other mismatch drops the table and
+                        // recreates it with the app's current versions.
                         if (setting.DbVersion != -1 || setting.ProtocolVersion != -1)
                         {
                             strSQL += "  DROP TABLE Setting; ";
+                        }
+                        else
+                        {
+                            strSQL += "  DROP TABLE IF EXISTS Setting; ";
                         }
                         strSQL += "  CREATE TABLE [Setting]([settingId] INTEGER PRIMARY KEY AUTOINCREMENT NOT NULL " +
                                   ",[dbVersion] INTEGER NOT NULL " +
