@@ -52,7 +52,10 @@ namespace ZenvaNia.Client
                         try
                         {
                             // If the load fails, null is returned and the caller skips this shot.
-                            rsImg = Image.FromFile(TNAppParam.TempImgFile);
+                            using (Image fileImg = Image.FromFile(TNAppParam.TempImgFile))
+                            {
+                                rsImg = new Bitmap(fileImg);
+                            }
                         }
                         catch (Exception err)
                         {
@@ -128,6 +131,10 @@ namespace ZenvaNia.Client
             {
                 Console.WriteLine(err.Message);
             }
+            // The attachment handler keeps the image, and Mono's clipboard renders it only when
+            // pasted, so only an image saved to a file is released here.
+            if (2 == mSaveImgMode)
+                img.Dispose();
             // The counter is incremented even when saving fails, so a failing destination cannot
             // stall the burst.
             mCurrentPalyMoreTimes++;
