@@ -345,14 +345,23 @@ namespace ZenvaNia.Client
                 if ((savedFile!=null) && File.Exists(savedFile))
                 {
                     string fileName = Path.GetFileName(savedFile);
-                    mDicWav.Add(fileName, savedFile);
-                    ListViewItem item = new ListViewItem(string.Format("{0}({1}K)", fileName, (new FileInfo(savedFile).Length/1024.0).ToString("N")));
-                    // The key matches the one used by SetLv, so lookups treat recorded and loaded
-                    // files the same way.
-                    item.Tag = fileName;
-                    lvWav.Items.Add(item);
-                    // The new recording becomes the current item, so Play works on it right away.
-                    mLastSelectedItem = item;
+                    // If a WAV of that name is already listed, only its path is refreshed. This
+                    // avoids adding a second list entry.
+                    if (mDicWav.ContainsKey(fileName))
+                    {
+                        mDicWav[fileName] = savedFile;
+                    }
+                    else
+                    {
+                        mDicWav.Add(fileName, savedFile);
+                        ListViewItem item = new ListViewItem(string.Format("{0}({1}K)", fileName, (new FileInfo(savedFile).Length/1024.0).ToString("N")));
+                        // The key matches the one used by SetLv, so lookups treat recorded and loaded
+                        // files the same way.
+                        item.Tag = fileName;
+                        lvWav.Items.Add(item);
+                        // The new recording becomes the current item, so Play works on it right away.
+                        mLastSelectedItem = item;
+                    }
                 }
                 btnWaveResume.Text = "暂停";
                 btnWaveResume.Enabled = false;
