@@ -100,7 +100,7 @@ namespace ZenvaNia.Client
                 Directory.CreateDirectory(basePath);
                 basePath += "\\";
             }
-            catch (IOException ee)
+            catch (Exception ee)
             {
                 mExporting = false;
                 Console.WriteLine(ee.Message);
