@@ -219,7 +219,7 @@ namespace ZenvaNia.Client
                     foreach (var attItem in exportNote.AttList)
                     {
                         string itemFile = string.Format("{0}{1}", TNAppParam.ImportPath, attItem.FileName);
-                        if (File.Exists(itemFile))
+                        if (IsInImportPath(itemFile) && File.Exists(itemFile))
                         {
                             TNFactory.AddAttachment(itemFile, noteTem, false, attItem.AttName);
                         }
@@ -328,6 +328,10 @@ namespace ZenvaNia.Client
             string filePath = string.Format("{0}{1}", TNAppParam.ImportPath, exportNote.FileName);
 
             // 读不出来就自结
+            if (!IsInImportPath(filePath))
+            {
+                return false;
+            }
             byte[] content = fileTools.ReadFile(filePath);
             if (content == null)
             {
@@ -359,7 +363,7 @@ namespace ZenvaNia.Client
             // 插入数据库,边插入边记录导入了哪个笔记
             note = new TNDataNote(true);
 
-            if (!string.IsNullOrEmpty(note.Title) && note.Title.Length < 100)
+            if (!string.IsNullOrEmpty(exportNote.Title) && exportNote.Title.Length < 100)
             {
                 note.Title = exportNote.Title;
             }
@@ -375,8 +379,18 @@ namespace ZenvaNia.Client
             note.BelongCat = catImport;
             note.Content = html;
             note.ContentDigest = TNDataConverter.GetMD5String(html);
-            AddNote(note);
-            return true;
+            return AddNote(note);
+        }
+
+        /// <summary>
+        /// 文件是否位于导入目录内
+        /// </summary>
+        /// <param name="path">文件路径</param>
+        /// <returns></returns>
+        private static bool IsInImportPath(string path)
+        {
+            string root = Path.GetFullPath(TNAppParam.ImportPath);
+            return Path.GetFullPath(path).StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
