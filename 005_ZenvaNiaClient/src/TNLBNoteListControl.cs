@@ -567,7 +567,7 @@ namespace ZenvaNia.Client
 					}
 
 				case ENoteFrom.RECYCLE:
-					this.DownLoadNoteListByRecycle();
+					this.DownLoadNoteListByRecycle(this.PageInfo);
 					break;
 				case ENoteFrom.SEARCH:
 					// In search mode NoteFromParam holds the keyword string.
@@ -1455,7 +1455,7 @@ namespace ZenvaNia.Client
 		
 		private void txtPageIndex_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			if (!char.IsNumber(e.KeyChar) && e.KeyChar != 8 && e.KeyChar != 13)
+			if (!char.IsNumber(e.KeyChar) && e.KeyChar != 8)
 			{
 				e.Handled = true;
 				if (e.KeyChar == 13)
