@@ -54,9 +54,8 @@ namespace ZenvaNia.Client
                 return;
             }
             long curLocalId = 0;
-            // curLocalId starts as the embedded editor's note id but is overwritten inside the
-            // window loop, so later notes in the list are compared against the last window id
-            // read, not the embedded editor's.
+            // curLocalId holds the embedded editor's note id for every note in the list; window
+            // editors are compared against their own ids.
             curLocalId = mNoteEditor.NoteLocalIdCurrent;
             foreach (TNDataNote note in noteList)
             {
@@ -79,8 +78,7 @@ namespace ZenvaNia.Client
                     {
                         if (frm is FrmNoteEditor)
                         {
-                            curLocalId = ((FrmNoteEditor)frm).NoteEditor.NoteLocalIdCurrent;
-                            if (curLocalId == note.NoteLocalId)
+                            if (((FrmNoteEditor)frm).NoteEditor.NoteLocalIdCurrent == note.NoteLocalId)
                             {
                                 if (note.Trash == 1)
                                 {
@@ -275,9 +273,8 @@ namespace ZenvaNia.Client
         {
             TNDataCategory tmpCat = null;
             tmpCat = this.mNoteEditor.NoteCatCurrent;
-            // Notes that had a category fall back to defaultCat. This happens whether or not that
-            // category is the deleted one.
-            if (tmpCat != null && this.mNoteEditor.NoteCatCurrent != null)
+            // Notes whose category is the deleted one fall back to defaultCat.
+            if (tmpCat != null && tmpCat.CatLocalId == delCat.CatLocalId)
             {
                 this.mNoteEditor.GetNoteCurrent().BelongCat = defaultCat;
             }
@@ -287,7 +284,7 @@ namespace ZenvaNia.Client
                 if (frm is FrmNoteEditor)
                 {
                     tmpCat = ((FrmNoteEditor)frm).NoteEditor.NoteCatCurrent;
-                    if (tmpCat != null && ((FrmNoteEditor)frm).NoteEditor.NoteCatCurrent != null)
+                    if (tmpCat != null && tmpCat.CatLocalId == delCat.CatLocalId)
                     {
                         ((FrmNoteEditor)frm).NoteEditor.GetNoteCurrent().BelongCat = defaultCat;
                     }
@@ -338,8 +335,12 @@ namespace ZenvaNia.Client
                     frmNew = ((FrmNoteEditor)frm);
                     if (frmNew.NoteEditor != null)
                     {
-                        // Window editors only drop the tag control; the tag object is not removed
-                        // from their note's tag list here.
+                        // Window editors drop the tag from their note's tag list and the tag control.
+                        noteTemp = frmNew.NoteEditor.GetNoteCurrent();
+                        if (noteTemp != null && noteTemp.NoteTagList != null)
+                        {
+                            noteTemp.NoteTagList.Remove(delTag);
+                        }
                         frmNew.NoteEditor.RemoveTagFromTagControlsList(delTag);
                     }
                 }
