@@ -1094,7 +1094,7 @@ namespace ZenvaNia.Client
             string url = TNAppParam.BaseUrl;
 
 
-            url = String.Format("{0}/open/fetch_url_content?client_id={1}&client_secret={2}&url={3}", url,TNAppParam.TNAppKey,TNAppParam.TNAppScret,strFullHtml);
+            url = String.Format("{0}/open/fetch_url_content?client_id={1}&client_secret={2}&url={3}", url,TNAppParam.TNAppKey,TNAppParam.TNAppScret,Uri.EscapeDataString(strFullHtml));
 
             byte[] ret = null;
             new TNNetTools().PostMessage(url, "", ref ret, null);
@@ -1199,6 +1199,13 @@ namespace ZenvaNia.Client
                         }
                         Encoding tEncode = TNUtils.GetEncodingType(textbuffer);
                         string strText = tEncode.GetString(textbuffer);
+                        strText = strText.Replace("&", "&#38;");
+                        strText = strText.Replace("\t", "&nbsp;&nbsp;&nbsp;&nbsp;");
+                        strText = strText.Replace("\"", "&#34;");
+                        strText = strText.Replace("<", "&#60;");
+                        strText = strText.Replace(">", "&#62;");
+                        strText = strText.Replace(" ", "&nbsp;");
+                        strText = strText.Replace("\r\n", "<br/>");
                         htmlEditor.InsertHtml(strText);
                         return;
                     }
