@@ -1695,7 +1695,7 @@ namespace ZenvaNia.Client
         private TNDataAttachment xHtmlTools_DownLoadImgHandler(string strImgUrl)
         {
             byte[] buffer = null;            
-            TNDataAttachment att = new TNDataAttachment();
+            TNDataAttachment att = null;
             //如果为网络路径，则下载
             if (strImgUrl.IndexOf("http://") == 0 || strImgUrl.IndexOf("https://") == 0)
             {
@@ -2462,7 +2462,10 @@ namespace ZenvaNia.Client
                 notes.Add(mNoteCurrent);
                 TNApp.Factory.GetINote().ChangeBelongCategory(notes, selectedCat.Cat);
                 mNoteCurrent.State = ESyncState.Modify;
-                mNoteCurrent.BelongCat.CatNoteNum -= 1;
+                if (mNoteCurrent.BelongCat != null)
+                {
+                    mNoteCurrent.BelongCat.CatNoteNum -= 1;
+                }
                 selectedCat.Cat.CatNoteNum += 1;
                 mNoteCurrent.BelongCat = selectedCat.Cat;
 
