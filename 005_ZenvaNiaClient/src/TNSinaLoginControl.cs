@@ -178,7 +178,7 @@ namespace ZenvaNia.Client
                             return;
                         }
 
-                        TNSData.Verifier = lVerifierCode.ToString();
+                        TNSData.Verifier = lInnerHtmlString.Trim();
                         // Set before the blocking calls below, so loads completing during the
                         // message boxes return early.
                         mSuccess = true;
@@ -216,6 +216,7 @@ namespace ZenvaNia.Client
             catch (Exception lException)
             {
                 // Any error in this handler is shown to the user and not rethrown.
+                mSuccess = false;
                 MessageBox.Show(lException.Message);
             }
         }
