@@ -97,10 +97,6 @@ namespace ZenvaNia.Client
 
         public bool ReplaceImgSrc(AttModel att)
         {
-            // An attachment already marked UploadEnd returns true at once, and the editor is never
-            // asked to replace its image source.
-            if (att.UploadFlag == ETNUploadFlag.UploadEnd)
-                return true;
             return m_NoteEditor.ReplaceImgSrc(att);
         }
 

@@ -43,12 +43,4 @@ namespace ZenvaNia.Common.Entity
         URL = 2,
         OPEN = 3
     }
-
-    /// <summary>
-    /// 附件上传标记（TNDataAttachment.UploadFlag）：-1 未上传，0 上传完毕，1 未下载。
-    /// </summary>
-    public static class ETNUploadFlag
-    {
-        public const int UploadEnd = 0;
-    }
 }
