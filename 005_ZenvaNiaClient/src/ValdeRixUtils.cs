@@ -1603,9 +1603,9 @@ namespace ZenvaNia.Client
                 for (int i = 0; i < this.mTabControl.TabPages.Count; i++)
                 {
                     page = this.mTabControl.TabPages[i] as TNTabPage;
-                    // Only tabs with personal notes are saved here, while every window is saved.
+                    // Every tab is saved here, and so is every window.
                     // The first failure stops the pass and leaves its reason in msg.
-                    if (page != null && page.DataType == ETNDataType.Note)
+                    if (page != null)
                     {
                         if (!page.SaveCurrentNote(ref msg)) { return false; }
                     }
