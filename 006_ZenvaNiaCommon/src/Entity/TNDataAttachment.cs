@@ -322,7 +322,7 @@ namespace ZenvaNia.Common.Entity
                         {
                             if(img == null)
                             { 
-                                return string.Format("{0}{1}", TNAppParam.ConfigThumbnailPath, ((int)Type).ToString());
+                                return string.Format("file:///{0}{1}", TNAppParam.ConfigThumbnailPath, ((int)Type).ToString()).Replace("\\","/");
                             }
                             using (var g = System.Drawing.Graphics.FromImage(img))
                             {
