@@ -307,7 +307,7 @@ namespace ZenvaNia.Common.Entity
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return NoteLocalId.GetHashCode();
         }
         #endregion
     }
