@@ -136,7 +136,7 @@ namespace ZenvaNia.Common.Entity
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return TagLocalId.GetHashCode();
         }
 
 
