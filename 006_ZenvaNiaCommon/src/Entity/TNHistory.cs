@@ -54,7 +54,7 @@ namespace ZenvaNia.Common.Entity
                 return true;
             }
             // Data of different runtime types never match, even under the same LineType.
-            if ((obj as TNHistory).Data.GetType() != m_Data.GetType())
+            if ((obj as TNHistory).Data == null || m_Data == null || (obj as TNHistory).Data.GetType() != m_Data.GetType())
             {
                 return false;
             }
@@ -95,7 +95,7 @@ namespace ZenvaNia.Common.Entity
             {
                 return false;
             }
-            if (a.Data.GetType() != b.Data.GetType())
+            if (a.Data == null || b.Data == null || a.Data.GetType() != b.Data.GetType())
             {
                 return false;
             }
