@@ -606,9 +606,9 @@ namespace ZenvaNia.Common.Entity
                 result = false;
             }
 
-            // A null task with NextTaskAtOnce set reaches this point with result true, and reading
-            // task.DataType then throws.
-            if (result)
+            // A null task with NextTaskAtOnce set reaches this point with result true, and is
+            // returned without being logged.
+            if (result && task != null)
             {
                 new TNUtils().WriteLog(string.Format("[BreakTask] [ {0}  {1}  {2} ]", task.DataType, task.TopCmdType, CurrentSyncPhase), ELogType.TAG, "BreakTask");
             }
