@@ -396,6 +396,14 @@ namespace ZenvaNia.Common.Entity
                 {
                     bool.TryParse(tmpDic["AutoSyncProComment"].ToString(), out AutoSyncProComment);
                 }
+                if (tmpDic.ContainsKey("UsePage"))
+                {
+                    bool.TryParse(tmpDic["UsePage"].ToString().Trim(), out UsePage);
+                }
+                if (tmpDic.ContainsKey("PageNum") && !int.TryParse(tmpDic["PageNum"].ToString().Trim(), out PageNum))
+                {
+                    PageNum = 30;
+                }
                 if (tmpDic.ContainsKey("AutoSync"))
                 {
                     bool.TryParse(tmpDic["AutoSync"].ToString().Trim(), out AutoSync);
