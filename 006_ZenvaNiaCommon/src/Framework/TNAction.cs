@@ -376,9 +376,12 @@ namespace ZenvaNia.Common.Framework
             List<Action<TNAction>> responders = null;
             // Responders run in registration order on the thread that ran the action, which is a
             // background thread for RunActionAsync.
-            if (actionCenter.responders.ContainsKey(aAction.type))
+            lock (objLock)
             {
-                responders = actionCenter.responders[aAction.type];
+                if (actionCenter.responders.ContainsKey(aAction.type))
+                {
+                    responders = new List<Action<TNAction>>(actionCenter.responders[aAction.type]);
+                }
             }
             if (responders != null)
             {
