@@ -147,7 +147,7 @@ namespace ZenvaNia.Common.TNControl
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            using (Graphics graphics = e.Graphics)
+            Graphics graphics = e.Graphics;
             {
                 if (mImg != null)
                 {
