@@ -145,6 +145,7 @@ namespace ZenvaNia.Common.TNControl
                     // Each item is rendered into a fresh bitmap of its bounds and then copied in
                     // one draw.
                     e.Graphics.DrawImage(img, e.Bounds.Location);
+                    img.Dispose();
                 }
                 if (mTxt.Visible)
                 {
