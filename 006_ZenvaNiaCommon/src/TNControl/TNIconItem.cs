@@ -255,12 +255,13 @@ namespace ZenvaNia.Common.TNControl
             //---- 缩略图
             TNDataAttachment att = newNote.GetThumbnailAtt();
             // A note that has lost its thumbnail forces a redraw only if a cached image existed.
-            // m_ImgAtt is not cleared here, so the old picture can still be drawn when the cache
-            // is rebuilt.
+            // m_ImgAtt is cleared as well, so the old picture is not drawn when the cache is
+            // rebuilt.
             if (att == null)
             {
                 if (m_ImgCache != null) { updateUI = true; }
                 m_Att = null;
+                m_ImgAtt = null;
                 m_ImgCache = null;
             }
             else if ((m_Att == null) || att.AttLocalId != m_Att.AttLocalId)
