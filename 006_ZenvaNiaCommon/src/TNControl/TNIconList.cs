@@ -379,10 +379,15 @@ namespace ZenvaNia.Common.TNControl
 
                     if (m_LastSelected != null)
                     {
-                        // Reselecting the current last item returns before any event is raised.
+                        // Reselecting the current last item returns before any event is raised,
+                        // unless a Ctrl-click had taken it out of the selection.
                         if (m_LastSelected.Equals(sender as TNIconItem))
-                        { return; }
-                        m_LastSelected.Selected = false;
+                        {
+                            if (m_LsSelected.Contains(m_LastSelected))
+                            { return; }
+                        }
+                        else
+                        { m_LastSelected.Selected = false; }
                     }
                     m_LastSelected = sender as TNIconItem;
                     m_LsSelected.Add(sender as TNIconItem);
