@@ -159,7 +159,6 @@ namespace ZenvaNia.Common.TNControl
 
             if (tn == null || close == null)
             {
-                e.Graphics.Dispose();
                 return;
             }
 
