@@ -124,8 +124,9 @@ namespace ZenvaNia.Common.TNControl
         protected override void OnPaint(PaintEventArgs e) {
             Graphics grap = e.Graphics;
             grap.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
-            grap.DrawString(Text, this.Font, new SolidBrush(this.ForeColor), new PointF(0, 0));
-            grap.Dispose();
+            using (SolidBrush brush = new SolidBrush(this.ForeColor)) {
+                grap.DrawString(Text, this.Font, brush, new PointF(0, 0));
+            }
         }
 
         protected override void OnMouseDown(MouseEventArgs e) {
