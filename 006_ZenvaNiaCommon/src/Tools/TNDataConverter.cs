@@ -342,7 +342,7 @@ namespace ZenvaNia.Common.Tools
             {
                 decryptKey = decryptKey.PadRight(32, ' ');
                 System.Security.Cryptography.RijndaelManaged rijndaelProvider = new System.Security.Cryptography.RijndaelManaged();
-                rijndaelProvider.Key = Encoding.UTF8.GetBytes(decryptKey);
+                rijndaelProvider.Key = Encoding.UTF8.GetBytes(decryptKey.Substring(0, 32));
                 rijndaelProvider.IV = Keys;
                 System.Security.Cryptography.ICryptoTransform rijndaelDecrypt = rijndaelProvider.CreateDecryptor();
 
