@@ -45,12 +45,16 @@ namespace ZenvaNia.Common.Tools
 
         public int RegisterHotkey(Keys Key, KeyFlags keyflags)
         {
-            // returns the ID of the hotkey
+            // returns the ID of the hotkey, or 0 if it could not be registered
 
             uint id = GlobalAddAtom(Guid.NewGuid().ToString());
             // A fresh global atom from a new GUID serves as a hotkey id that no other registration
             // shares.
-            RegisterHotKey(hWnd, id, (uint)keyflags, (uint)Key);
+            if (RegisterHotKey(hWnd, id, (uint)keyflags, (uint)Key) == 0)
+            {
+                GlobalDeleteAtom(id);
+                return 0;
+            }
             mKeyIDs.Add(id, id);
 
             return (int)id;
