@@ -14,6 +14,7 @@ namespace ZenvaNia.Common.Tools
         #region//messagefilter
         private const int WM_KEYDOWN = 0X100;
         private const int WM_KEYUP = 0x101;
+        private const int WM_SYSKEYDOWN = 0x104;
 
         private FilterType type;
 
@@ -127,9 +128,9 @@ namespace ZenvaNia.Common.Tools
                     type = FilterType.KeysUp;
                     break;
                 default:
-                    // For messages that are not key down or up, WParam combined with the pressed
-                    // modifiers equal to F4|Alt is treated as an Alt+F4 key down.
-                    if ((m.WParam.ToInt32() | (int)Control.ModifierKeys) == (int)(Keys.F4 | Keys.Alt))
+                    // For a system key down, WParam combined with the pressed modifiers equal to
+                    // F4|Alt is treated as an Alt+F4 key down.
+                    if (m.Msg == WM_SYSKEYDOWN && (m.WParam.ToInt32() | (int)Control.ModifierKeys) == (int)(Keys.F4 | Keys.Alt))
                     {
                         type = FilterType.KeysDown;
                         mALTF4Key = true;
