@@ -25,7 +25,7 @@ namespace ZenvaNia.Common.Tools
             {
                 // UNIQUE_ID must hold a number before this is read, or long.Parse throws.
                 return string.Format("{0}2/users/show.json?source={1}&uid={2}&access_token={3}",
-                    BASE_URL, APP_SECRET,long.Parse( Cmd.UNIQUE_ID), "{0}");
+                    BASE_URL, APP_KEY,long.Parse( Cmd.UNIQUE_ID), "{0}");
             }
         }
         public override int User_Type { get { return 2; } }
@@ -80,7 +80,7 @@ namespace ZenvaNia.Common.Tools
             {
                 string json = Encoding.UTF8.GetString(recvBuffer);
                 Dictionary<string, object> dic = TNDataConverter.JsonConverterToTFromString<Dictionary<string, object>>(json);
-                if (dic != null)
+                if (dic != null && dic.ContainsKey("access_token"))
                 {
                     GetTokenFromDic(dic);
                     return true;
