@@ -59,7 +59,7 @@ namespace ZenvaNia.Common.Tools
             }
             else
             {
-                return Environment.TickCount - (long)vLastInputInfo.dwTime;
+                return unchecked((uint)Environment.TickCount - vLastInputInfo.dwTime);
             }
         }
 
