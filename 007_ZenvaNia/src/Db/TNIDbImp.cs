@@ -517,13 +517,17 @@ namespace ZenvaNia.Db
                     if (setting.DbVersion != TNAppParam.DbVersion || setting.ProtocolVersion != TNAppParam.ProtocolVersion)
                     {
                         // -1/-1 means GetDbSettings found no Setting table or no row. In that case
-                        // Setting is only created. Otherwise the existing table is dropped and
+                        // Setting is dropped only if it exists, then created. Otherwise the existing table is dropped and
                         // rebuilt, so it always ends up with exactly one row holding the current
                         // versions.
                         if (setting.DbVersion != -1 || setting.ProtocolVersion != -1)
                         {
                             //仅在Setting表存在却数据不对时执行，本地库创建时后面的语句创建setting表
                             sb.Append("  DROP TABLE Setting; ");
+                        }
+                        else
+                        {
+                            sb.Append("  DROP TABLE IF EXISTS Setting; ");
                         }
 
                         sb.Append(" CREATE TABLE [Setting]("
