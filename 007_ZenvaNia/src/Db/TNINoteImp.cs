@@ -1415,7 +1415,7 @@ namespace ZenvaNia.Db
                 // 必须要有附件的 不能为0
                 _strSql =
                     string.Format(
-                        " SELECT Note.noteLocalId AS id, COUNT(attId) AS num FROM Note, Attachment WHERE Note.noteLocalId = Attachment.noteLocalId AND Note.{0} = @UserLocalId AND noteId = -1 AND Note.trash IN(0, 2, 3) AND Note.syncState = 1 AND Attachment.attId = -1 AND Attachment.trash = 0 AND Attachment.syncState = 1 ORDER BY Note.noteLocalId ",
+                        " SELECT Note.noteLocalId AS id, COUNT(attId) AS num FROM Note, Attachment WHERE Note.noteLocalId = Attachment.noteLocalId AND Note.{0} = @UserLocalId AND noteId = -1 AND Note.trash IN(0, 2, 3) AND Note.syncState = 1 AND Attachment.attId = -1 AND Attachment.trash = 0 AND Attachment.syncState = 1 GROUP BY Note.noteLocalId ORDER BY Note.noteLocalId ",
                         _field);
 
                 DataTable _dtTemp = mDbTools.ExecSQLReturnTable(_strSql);
@@ -1985,7 +1985,7 @@ namespace ZenvaNia.Db
                             att.DownloadSize = _downloadSize;
                         }
                         strSql =
-                            " UPDATE Attachment SET serverUploadFlag = @ServerUploadFlag, netdiskUploadFlag = @NetdiskUploadFlag, attName = @AttName, type = @Type, trash = @Trash, syncState = @SyncState, revision = @Revision, size = @Size, createTime = @CreateTime, lastAccess = @LastAccess, digest = @Digest, accessTimes = @AccessTimes, syncState = @SyncState, downloadSize = @DownloadSize, netdiskUrl = @NetdiskUrl WHERE noteLocalId = @NoteLocalId AND attId = @AttId  ";
+                            " UPDATE Attachment SET serverUploadFlag = @ServerUploadFlag, uploadFlag = @UploadFlag, netdiskUploadFlag = @NetdiskUploadFlag, attName = @AttName, type = @Type, trash = @Trash, syncState = @SyncState, revision = @Revision, size = @Size, createTime = @CreateTime, lastAccess = @LastAccess, digest = @Digest, accessTimes = @AccessTimes, syncState = @SyncState, downloadSize = @DownloadSize, netdiskUrl = @NetdiskUrl WHERE noteLocalId = @NoteLocalId AND attId = @AttId  ";
                     }
                     else
                     {
@@ -2151,8 +2151,11 @@ namespace ZenvaNia.Db
 
         public TNDataNote Get_ConflictNote(long noteLocalId)
         {
-            // Uses mDbTools without creating it, so another call must have run first on this
-            // instance.
+            // Creates mDbTools on first use, like the other methods.
+            if (mDbTools == null)
+            {
+                mDbTools = new TNDbTools();
+            }
             string _strSql =
                 " SELECT  title, contentDigest, content, projectLocalId  FROM Note WHERE noteLocalId = @NoteLocalId ";
             mDbTools.AddParam("@NoteLocalId", noteLocalId);
