@@ -104,12 +104,13 @@ namespace ZenvaNia.Db
             try
             {
                 string strSQL = string.Format("SELECT COUNT(noteLocalId) FROM Note"
-                                            + " WHERE userLocalId = {0} AND projectLocalId = 0 AND trash = 2 ",
+                                            + " WHERE userLocalId = {0} AND projectLocalId = @ProjectLocalId AND trash = 2 ",
                                               userLocalId);
+                mDbTools.AddParam("@ProjectLocalId", projectLocalId);
 
                 // The query always yields one COUNT row, so the result is never empty; a user with
-                // no notes in the trash gives 0. Only notes with trash = 2 and projectLocalId = 0
-                // are counted, and the projectLocalId argument is not used in the query.
+                // no notes in the trash gives 0. Only notes with trash = 2 in the given project
+                // are counted.
                 return int.Parse(mDbTools.ExecSQLReturnObject(strSQL, null).ToString().Trim());
             }
             catch (SQLiteException sqlException)
