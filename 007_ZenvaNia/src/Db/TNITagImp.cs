@@ -197,12 +197,13 @@ namespace ZenvaNia.Db
                         mDbTools.ExecSQL(sql, trans);
                     }
 
-                    // The cached copy is updated by its local id, so it is updated only when the
-                    // tag keeps its own row. After a merge, this lookup still uses the id of the
-                    // deleted row.
+                    // The cached copy is found by its local id. After a merge, this lookup still
+                    // uses the id of the deleted row, so the copy is moved to the surviving row.
                     TNDataTag t = user.UserTagList.Find(e => e.TagLocalId == tag.TagLocalId);
                     if (t != null)
                     {
+                        if (tagLocalId > 0)
+                            t.TagLocalId = tagLocalId;
                         t.TagId = tag.TagId;
                         t.Revision = tag.Revision;
                         t.State = ESyncState.UnUpdate;
@@ -411,8 +412,9 @@ namespace ZenvaNia.Db
         private void Sync_UpdateTag(TNDataTag tag, TNTrans t)
         {
             // The row is matched by tagId, not by local id, and is marked synced (syncState 0)
-            // with the server's name, trash value and revision.
-            string sql = @" UPDATE Tag SET tagName = @TagName, trash = @Trash, revision = @Revision, syncState = 0 WHERE tagId = @TagId ";
+            // unless the tag is marked Update, with the server's name, trash value and revision.
+            string sql = @" UPDATE Tag SET tagName = @TagName, trash = @Trash, revision = @Revision, syncState = @SyncState WHERE tagId = @TagId ";
+            mDbTools.AddParam("@SyncState", tag.State == ESyncState.Update ? (int)ESyncState.Update : 0);
             mDbTools.AddParam("@TagId", tag.TagId);
             mDbTools.AddParam("@TagName", tag.TagName);
             mDbTools.AddParam("@Trash", (int)tag.Trash);
