@@ -536,11 +536,11 @@ namespace ZenvaNia.Db
 
             try
             {
-                // Only the lookup name is lower-cased. The new e-mail is stored as given, while
-                // other methods store e-mails lower-cased.
+                // Both the lookup name and the new e-mail are lower-cased, as other methods store
+                // e-mails lower-cased.
                 string sql = string.Format(" UPDATE User SET userEmail = @UserEmail WHERE ({0} = @Username OR {1} = @Username) ", "userEmail", "username");
                 this.mDbTools.AddParam("@Username", username.ToLower());
-                this.mDbTools.AddParam("@UserEmail", email);
+                this.mDbTools.AddParam("@UserEmail", email.ToLower());
                 this.mDbTools.ExecSQL(sql, null, true);
             }
             catch (System.Data.SQLite.SQLiteException se)
