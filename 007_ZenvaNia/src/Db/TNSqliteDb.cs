@@ -193,10 +193,16 @@ namespace ZenvaNia.DB
             // afresh, and an encrypted file cannot be read without it.
             cmd.Connection.SetPassword(TNAppParam.DbPwd);
             cmd.Connection.Open();
-            // The connection is closed only when Fill returns; if Fill throws, it stays open and
-            // the next Open on the shared connection fails.
-            adapter.Fill(ds);
-            cmd.Connection.Close();
+            // The connection is closed whether or not Fill succeeds, so the next Open on the
+            // shared connection finds it closed.
+            try
+            {
+                adapter.Fill(ds);
+            }
+            finally
+            {
+                cmd.Connection.Close();
+            }
             return ds;
         }
 
@@ -213,8 +219,14 @@ namespace ZenvaNia.DB
 
             cmd.Connection.SetPassword(TNAppParam.DbPwd);
             cmd.Connection.Open();
-            adapter.Fill(dt);
-            cmd.Connection.Close();
+            try
+            {
+                adapter.Fill(dt);
+            }
+            finally
+            {
+                cmd.Connection.Close();
+            }
 
             return dt;
         }
@@ -234,8 +246,14 @@ namespace ZenvaNia.DB
             string targetTable = "newtable";
             cmd.Connection.SetPassword(TNAppParam.DbPwd);
             cmd.Connection.Open();
-            adapter.Fill(ds, startRecord, maxRecords, targetTable);
-            cmd.Connection.Close();
+            try
+            {
+                adapter.Fill(ds, startRecord, maxRecords, targetTable);
+            }
+            finally
+            {
+                cmd.Connection.Close();
+            }
 
             // Fill creates the named table only when the query returns a result set, so a
             // statement without rows is answered with an empty table rather than null.
@@ -258,7 +276,16 @@ namespace ZenvaNia.DB
             cmd.Connection.Open();
             // CloseConnection makes disposing the reader close the connection, so the caller must
             // dispose it before this connection is used again.
-            SQLiteDataReader exeReader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            SQLiteDataReader exeReader;
+            try
+            {
+                exeReader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                cmd.Connection.Close();
+                throw;
+            }
             return exeReader;
         }
 
@@ -269,8 +296,15 @@ namespace ZenvaNia.DB
         {
             cmd.Connection.SetPassword(TNAppParam.DbPwd);
             cmd.Connection.Open();
-            int result = cmd.ExecuteNonQuery();
-            cmd.Connection.Close();
+            int result;
+            try
+            {
+                result = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                cmd.Connection.Close();
+            }
             return result;
         }
 
@@ -281,8 +315,15 @@ namespace ZenvaNia.DB
         {
             cmd.Connection.SetPassword(TNAppParam.DbPwd);
             cmd.Connection.Open();
-            object result = cmd.ExecuteScalar();
-            cmd.Connection.Close();
+            object result;
+            try
+            {
+                result = cmd.ExecuteScalar();
+            }
+            finally
+            {
+                cmd.Connection.Close();
+            }
             return result;
         }
 
