@@ -137,10 +137,7 @@ namespace ZenvaNia.HtmlEditor
                         }
                     }
                 }
-                using (Graphics graphics = e.Graphics)
-                {
-                    graphics.DrawImage(bitmap, new Point(0, 0));
-                }
+                e.Graphics.DrawImage(bitmap, new Point(0, 0));
             }
             catch (Exception ex)
             {
