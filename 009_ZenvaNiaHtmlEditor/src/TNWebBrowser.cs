@@ -77,7 +77,7 @@ namespace ZenvaNia.HtmlEditor
         public int right;
         public int bottom;
     }
-    [Guid("3050F3F0-98B5-11CF-BB82-00AA00BDCE0B"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("3050F3F0-98B5-11CF-BB82-00AA00BDCE0B"), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface ICustomDoc
     {
         void SetUIHandler(IDocHostUIHandler pUIHandler);
