@@ -797,14 +797,14 @@ namespace ZenvaNia.Sync
                             {// 服务器添加NOTETAG
                                 sqlText = " SELECT tagLocalId, trash FROM Tag WHERE tagId = @TagId ";
                                 dtTemp = sqliteHelper.ExecSQLReturnTable(sqlText, paramList, tran);
-                                if (dtTemp != null && dtTemp.Rows.Count > 0)
+                                if (dtTemp == null || dtTemp.Rows.Count == 0)
                                 {
-                                    // If the tag is not found locally, tagLocalId and trash keep
-                                    // the values left from the previous tag in the loop (first
-                                    // time: -1 and 0).
-                                    long.TryParse(dtTemp.Rows[0]["tagLocalId"].ToString(), out tagLocalId);
-                                    int.TryParse(dtTemp.Rows[0]["trash"].ToString(), out trash);
+                                    // A tag that is not found locally cannot be linked, so it is
+                                    // skipped.
+                                    continue;
                                 }
+                                long.TryParse(dtTemp.Rows[0]["tagLocalId"].ToString(), out tagLocalId);
+                                int.TryParse(dtTemp.Rows[0]["trash"].ToString(), out trash);
                                 // A tag the server still uses on a live link is taken out of the
                                 // trash locally.
                                 if (tag.Trash == (int)ETNTrash.Nothing && trash == 1)
@@ -888,7 +888,7 @@ namespace ZenvaNia.Sync
                                 {
                                     att.DownloadSize = downloadSize;
                                 }
-                                sqlText = " UPDATE Attachment SET serverUploadFlag = @ServerUploadFlag, attName = @AttName, type = @Type, trash = @Trash, syncState = @SyncState, revision = @Revision, size = @Size, createTime = @CreateTime, lastAccess = @LastAccess, digest = @Digest, accessTimes = @AccessTimes, syncState = @SyncState, downloadSize = @DownloadSize WHERE attId = @AttId  ";
+                                sqlText = " UPDATE Attachment SET serverUploadFlag = @ServerUploadFlag, uploadFlag = @UploadFlag, attName = @AttName, type = @Type, trash = @Trash, syncState = @SyncState, revision = @Revision, size = @Size, createTime = @CreateTime, lastAccess = @LastAccess, digest = @Digest, accessTimes = @AccessTimes, syncState = @SyncState, downloadSize = @DownloadSize WHERE attId = @AttId  ";
                             }
                             else
                             {
@@ -897,7 +897,7 @@ namespace ZenvaNia.Sync
                                 sqlText = " INSERT INTO Attachment(noteLocalId, attName, type, trash, path, revision, syncState, size, createTime, lastAccess, digest, accessTimes, attId, uploadFlag, serverUploadFlag, downloadSize ) VALUES (@NoteLocalId, @AttName, @Type, @Trash, @Path, @Revision, @SyncState, @Size, @CreateTime, @LastAccess, @Digest, @AccessTimes, @AttId, @UploadFlag, @ServerUploadFlag, @DownloadSize ) ";
                             }
                             // Both statements draw on one parameter list. The UPDATE ignores
-                            // @Path, @NoteLocalId and @UploadFlag.
+                            // @Path and @NoteLocalId.
                             paramList.Add(sqliteHelper.GetSqliteParameter("@Path", DbType.String, ""));
                             paramList.Add(sqliteHelper.GetSqliteParameter("@NoteLocalId", DbType.Int32, noteLocalId));
                             paramList.Add(sqliteHelper.GetSqliteParameter("@AttName", DbType.String, att.AttName));
