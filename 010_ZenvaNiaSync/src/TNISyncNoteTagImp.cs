@@ -25,8 +25,11 @@ namespace ZenvaNia.Sync
                 sqliteHelper = new TNDbTools();
             }
 
-            // An empty or null tagIdList gives "IN " with nothing after it, which is invalid SQL
-            // and fails with SQLiteException.
+            // An empty or null tagIdList matches no rows, so nothing is written.
+            if (tagIdList == null || tagIdList.Count == 0)
+            {
+                return;
+            }
             string sql = string.Format(" UPDATE NoteTag SET revision = @Revision, syncState = @SyncState WHERE NoteTag.tagLocalId IN ( SELECT tagLocalId FROM Tag WHERE Tag.tagId IN {0})", GetWhereIn(tagIdList));
             List<SQLiteParameter> param = new List<SQLiteParameter>();
             param.Add(sqliteHelper.GetSqliteParameter("@SyncState", DbType.Int32, (int)noteTag.SyncState));
