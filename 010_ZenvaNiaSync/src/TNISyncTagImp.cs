@@ -289,6 +289,7 @@ namespace ZenvaNia.Sync
                     long tagLocalId = -1;
                     foreach (TNDataTag tag in tagList)
                     {
+                        sqlPara.Clear();
                         sql = " SELECT tagLocalId FROM Tag WHERE tagId = @TagId ";
                         sqlPara.Add(sqliteHelper.GetSqliteParameter("@TagId", DbType.Int64, tag.TagId));
                         obj = sqliteHelper.ExecSQLReturnObject(sql, sqlPara, trans);
