@@ -75,8 +75,13 @@ namespace ZenvaNia.Sync
 
 
             int resultType = 0;
-            // Unlike the push-info handler, this one does not check for a missing dictionary or
-            // key first. An unparsable code is simply ignored.
+            // Unlike the push-info handler, a missing dictionary or key marks the HTTP sync as
+            // failed. An unparsable code is simply ignored.
+            if (dic == null || !dic.ContainsKey("resultCode") || dic["resultCode"] == null)
+            {
+                TNDataSync.S.IsHttpSyncError = true;
+                return;
+            }
             if (!int.TryParse(dic["resultCode"].ToString().Trim(), out resultType))
                 return ;
             if (resultType != 0)
