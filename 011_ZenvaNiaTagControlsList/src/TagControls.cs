@@ -298,7 +298,7 @@ namespace ZenvaNia.TagControlsList {
 
         private void pnlAdd_Click(object sender, EventArgs e)
         {
-            mFrmTagList = new FrmSelectTagList(this.mNoteCurrent, mUserTagList);
+            mFrmTagList = new FrmSelectTagList(this.NoteCurrent, mUserTagList);
             mFrmTagList.MaxNoteTagNum = mMaxNoteTagNum;
             DialogResult result = mFrmTagList.ShowDialog();
             if (result == System.Windows.Forms.DialogResult.OK)
