@@ -98,9 +98,9 @@ namespace ZenvaNia.Common.TNControl
 			switch ( Orientation )
 			{
 				case Orientation.Vertical:	//绘制水平矩形
-					// The band is centred along the clip rectangle. For a clip height of 400 and
+					// The band is centred along the control. For a control height of 400 and
 					// MarkWidth 52 it starts at Y = (400-52)/2 = 174.
-					m_Rect = new Rectangle( new Point( e.ClipRectangle.X, ( e.ClipRectangle.Height - m_MarkWidth ) / 2 ), new Size( e.ClipRectangle.Width, m_MarkWidth ) );
+					m_Rect = new Rectangle( new Point( ClientRectangle.X, ( ClientRectangle.Height - m_MarkWidth ) / 2 ), new Size( ClientRectangle.Width, m_MarkWidth ) );
 					for ( int i = 0; i < rect.Length / 2; i++ )
 					{
 						rect[ i ] = new Rectangle( m_Rect.Left, m_Rect.Y + i * ( MiniWidth + height ), height, height );
@@ -110,7 +110,7 @@ namespace ZenvaNia.Common.TNControl
 					}
 					break;
 				case Orientation.Horizontal:
-					m_Rect = new Rectangle( new Point( ( e.ClipRectangle.Width - m_MarkWidth ) / 2, e.ClipRectangle.Y ), new Size( m_MarkWidth, e.ClipRectangle.Height ) );
+					m_Rect = new Rectangle( new Point( ( ClientRectangle.Width - m_MarkWidth ) / 2, ClientRectangle.Y ), new Size( m_MarkWidth, ClientRectangle.Height ) );
 					for ( int i = 0; i < rect.Length / 2; i++ )
 					{
 						rect[ i ] = new Rectangle( m_Rect.Left + i * ( MiniWidth + height ), m_Rect.Top, height, height );
@@ -125,8 +125,7 @@ namespace ZenvaNia.Common.TNControl
 		protected override void OnMouseEnter( EventArgs e )
 		{
 			base.OnMouseEnter( e );
-			// Repaint on hover and on resize so the band is recomputed from the current clip
-			// rectangle.
+			// Repaint on hover and on resize so the band is recomputed from the current size.
 			this.Invalidate();
 		}
         #endregion
