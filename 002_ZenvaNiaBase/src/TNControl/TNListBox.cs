@@ -259,12 +259,9 @@ namespace ZenvaNia.Common.TNControl
             if (img == null)
                 return;
 
-            using (Graphics g = e.Graphics)
-            {
-                // The bitmap has the same size as e.Bounds, so it is drawn unscaled at the row's
-                // corner.
-                g.DrawImage(img, e.Bounds.Location);
-            }
+            // The bitmap has the same size as e.Bounds, so it is drawn unscaled at the row's
+            // corner.
+            e.Graphics.DrawImage(img, e.Bounds.Location);
         }
 
         /// <summary>

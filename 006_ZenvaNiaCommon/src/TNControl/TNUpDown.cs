@@ -113,7 +113,7 @@ namespace ZenvaNia.Common.TNControl {
 
         protected override void OnPaint(PaintEventArgs e) {
             base.OnPaint(e);
-            using (Graphics grap = e.Graphics) {
+            Graphics grap = e.Graphics; {
                 if (!string.IsNullOrEmpty(mTxt)) {
                     Size sizeTxt = TextRenderer.MeasureText(grap, mTxt, this.Font);
                     // Text sits at x = 1 on the left, vertically centred and raised by 2 px.
