@@ -29,7 +29,7 @@ namespace ZenvaNia.Tests
             Directory.CreateDirectory(m_Dir);
         }
 
-        private static byte[] Png()
+        internal static byte[] Png()
         {
             using (Bitmap bmp = new Bitmap(8, 8))
             using (MemoryStream ms = new MemoryStream())

@@ -12,6 +12,7 @@ using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.TNControl;
 using ZenvaNia.Common.Tools;
 using ZenvaNia.Db;
+using ZenvaNia.HtmlEditor;
 using ZenvaNia.StubServer;
 
 namespace ZenvaNia.Tests
@@ -116,6 +117,18 @@ namespace ZenvaNia.Tests
             MainRunner main = Main();
             Assert.Equal("0 pageHome", main.CloseLastFocusedTab(1));
             Assert.Equal("0 pageHome", main.CloseLastFocusedTab(2));
+        }
+
+        [Fact]
+        public void NoteTabs_GroupNoteEdited_SavedOnExit()
+        {
+            Assert.Equal("退出前改的标题", Main().SaveGroupNoteTab("退出前改的标题"));
+        }
+
+        [Fact]
+        public void NoteTabs_ImageDownloaded_ShowsInTab()
+        {
+            Assert.True(Main().DownloadedImageInTab());
         }
 
         [Fact]
@@ -362,6 +375,45 @@ namespace ZenvaNia.Tests
             PageTestEnv.Call(labels, "tsmClose_Click", null, EventArgs.Empty);
             Application.DoEvents();
             return error + tabs.TabPages.Count + " " + Front();
+        }
+
+        /// <summary>
+        /// 群组笔记在标签页里改标题后，按退出时那样 ValdeRixUtils.SaveNote 保存：返回库里的标题
+        /// </summary>
+        public string SaveGroupNoteTab(string title)
+        {
+            new TNFactory().GetIProject().AddProject(new TNDataProject() { ProjectName = "标签群组", ProjectId = 9, UserLocalId = TNDataUser.S.UserLocalId, ReadPriv = 1, WritePriv = 1 });
+            new TNFactory().GetIDownLoad().DownLoadFullUser(TNDataUser.S, 0);
+            TNDataProject project = TNDataUser.S.UserProjectList.Find(p => p.ProjectName == "标签群组");
+            TNDataNote note = PageTestEnv.AddNote(PageTestEnv.AddCat("标签群组文件夹", null, project), "群组笔记");
+            ValdeRixUtils.S.ShowNote(note.NoteLocalId, true);
+            Application.DoEvents();
+            TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
+            PageTestEnv.Get<TNTextBox>(PageTestEnv.Get<TNNoteEditor>(tabs.SelectedTab, "m_NoteEditor"), "txtTitle").Text = title;
+            string msg = "";
+            Assert.True(ValdeRixUtils.S.SaveNote(ref msg), msg);
+            return TNFactory.GetCompleteNote(note.NoteLocalId).Title;
+        }
+
+        /// <summary>
+        /// 图片附件未下载时笔记在标签页里打开，下载完（上传标记 0）后 FrmMain 按下载完成刷新：返回编辑器里的图片是否换成了附件文件
+        /// </summary>
+        public bool DownloadedImageInTab()
+        {
+            TNDataNote note = PageTestEnv.AddNote(TNDataUser.S.UserCatList[0], "待下载图片");
+            TNDataAttachment att = TNFactory.AddAttachment(ImportExportTests.Png(), "图片.png", note);
+            note.Content = string.Format("<p>图</p><img id=\"{0}\" />", att.Digest);
+            note.ContentDigest = TNDataConverter.GetMD5String(note.Content);
+            new TNFactory().GetINote().UpdateNote(note);
+            att.UploadFlag = 1;
+            new TNFactory().GetIAttachment().SetAttParam(att);
+            ValdeRixUtils.S.ShowNote(note.NoteLocalId, false);
+            Application.DoEvents();
+            att.UploadFlag = 0;
+            new TNFactory().GetIAttachment().SetAttParam(att);
+            PageTestEnv.Call(mFrm, "RefreshSingleAttachment", new TNTaskInfo(ECmdType.DownLoadAttachment, ECmdType.DownLoadAttachment, ETNDataType.User, att.AttLocalId));
+            TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
+            return PageTestEnv.Get<HtmlEditorControl>(PageTestEnv.Get<TNNoteEditor>(tabs.SelectedTab, "m_NoteEditor"), "htmlEditor").GetHtml().Contains(att.GetSrcPath());
         }
 
         public string ChangePwd(string oldPwd, string newPwd)
