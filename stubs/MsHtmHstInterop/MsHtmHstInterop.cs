@@ -1,5 +1,5 @@
 // Stand-in for the MsHtmHstInterop COM interop assembly (MSHTML host interfaces), which cannot be had
-// outside Windows. Only the types and members that 009 TNWebBrowser uses.
+// outside Windows. Only the types and members that TNWebBrowser uses.
 using System.Runtime.InteropServices;
 
 namespace MsHtmHstInterop

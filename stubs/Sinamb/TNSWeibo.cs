@@ -1,5 +1,5 @@
 // Stand-in for the Weibo sign-in SDK (namespace ZenvaNia.Sinamb: TNSWeibo, TNSData), used by
-// 005 TNSinaLoginControl. The Weibo OAuth service can't be had here, so asking for a request
+// TNSinaLoginControl. The Weibo OAuth service can't be had here, so asking for a request
 // token fails and the control shows its own "连接新浪微博失败" path. Only the members called.
 using ZenvaNia.Common.Entity;
 

@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.Office.Interop.Word, which cannot be had here: there is no Word application
 // behind it, so opening a document fails as it does on a machine without Word installed.
-// Only the members that 006 TNHtmlToWord uses.
+// Only the members that TNHtmlToWord uses.
 using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Word

@@ -1,6 +1,6 @@
 // 替身：轻笔记的同步服务器（产品自己的服务器无法获得）。
 // Stand-in for the product's sync server, which can't be had. A small working server on 127.0.0.1 that speaks the
-// client's protocol as 010_ZenvaNiaSync (TNSyncCenter, TNIDataPackagerImp, TNSyncReceiver, TNSyncHttpReceiver) uses it:
+// client's protocol as ZenvaNia.Sync (TNSyncCenter, TNIDataPackagerImp, TNSyncReceiver, TNSyncHttpReceiver) uses it:
 //  - TCP, plain (no TLS). Client -> server: int32 type (little-endian); type 1 = int32 len + UTF-8 JSON command
 //    (TNCmd_* fields, dispatched on "CMD"); type 2 = attachment chunk: int64 AttId, int32 offset, int32 len, bytes.
 //    Server -> client: one frame per request, int32 type, int32 len, payload; type 1 = JSON reply, type 2 = a block

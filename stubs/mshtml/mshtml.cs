@@ -1,5 +1,5 @@
 // Stand-in for the mshtml COM interop assembly (Microsoft.mshtml), which cannot be had outside
-// Windows. Only the interfaces and members that 006 TNMonitorTools and 005 TNSinaLoginControl use.
+// Windows. Only the interfaces and members that TNMonitorTools and TNSinaLoginControl use.
 namespace mshtml
 {
     public interface IHTMLChangeSink
