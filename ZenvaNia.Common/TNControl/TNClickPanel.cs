@@ -148,30 +148,28 @@ namespace ZenvaNia.Common.TNControl
         {
             base.OnPaint(e);
             Graphics graphics = e.Graphics;
+            if (mImg != null)
             {
-                if (mImg != null)
+                graphics.DrawImage(mImg, mImgLocation);
+            }
+
+            // The highlight appears only while hovering, so a held button that leaves the
+            // panel shows no fill.
+            if (mIsMouseEnter && mImg != null)
+            {
+                // One pixel larger on each side than the image: a 16x16 image at (2, 2) gives
+                // (1, 1, 18, 18).
+                Rectangle rect = new Rectangle(new Point(mImgLocation.X - 1, mImgLocation.Y - 1)
+                    , new Size(mImg.Size.Width + 2, mImg.Height + 2));
+
+                if (mIsMouseDown)
                 {
-                    graphics.DrawImage(mImg, mImgLocation);
+                    Color color = Color.FromArgb(90, Color.DodgerBlue);
+                    graphics.FillRectangle(new SolidBrush(color), rect);
                 }
-
-                // The highlight appears only while hovering, so a held button that leaves the
-                // panel shows no fill.
-                if (mIsMouseEnter && mImg != null)
+                else
                 {
-                    // One pixel larger on each side than the image: a 16x16 image at (2, 2) gives
-                    // (1, 1, 18, 18).
-                    Rectangle rect = new Rectangle(new Point(mImgLocation.X - 1, mImgLocation.Y - 1)
-                        , new Size(mImg.Size.Width + 2, mImg.Height + 2));
-
-                    if (mIsMouseDown)
-                    {
-                        Color color = Color.FromArgb(90, Color.DodgerBlue);
-                        graphics.FillRectangle(new SolidBrush(color), rect);
-                    }
-                    else
-                    {
-                        graphics.DrawRectangle(new Pen(Color.FromArgb(97, 247, 255)), rect);
-                    }
+                    graphics.DrawRectangle(new Pen(Color.FromArgb(97, 247, 255)), rect);
                 }
             }
         }

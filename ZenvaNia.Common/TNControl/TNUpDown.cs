@@ -113,33 +113,32 @@ namespace ZenvaNia.Common.TNControl {
 
         protected override void OnPaint(PaintEventArgs e) {
             base.OnPaint(e);
-            Graphics grap = e.Graphics; {
-                if (!string.IsNullOrEmpty(mTxt)) {
-                    Size sizeTxt = TextRenderer.MeasureText(grap, mTxt, this.Font);
-                    // Text sits at x = 1 on the left, vertically centred and raised by 2 px.
-                    TextRenderer.DrawText(grap, mTxt, this.Font, new Point(1, ((Height - sizeTxt.Height) / 2 - 2)), SystemColors.ControlText);//文本在左边
+            Graphics grap = e.Graphics;
+            if (!string.IsNullOrEmpty(mTxt)) {
+                Size sizeTxt = TextRenderer.MeasureText(grap, mTxt, this.Font);
+                // Text sits at x = 1 on the left, vertically centred and raised by 2 px.
+                TextRenderer.DrawText(grap, mTxt, this.Font, new Point(1, ((Height - sizeTxt.Height) / 2 - 2)), SystemColors.ControlText);//文本在左边
+            }
+            // The image key comes from the enum name, e.g. Up gives "Up.png". Renaming an enum
+            // member breaks the lookup.
+            Image imgBtn = imgList.Images[string.Format("{0}.png", mUpDowm.ToString())];//文本按钮的位置
+            // Puts the button 3 px from the right edge, centred vertically with a 2 px offset.
+            // For example, a 16x16 image in the default 22x25 control lands at (3, 3).
+            Point ptBtn = new Point(Width - imgBtn.Width - 3, (Height - imgBtn.Height - 2) / 2);
+            if (imgBtn != null) {
+                grap.DrawImage(imgBtn, ptBtn);//绘画Image
+            }
+            if (mIsMouseEnter) {
+                // The hover fill is translucent (alpha 90). When pressed it turns DodgerBlue
+                // and the outline is left off.
+                Color penColor = Color.FromArgb(90, 127, 207, 255);
+                Rectangle rect = new Rectangle(new Point(ptBtn.X, ptBtn.Y), imgBtn.Size);
+                if (mIsMouseDown) {
+                    penColor = Color.FromArgb(90, Color.DodgerBlue);
+                } else {
+                    grap.DrawRectangle(new Pen(Color.FromArgb(97, 247, 255)), rect);
                 }
-                // The image key comes from the enum name, e.g. Up gives "Up.png". Renaming an enum
-                // member breaks the lookup.
-                Image imgBtn = imgList.Images[string.Format("{0}.png", mUpDowm.ToString())];//文本按钮的位置
-                // Puts the button 3 px from the right edge, centred vertically with a 2 px offset.
-                // For example, a 16x16 image in the default 22x25 control lands at (3, 3).
-                Point ptBtn = new Point(Width - imgBtn.Width - 3, (Height - imgBtn.Height - 2) / 2);
-                if (imgBtn != null) {
-                    grap.DrawImage(imgBtn, ptBtn);//绘画Image
-                }
-                if (mIsMouseEnter) {
-                    // The hover fill is translucent (alpha 90). When pressed it turns DodgerBlue
-                    // and the outline is left off.
-                    Color penColor = Color.FromArgb(90, 127, 207, 255);
-                    Rectangle rect = new Rectangle(new Point(ptBtn.X, ptBtn.Y), imgBtn.Size);
-                    if (mIsMouseDown) {
-                        penColor = Color.FromArgb(90, Color.DodgerBlue);
-                    } else {
-                        grap.DrawRectangle(new Pen(Color.FromArgb(97, 247, 255)), rect);
-                    }
-                    grap.FillRectangle(new SolidBrush(penColor), rect);//填充划过区域
-                }
+                grap.FillRectangle(new SolidBrush(penColor), rect);//填充划过区域
             }
         }
 
