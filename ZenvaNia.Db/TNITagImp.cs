@@ -414,7 +414,7 @@ namespace ZenvaNia.Db
             // The row is matched by tagId, not by local id, and is marked synced (syncState 0)
             // unless the tag is marked Update, with the server's name, trash value and revision.
             string sql = @" UPDATE Tag SET tagName = @TagName, trash = @Trash, revision = @Revision, syncState = @SyncState WHERE tagId = @TagId ";
-            mDbTools.AddParam("@SyncState", tag.State == ESyncState.Update ? (int)ESyncState.Update : 0);
+            mDbTools.AddParam("@SyncState", tag.State == ESyncState.Update ? (int)ESyncState.Update : (int)ESyncState.Over);
             mDbTools.AddParam("@TagId", tag.TagId);
             mDbTools.AddParam("@TagName", tag.TagName);
             mDbTools.AddParam("@Trash", (int)tag.Trash);
