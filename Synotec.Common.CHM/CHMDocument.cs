@@ -283,15 +283,17 @@ namespace Synotec.Common.CHM
 
                 process.StartInfo = startInfo;
                 process.Start();
-                // The wait is in milliseconds. If the compiler is still running when it ends,
-                // reading the output blocks until the stream closes.
+                // The output is read while the compiler runs, so a full pipe cannot stall it. The
+                // wait is in milliseconds. If the compiler is still running when it ends, reading
+                // the output blocks until the stream closes.
+                System.Threading.Tasks.Task<string> output = process.StandardOutput.ReadToEndAsync();
                 process.WaitForExit(wait);
 
                 try
                 {
-                    this.OutputLog = process.StandardOutput.ReadToEnd();
+                    this.OutputLog = output.Result;
                 }
-                catch (System.IO.IOException)
+                catch (System.AggregateException)
                 {
                 }
 

@@ -137,8 +137,8 @@ namespace ZenvaNia.Client
 
         /// <summary>
         /// Exits only after the unlock check passes. Exit-after-sync applies when it is on, the
-        /// user has a server id and sync is possible. In that case every window is hidden, the open
-        /// note is saved, and any unsynced notes hand the exit to the sync. IsSyncOverExit is set
+        /// user has a server id and sync is possible. In that case the open note is saved, every
+        /// window is hidden, and any unsynced notes hand the exit to the sync. IsSyncOverExit is set
         /// and the method returns, so the process ends later in SyncSuccessExit or SyncFailedExit.
         /// Otherwise confirmation is asked only while a sync is running.
         /// </summary>
@@ -153,19 +153,19 @@ namespace ZenvaNia.Client
                     TNDataUser.S.UserId > 0
                     && TNSyncCenter.S.CanSync())
             {
+                string strInfo = "";
+                // A failed save stops the exit and shows why, before any window is hidden.
+                if (!ValdeRixUtils.S.SaveNote(ref strInfo))
+                {
+                    FrmMsg.ShowNormal(strInfo);
+                    return;
+                }
                 foreach (Form theForm in Application.OpenForms)
                 {
                     if (!theForm.Disposing && !theForm.IsDisposed)
                     {
                         theForm.Visible = false;
                     }
-                }
-                string strInfo = "";
-                // A failed save stops the exit and shows why.
-                if (!ValdeRixUtils.S.SaveNote(ref strInfo))
-                {
-                    FrmMsg.ShowNormal(strInfo);
-                    return;
                 }
                 long pre = new TNFactory().GetINote().GetNotesCountByUnSync(TNDataUser.S.UserLocalId);
                 if (pre > 0)

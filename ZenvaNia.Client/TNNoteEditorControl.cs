@@ -1269,7 +1269,8 @@ namespace ZenvaNia.Client
                 att.LastAccess = DateTime.Now;
                 att.Path = (att.AttLocalId / 1000).ToString() + "\\" + att.AttLocalId.ToString();
                 att.Digest = TNDataConverter.GetFileMD5String(bufferFile);
-                att.Trash = 0;
+                // Inserted as trash, and made live only once its file is written.
+                att.Trash = 1;
                 att.Revision = -1;
                 att.UploadFlag = -1;
                 att.ServerUploadFlag = -1;
@@ -1285,7 +1286,7 @@ namespace ZenvaNia.Client
                 bool boIsPic = false;
                 foreach (string str in Enum.GetNames(typeof(EAttExtension)))
                 {
-                    if (att.AttName.ToUpper().EndsWith(str))
+                    if (att.AttName.ToUpper().EndsWith(str.TrimStart(new char[] { '_' })))
                     {
                         att.Type = (EAttExtension)Enum.Parse(typeof(EAttExtension), str);
                         boIsPic = true;
@@ -1296,14 +1297,18 @@ namespace ZenvaNia.Client
                 {
                     att.Type = EAttExtension.None;
                 }
-                TNApp.Factory.GetIAttachment().UpdateAttachment(att);
 
                 string strAttPath = mAttFilePath + "\\" + (att.AttLocalId / 1000).ToString();
                 if (mFileTools == null)
                 {
                     mFileTools = new TNFileTools();
                 }
-                mFileTools.WriteFileCreate(strAttPath + "\\" + att.AttLocalId.ToString(), bufferFile);
+                if (!mFileTools.WriteFileCreate(strAttPath + "\\" + att.AttLocalId.ToString(), bufferFile))
+                {
+                    return null;
+                }
+                att.Trash = 0;
+                TNApp.Factory.GetIAttachment().UpdateAttachment(att);
                 mNoteCurrent.NoteAttList.Add(att);
             }
             catch (Exception ex)

@@ -94,11 +94,12 @@ namespace ZenvaNia.ComplexOperation
                 tda.Trash = 0;
 
                 bool boContain = false;
-                // The uppercased name is compared with each enum name in declared order, and the
-                // first suffix match wins. A file with no match is typed as _TXT.
+                // The uppercased name is compared with each enum name, without its leading
+                // underscore, in declared order, and the first suffix match wins. A file with no
+                // match is typed as _TXT.
                 foreach (string s in Enum.GetNames(typeof(EAttExtension)))
                 {
-                    if (tda.AttName.ToUpper().EndsWith(s))
+                    if (tda.AttName.ToUpper().EndsWith(s.TrimStart(new char[] { '_' })))
                     {
                         tda.Type = (EAttExtension)Enum.Parse(typeof(EAttExtension), s);
                         boContain = true;
@@ -107,8 +108,6 @@ namespace ZenvaNia.ComplexOperation
                 }
                 if (!boContain)
                     tda.Type = EAttExtension._TXT;
-
-                new TNFactory().GetIAttachment().UpdateAttachment(tda);
 
                 // This must be the same bucket folder as tda.Path, or the stored path will not
                 // find the copy.
@@ -120,6 +119,10 @@ namespace ZenvaNia.ComplexOperation
                 // Overwrite is true, so a stale file left under the same id is replaced.
                 File.Copy(strFormerFilePath, attPath + "\\" + tda.AttLocalId.ToString(), true);
 
+                // The row leaves its trashed placeholder state only once the file is in place, so
+                // a failed copy leaves no live row without its file.
+                new TNFactory().GetIAttachment().UpdateAttachment(tda);
+
                 // The note's list is updated only after the database row and the copy both
                 // succeed.
                 note.NoteAttList.Add(tda);
@@ -128,6 +131,8 @@ namespace ZenvaNia.ComplexOperation
             {
                 tda = null;
                 System.Console.WriteLine(ex.Message);
+                if (boCurrentThread)
+                    FrmMsg.ShowNormal(ex.Message);
             }
 
             return tda;

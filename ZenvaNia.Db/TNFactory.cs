@@ -286,9 +286,6 @@ namespace ZenvaNia.Db
                     att.AttName = oldFileName;
                 }
                 att.Digest = TNDataConverter.GetFileMD5String(strFormerFilePath);
-                // If the copy below throws after this, the database row stays live with no file
-                // behind it, and null is returned.
-                UpdateAtt(att);
 
                 // Files are bucketed 1000 ids per folder. For example, id 12345 is stored as
                 // AttPath\12\12345.
@@ -298,6 +295,9 @@ namespace ZenvaNia.Db
                     Directory.CreateDirectory(strSaveDir);
                 }
                 File.Copy(strFormerFilePath, strSaveDir + "\\" + att.AttLocalId, true);
+                // The row turns live only once the file is in place. If the copy throws, the row
+                // stays a trashed placeholder and null is returned.
+                UpdateAtt(att);
 
                 note.NoteAttList.Add(att);
             }
@@ -305,6 +305,10 @@ namespace ZenvaNia.Db
             {
                 att = null;
                 Console.WriteLine(e.Message);
+                if (boCurrentThread)
+                {
+                    FrmMsg.ShowNormal(e.Message);
+                }
             }
 
             return att;
@@ -349,11 +353,14 @@ namespace ZenvaNia.Db
                 GetAttLocalId(att);
                 att.AttName = strFileName;
                 att.Digest = TNDataConverter.GetFileMD5String(bufferFile);
-                UpdateAtt(att);
 
                 String strSaveDir = TNAppParam.AttPath + "\\" + (att.AttLocalId / 1000).ToString();
                 TNFileTools tools = new TNFileTools();
-                tools.WriteFileCreate(strSaveDir + "\\" + att.AttLocalId, bufferFile);
+                if (!tools.WriteFileCreate(strSaveDir + "\\" + att.AttLocalId, bufferFile))
+                {
+                    return null;
+                }
+                UpdateAtt(att);
 
                 note.NoteAttList.Add(att);
             }
@@ -412,7 +419,6 @@ namespace ZenvaNia.Db
                 att.State = ESyncState.Update;
                 att.Trash = 0;
                 att.Type = attOld.Type;
-                factory.GetIAttachment().UpdateAttachment(att);
 
                 String strSaveDir = TNAppParam.AttPath + "\\" + (att.AttLocalId / 1000).ToString();
                 if (!Directory.Exists(strSaveDir))
@@ -420,6 +426,7 @@ namespace ZenvaNia.Db
                     Directory.CreateDirectory(strSaveDir);
                 }
                 File.Copy(strFormerFilePath, strSaveDir + "\\" + att.AttLocalId, true);
+                factory.GetIAttachment().UpdateAttachment(att);
 
                 note.NoteAttList.Add(att);
             }

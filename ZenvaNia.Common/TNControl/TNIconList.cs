@@ -214,6 +214,10 @@ namespace ZenvaNia.Common.TNControl
 
         public void ClearControl()
         {
+            // The cleared tiles, shown and cached, are disposed, so their handles are freed.
+            for (int i = flowLayout.Controls.Count - 1; i >= 0; i--)
+            { flowLayout.Controls[i].Dispose(); }
+            m_CacheList.ForEach(item => item.Dispose());
             flowLayout.Controls.Clear();
             m_LsSelected.Clear();
             m_CacheList.Clear();

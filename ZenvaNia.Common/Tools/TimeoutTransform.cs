@@ -12,6 +12,8 @@ namespace ZenvaNia.Common.Tools
         public TransformTimeoutHandler TransformHandler;
         private bool mIsTransformSuccessful = false;
         private string mStrHtmlTag = "";
+        // Numbers the calls, so a late callback from an earlier call that timed out is dropped.
+        private int mCallId;
 
         /// <summary>
         /// 超时转化(timeout/1000=s)
@@ -20,14 +22,19 @@ namespace ZenvaNia.Common.Tools
         /// <param name="timeout"></param>
         public void Transform(ref string strHtmlTag, int timeout)
         {
-            // Reset before starting, so a Set left over from an earlier call cannot end this wait
-            // at once.
-            mTimeoutObject.Reset();
+            int callId;
+            lock (mTimeoutObject)
+            {
+                // Reset before starting, so a Set left over from an earlier call cannot end this
+                // wait at once.
+                mTimeoutObject.Reset();
+                callId = ++mCallId;
+            }
             mStrHtmlTag = strHtmlTag;
 
             // TransformHandler must be assigned before this call. The transformed text reaches
             // mStrHtmlTag only through EndInvoke in the callback.
-            TransformHandler.BeginInvoke(ref mStrHtmlTag, new AsyncCallback(TransformCallBack), TransformHandler);
+            TransformHandler.BeginInvoke(ref mStrHtmlTag, result => TransformCallBack(result, callId), TransformHandler);
 
             // On timeout the caller gets null, not the input, and the handler keeps running in the
             // background.
@@ -48,28 +55,36 @@ namespace ZenvaNia.Common.Tools
             }
         }
 
-        private void TransformCallBack(IAsyncResult result)
+        private void TransformCallBack(IAsyncResult result, int callId)
         {
-            mIsTransformSuccessful = false;
+            string strHtmlTag = null;
+            bool isTransformSuccessful = false;
             try
             {
                 TransformTimeoutHandler handler = result.AsyncState as TransformTimeoutHandler;
                 if (handler != null)
                 {
-                    handler.EndInvoke(ref mStrHtmlTag, result);
+                    handler.EndInvoke(ref strHtmlTag, result);
                 }
-                mIsTransformSuccessful = true;
+                isTransformSuccessful = true;
             }
             catch (Exception exp)
             {
                 Console.WriteLine(exp.Message);
-                mIsTransformSuccessful = false;
             }
             finally
             {
-                // Set in finally, so the waiting caller also wakes when the handler throws; it
-                // then gets null.
-                mTimeoutObject.Set();
+                lock (mTimeoutObject)
+                {
+                    // Only the current call takes the result and wakes. Set in finally, so the
+                    // waiting caller also wakes when the handler throws; it then gets null.
+                    if (callId == mCallId)
+                    {
+                        mStrHtmlTag = strHtmlTag;
+                        mIsTransformSuccessful = isTransformSuccessful;
+                        mTimeoutObject.Set();
+                    }
+                }
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -12,6 +13,7 @@ using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.TNControl;
 using ZenvaNia.Common.Tools;
 using ZenvaNia.Db;
+using Synotec.Common.CHM;
 
 namespace ZenvaNia.Tests
 {
@@ -102,6 +104,22 @@ namespace ZenvaNia.Tests
             Assert.Contains("导出内容", back.Content);
             Assert.Contains(string.Format("id=\"{0}\"", att.Digest), back.Content);
             Assert.Equal(att.Digest, Assert.Single(back.NoteAttList).Digest);
+        }
+
+        /// <summary>
+        /// A compiler that prints more than a pipe holds still finishes at once, and its output is kept.
+        /// </summary>
+        [Fact]
+        public void ChmCompilerWithLongOutputFinishesBeforeTheWait()
+        {
+            string hhc = Path.Combine(m_Dir, "hhc.sh");
+            File.WriteAllText(hhc, "#!/bin/sh\nhead -c 300000 /dev/zero | tr '\\000' x\nexit 1\n");
+            Process.Start("chmod", "+x " + hhc).WaitForExit();
+            CHMDocument document = new CHMDocument() { OutPath = m_Dir, HhcExePath = hhc };
+            Stopwatch watch = Stopwatch.StartNew();
+            Assert.True(document.Compile(30000));
+            Assert.True(watch.ElapsedMilliseconds < 15000, watch.ElapsedMilliseconds + " ms");
+            Assert.Equal(300000, document.OutputLog.Length);
         }
 
         [Fact]

@@ -132,6 +132,12 @@ namespace ZenvaNia.Tests
         }
 
         [Fact]
+        public void ExitAfterSync_SaveFails_WindowStaysShown()
+        {
+            Assert.Equal("附件过多 visible", Main().ExitWithUnsavableNote());
+        }
+
+        [Fact]
         public void ChangePassword_ThroughServer_NewPasswordLogsIn()
         {
             Assert.Equal("修改密码成功!", Main(false).ChangePwd("pw123", "pw456"));
@@ -414,6 +420,28 @@ namespace ZenvaNia.Tests
             PageTestEnv.Call(mFrm, "RefreshSingleAttachment", new TNTaskInfo(ECmdType.DownLoadAttachment, ECmdType.DownLoadAttachment, ETNDataType.User, att.AttLocalId));
             TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
             return PageTestEnv.Get<HtmlEditorControl>(PageTestEnv.Get<TNNoteEditor>(tabs.SelectedTab, "m_NoteEditor"), "htmlEditor").GetHtml().Contains(att.GetSrcPath());
+        }
+
+        /// <summary>
+        /// 退出后同步开启，标签页里附件过多的笔记改了标题、保存报错时退出：返回提示里的原因与主窗体是否仍显示
+        /// </summary>
+        public string ExitWithUnsavableNote()
+        {
+            TNAppParam.UserSetting.LastSelectedSyncOverExit = true;
+            TNDataNote note = PageTestEnv.AddNote(TNDataUser.S.UserCatList[0], "附件过多");
+            note.Content = "";
+            for (int i = 0; i <= TNAppParam.MaxAttNums; i++)
+            {
+                note.Content += string.Format("<img id=\"{0}\" />", TNFactory.AddAttachment(BitConverter.GetBytes(i), i + ".txt", note).Digest);
+            }
+            note.ContentDigest = TNDataConverter.GetMD5String(note.Content);
+            new TNFactory().GetINote().UpdateNote(note);
+            ValdeRixUtils.S.ShowNote(note.NoteLocalId, true);
+            Application.DoEvents();
+            TNTabControl tabs = PageTestEnv.Get<TNTabControl>(ValdeRixUtils.S, "mTabControl");
+            PageTestEnv.Get<TNTextBox>(PageTestEnv.Get<TNNoteEditor>(tabs.SelectedTab, "m_NoteEditor"), "txtTitle").Text = "改了标题";
+            string msg = CatchMsg(() => PageTestEnv.Call(mFrm, "TNExit"), DialogResult.OK) ?? "";
+            return (msg.Contains("附件个数超过") ? "附件过多" : msg) + (mFrm.Visible ? " visible" : " hidden");
         }
 
         public string ChangePwd(string oldPwd, string newPwd)

@@ -9,6 +9,7 @@ using Xunit;
 using ZenvaNia.Client;
 using ZenvaNia.Common.Entity;
 using ZenvaNia.Common.Tools;
+using ZenvaNia.ComplexOperation;
 using ZenvaNia.Db;
 using ZenvaNia.HtmlEditor;
 using ZenvaNia.TagControlsList;
@@ -165,6 +166,25 @@ namespace ZenvaNia.Tests
             frm.Close();
             Assert.Equal("生活", shown);
             Assert.Equal(ids, TNDataUser.S.UserCatList.ConvertAll(c => c.CatLocalId).ToArray());
+        }
+
+        /// <summary>
+        /// A file added as an attachment is typed by its extension. When its copy into the store fails
+        /// (a file stands where the store's folder goes), no live row is left behind.
+        /// </summary>
+        [Fact]
+        public void AddedFileTypedByExtension_FailedCopyLeavesNoLiveRow()
+        {
+            string pdf = TNAppParam.AppDataPath.TrimEnd(Path.DirectorySeparatorChar) + "\\b.pdf";
+            File.WriteAllText(pdf, "%PDF-1.4");
+            string store = Path.Combine(TNAppParam.AttPath, (mAtt.AttLocalId / 1000).ToString());
+            Directory.Delete(store, true);
+            File.WriteAllText(store, "");
+            Assert.Null(TNFactory.AddAttachment(pdf, mNote, false));
+            Assert.Null(new TNComplexUtils().AddAttachment(pdf, mNote, false, null));
+            Assert.Equal(mAtt.AttLocalId, Assert.Single(mFactory.GetIAttachment().GetAttListByNoteLocalId(mNote.NoteLocalId)).AttLocalId);
+            File.Delete(store);
+            Assert.Equal(EAttExtension._PDF, new TNComplexUtils().AddAttachment(pdf, mNote, false, null).Type);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -9,6 +10,7 @@ using System.Windows.Forms;
 using Xunit;
 using ZenvaNia.Client;
 using ZenvaNia.Common.Entity;
+using ZenvaNia.Common.TNControl;
 using ZenvaNia.Common.Tools;
 
 namespace ZenvaNia.Tests
@@ -40,6 +42,30 @@ namespace ZenvaNia.Tests
             using (MD5 md5 = MD5.Create())
             {
                 return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", "");
+            }
+        }
+
+        /// <summary>
+        /// A transform that timed out and finishes late does not answer the next call; tiles cleared by a
+        /// new batch are disposed.
+        /// </summary>
+        [Fact]
+        public void LateTransformIsDropped_ClearedTilesAreDisposed()
+        {
+            TimeoutTransform transform = new TimeoutTransform();
+            transform.TransformHandler = delegate (ref string html) { Thread.Sleep(html == "slow" ? 300 : 1000); html += " done"; };
+            string slow = "slow", fast = "fast";
+            transform.Transform(ref slow, 100);
+            transform.Transform(ref fast, 5000);
+            Assert.Null(slow);
+            Assert.Equal("fast done", fast);
+
+            using (TNIconList list = new TNIconList())
+            {
+                TNIconItem tile = new TNIconItem(new TNDataCategory { CatName = "a" }, EIconType.Category);
+                list.AddRange(new List<TNIconItem> { tile });
+                list.AddRange(new List<TNIconItem> { new TNIconItem(new TNDataCategory { CatName = "b" }, EIconType.Category) });
+                Assert.True(tile.IsDisposed);
             }
         }
 
